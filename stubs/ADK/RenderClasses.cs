@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Services;
 
 namespace ELDENIA.ADK.UI.RenderClasses
 {
@@ -74,6 +75,7 @@ namespace ELDENIA.ADK.UI.RenderClasses
             Name = m_bc.ID ?? string.Empty;
             Text = m_iconFormat == IconDisplayFormat.LargeIconOnly ? string.Empty : m_bc.Name;
             ImageKey = SelectedImageKey = m_bc.IconKey;
+            GraphicsServiceProvider.Instance.GetPictureIndex(m_bc.IconKey);
             ForeColor = m_bc.ForeColor;
             if (withChildren)
             {

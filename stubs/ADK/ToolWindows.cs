@@ -190,6 +190,11 @@ namespace ELDENIA.ADK.UI.ToolWindows
             Controls.Add(m_grid);
             Text = "Properties";
             CStateServiceProvider.Instance.SubscribeState(OnCurrentObjectChanged, typeof(Application_CurrentObject));
+            StateBase current = CStateServiceProvider.Instance.GetState(typeof(Application_CurrentObject));
+            if (current != null)
+            {
+                OnCurrentObjectChanged(current);
+            }
         }
 
         public static PropertyToolWindow Instance
@@ -247,6 +252,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
     public class ExplorerControl : TreeView
     {
         private TreeNode m_doubleClickNode;
+        private TreeNode m_notifiedNode;
 
         public ExplorerControl()
         {
@@ -276,6 +282,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
                 if (node != null)
                 {
                     SelectedNode = node;
+                    NotifySelected(node);
                 }
             }
         }
@@ -318,11 +325,13 @@ namespace ELDENIA.ADK.UI.ToolWindows
             {
                 EndUpdate();
             }
+            NotifySelected(SelectedNode);
         }
 
         public void ReleaseExplorer()
         {
             Nodes.Clear();
+            m_notifiedNode = null;
         }
 
         /// <summary>The node with that ID in <paramref name="nodes"/> or below; null if none.</summary>
@@ -346,7 +355,18 @@ namespace ELDENIA.ADK.UI.ToolWindows
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
-            RCBase node = e.Node as RCBase;
+            NotifySelected(e.Node);
+        }
+
+        /// <summary>Tells the node and the window about a new selection once (also without a window handle).</summary>
+        private void NotifySelected(TreeNode selected)
+        {
+            if (selected == m_notifiedNode)
+            {
+                return;
+            }
+            m_notifiedNode = selected;
+            RCBase node = selected as RCBase;
             if (node != null)
             {
                 node.OnSelected();
@@ -580,9 +600,17 @@ namespace ELDENIA.ADK.UI.ToolWindows
             }
             string current = CurrentNodeID;
             string[] expanded = _ExplorerCtrl.ExpandedNodesIDs;
-            RootNode.UpdateNode(true);
-            _ExplorerCtrl.ExpandedNodesIDs = expanded;
-            _ExplorerCtrl.CurrentNodeID = current;
+            m_selecting = true;
+            try
+            {
+                RootNode.UpdateNode(true);
+                _ExplorerCtrl.ExpandedNodesIDs = expanded;
+                _ExplorerCtrl.CurrentNodeID = current;
+            }
+            finally
+            {
+                m_selecting = false;
+            }
         }
 
         protected override void OnEnter(EventArgs e)
