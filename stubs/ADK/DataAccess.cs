@@ -81,11 +81,6 @@ namespace ELDENIA.ADK.UI.Services
             }
             set { m_items[upperExtension] = value; }
         }
-
-        public ICollection<string> Extensions
-        {
-            get { return m_items.Keys; }
-        }
     }
 
     /// <summary>A document format number and the version that wrote it.</summary>

@@ -36,12 +36,6 @@ namespace ELDENIA.ADK.UI.RenderClasses
             get { return m_bc; }
         }
 
-        /// <summary>The object the tree belongs to (the explorer window).</summary>
-        public object Context
-        {
-            get { return m_context; }
-        }
-
         /// <summary>Whether a double click expands or collapses the node.</summary>
         public virtual bool ExpandOnDoubleClick
         {

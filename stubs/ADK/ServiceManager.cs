@@ -51,12 +51,6 @@ namespace ELDENIA.ADK.UI
         /// <summary>Reads "ELDENIA.Arena.UI.Localization.ApplicationStrings" of <see cref="ApplicationResourceAssembly"/>.</summary>
         public ApplicationResourceReader ApplicationResourceReader { get; private set; }
 
-        /// <summary>The registered plug-in assemblies.</summary>
-        public IList<Assembly> Packages
-        {
-            get { return m_packages.AsReadOnly(); }
-        }
-
         /// <summary>
         /// Registers a plug-in assembly (once): its business classes, property wrappers, editors, tool windows, states,
         /// state rules, task-list item types and menu items, found by their attributes; then creates its OnLoad
@@ -176,12 +170,6 @@ namespace ELDENIA.ADK.UI
         public object this[Type serviceType]
         {
             get { return m_registered.ContainsKey(serviceType) ? Create(serviceType) : null; }
-        }
-
-        /// <summary>The registered service provider classes.</summary>
-        public ICollection<Type> Types
-        {
-            get { return m_registered.Keys; }
         }
 
         internal IEnumerable<object> Instances

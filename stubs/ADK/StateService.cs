@@ -17,11 +17,9 @@ namespace ELDENIA.ADK.UI.Services
         private readonly List<RuleEntry> m_rules = new List<RuleEntry>();
         private readonly List<RuleEntry> m_postRules = new List<RuleEntry>();
         private readonly List<Type> m_stateTypes = new List<Type>();
-        private readonly SynchronizationContext m_uiContext;
 
         private CStateServiceProvider()
         {
-            m_uiContext = SynchronizationContext.Current;
         }
 
         public static CStateServiceProvider Instance
@@ -50,6 +48,10 @@ namespace ELDENIA.ADK.UI.Services
             return m_states.TryGetValue(stateType, out state) ? state : null;
         }
 
+        /// <summary>
+        /// Calls <paramref name="handler"/> whenever a state of that type is set; with <paramref name="runOnUIThread"/>
+        /// on the thread (synchronization context) that subscribed.
+        /// </summary>
         public void SubscribeState(Action<StateBase> handler, Type stateType, bool runOnUIThread = false)
         {
             List<Subscription> list;
@@ -57,7 +59,7 @@ namespace ELDENIA.ADK.UI.Services
             {
                 m_subscriptions[stateType] = list = new List<Subscription>();
             }
-            list.Add(new Subscription(handler, runOnUIThread));
+            list.Add(new Subscription(handler, runOnUIThread ? SynchronizationContext.Current : null));
         }
 
         public void UnsubscribeState(Action<StateBase> handler, Type stateType)
@@ -101,7 +103,7 @@ namespace ELDENIA.ADK.UI.Services
                 {
                     if (state.IgnoredSender == null || subscription.Handler.Target != state.IgnoredSender)
                     {
-                        Notify(subscription, state);
+                        subscription.Notify(state);
                     }
                 }
             }
@@ -116,18 +118,6 @@ namespace ELDENIA.ADK.UI.Services
 
             ApplicationServerServiceProvider.Instance.RunPendingTasks();
             return true;
-        }
-
-        private void Notify(Subscription subscription, StateBase state)
-        {
-            if (subscription.RunOnUIThread && m_uiContext != null && SynchronizationContext.Current != m_uiContext)
-            {
-                m_uiContext.Send(s => subscription.Handler(state), null);
-            }
-            else
-            {
-                subscription.Handler(state);
-            }
         }
 
         private sealed class RuleEntry
@@ -145,15 +135,27 @@ namespace ELDENIA.ADK.UI.Services
 
         private sealed class Subscription
         {
-            public Subscription(Action<StateBase> handler, bool runOnUIThread)
+            private readonly SynchronizationContext m_context;
+
+            public Subscription(Action<StateBase> handler, SynchronizationContext context)
             {
                 Handler = handler;
-                RunOnUIThread = runOnUIThread;
+                m_context = context;
             }
 
             public Action<StateBase> Handler { get; private set; }
 
-            public bool RunOnUIThread { get; private set; }
+            public void Notify(StateBase state)
+            {
+                if (m_context != null && SynchronizationContext.Current != m_context)
+                {
+                    m_context.Send(s => Handler(state), null);
+                }
+                else
+                {
+                    Handler(state);
+                }
+            }
         }
     }
 }

@@ -573,7 +573,10 @@ namespace ELDENIA.ADK.UI.ToolWindows
             }
         }
 
-        /// <summary>Rebuilds the tree from <see cref="GetExplorerRoot"/> when a document was loaded; empties it when unloaded.</summary>
+        /// <summary>
+        /// Rebuilds the tree from <see cref="GetExplorerRoot"/> when a document was loaded (selecting the root without
+        /// publishing it); empties it when unloaded.
+        /// </summary>
         protected void OnDocumentLoadedHandler(StateBase state)
         {
             StateBoolean loaded = state as StateBoolean;
@@ -581,8 +584,15 @@ namespace ELDENIA.ADK.UI.ToolWindows
             BCExplorerRootBase root = loaded == null || loaded.Value ? GetExplorerRoot() : null;
             if (root != null)
             {
-                _ExplorerCtrl.ImageList = GraphicsServiceProvider.Instance.ImageList24x16;
-                _ExplorerCtrl.InitializeTree(root.GetRenderClass(this, _iconFormat, false), null);
+                m_selecting = true;
+                try
+                {
+                    _ExplorerCtrl.InitializeTree(root.GetRenderClass(this, _iconFormat, false), null);
+                }
+                finally
+                {
+                    m_selecting = false;
+                }
             }
         }
 
