@@ -197,11 +197,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 int index = (int)Math.Round(value) - 1;
                 if (isX && area.XIndexed)
                 {
-                    text = text ?? series.Where(s => index < s.Points.Count && s.Points[index].AxisLabel.Length > 0).Select(s => s.Points[index].AxisLabel).FirstOrDefault();
-                    if (index >= series.Max(s => s.Points.Count))
+                    if (index < 0 || index >= series.Max(s => s.Points.Count))
                     {
                         continue;
                     }
+                    text = text ?? series.Where(s => index < s.Points.Count && s.Points[index].AxisLabel.Length > 0).Select(s => s.Points[index].AxisLabel).FirstOrDefault();
                 }
                 labels.Add(new KeyValuePair<double, string>(value, text ?? FormatNumber(axis, ChartElementType.AxisLabels, valueType, value, axis.LabelStyle.Format)));
             }
