@@ -25,7 +25,8 @@ namespace ELDENIA.Arena.UI.Visualization
     public enum ToolbarButtonStyle
     {
         PushButton,
-        ToggleButton
+        ToggleButton,
+        Square, Flat
     }
 
     /// <summary>

@@ -203,6 +203,8 @@ namespace ELDENIA.Arena.UI.Visualization
             OnContextMenuOpening(e);
         }
 
+        protected virtual void OnContextMenuOpening(CancelEventArgs e) { }
+
         /// <summary>
         /// The bitmap is disposed in finally whether or not the clipboard call succeeds. Failures
         /// are reported, not thrown, because this is a UI event handler.

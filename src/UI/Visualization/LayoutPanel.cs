@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Control = System.Windows.Forms.Control;
 
 using ELDENIA.ADK.UI;
 using ELDENIA.Arena3D.Design;
