@@ -29,7 +29,7 @@ namespace RTF
 			StringBuilder rtf = new StringBuilder(png.Length * 2 + png.Length / 32 + 160);
 			rtf.Append(@"{\rtf1\ansi{\pict\pngblip");
 			rtf.AppendFormat(@"\picw{0}\pich{1}", image.Width, image.Height);
-			rtf.AppendFormat(@"\picwgoal{0}\pichgoal{1}", ToTwips(image.Width, image.HorizontalResolution), ToTwips(image.Height, image.VerticalResolution));
+			rtf.AppendFormat(@"\picwgoal{0}\pichgoal{1} ", ToTwips(image.Width, image.HorizontalResolution), ToTwips(image.Height, image.VerticalResolution));
 			for (int i = 0; i < png.Length; i++)
 			{
 				// a line break every 64 bytes keeps the lines short; readers ignore it inside the hex data
