@@ -1,7 +1,9 @@
 // Stand-in for the host framework's business-class bases (ELDENIA.ADK.UI.BusinessClasses): the wrappers around
 // document objects that the explorers, editors and property window work with.
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using ELDENIA.ADK.UI.RenderClasses;
@@ -296,13 +298,53 @@ namespace ELDENIA.ADK.UI.BusinessClasses
         public abstract void Save(string documentPath);
 
         /// <summary>
-        /// The document object with this ID: asks the root data object's public GetObjectByID(string) method;
-        /// null when it has none or finds nothing.
+        /// The document object with this ID: walks the root data object's public properties and collections (objects
+        /// of the document model's assembly, not upwards through Root or Owner); null when none has it.
         /// </summary>
         public virtual object GetObjectByID(string id)
         {
-            MethodInfo lookup = Data == null ? null : Data.GetType().GetMethod("GetObjectByID", new[] { typeof(string) });
-            return lookup == null ? null : lookup.Invoke(Data, new object[] { id });
+            if (Data == null || id == null)
+            {
+                return null;
+            }
+            Assembly model = Data.GetType().Assembly;
+            List<object> visited = new List<object>();
+            Queue<object> pending = new Queue<object>();
+            pending.Enqueue(Data);
+            while (pending.Count > 0)
+            {
+                object item = pending.Dequeue();
+                if (visited.Exists(seen => ReferenceEquals(seen, item)))
+                {
+                    continue;
+                }
+                visited.Add(item);
+                if (id.Equals(DataReflection.GetProperty(item, "ID")))
+                {
+                    return item;
+                }
+                List<object> next = new List<object>();
+                if (item is IEnumerable)
+                {
+                    next.AddRange(((IEnumerable)item).Cast<object>());
+                }
+                foreach (PropertyInfo property in item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    if (!property.PropertyType.IsValueType && property.PropertyType != typeof(string)
+                        && property.GetIndexParameters().Length == 0 && property.Name != "Root" && property.Name != "Owner")
+                    {
+                        next.Add(property.GetValue(item, null));
+                    }
+                }
+                foreach (object child in next)
+                {
+                    if (child != null && child.GetType().Assembly == model)
+                    {
+                        pending.Enqueue(child);
+                    }
+                }
+            }
+            return null;
         }
     }
 }
