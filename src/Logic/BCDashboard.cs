@@ -13,6 +13,7 @@ using ELDENIA.Arena.UI.Services.Visualization;
 using Container = ELDENIA.Arena3D.Design.Container;
 using Control = ELDENIA.Arena3D.Design.Control;
 using Panel = ELDENIA.Arena3D.Design.Panel;
+using Visualization = ELDENIA.Arena3D.Design.Visualization;
 
 namespace ELDENIA.Arena.Logic
 {
@@ -301,9 +302,9 @@ namespace ELDENIA.Arena.Logic
 		{
 			bool result = true;
 
-			// Layout checks run for every dashboard when the scope is WithoutPkd, otherwise only
+			// Layout checks run for every dashboard when the scope is All, otherwise only
 			// for dashboards that open automatically.
-			if (scope == ProjectValidationScope.WithoutPkd || Data.AutoStart)
+			if (scope == ProjectValidationScope.All || Data.AutoStart)
 			{
 				if (Data.Layout != null)
 				{

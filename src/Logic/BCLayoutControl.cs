@@ -7,6 +7,7 @@ using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.RenderClasses;
 using ELDENIA.ADK.UI.Registration;
+using ELDENIA.ADK.UI.Services;
 using ELDENIA.Arena.UI.Visualization;
 using ELDENIA.DataStore.Engine;
 
@@ -133,7 +134,7 @@ namespace ELDENIA.Arena.Logic {
 		#endregion
 		
 		#region IBCDataTargetItem
-		public DataObject CreateDataObject(DragDropEffects requestedOperation) {
+		public System.Windows.Forms.DataObject CreateDataObject(DragDropEffects requestedOperation) {
 			return Data.RelatedDataObject.CreateDataObject(requestedOperation);
 		}
 

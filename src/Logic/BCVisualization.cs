@@ -17,6 +17,7 @@ namespace ELDENIA.Arena.Logic
     using ELDENIA.Arena.UI.Services.Layout;
     using ELDENIA.Arena.UI.Services.Visualization;
     using ELDENIA.ADK.UI.Automation;
+    using Visualization = ELDENIA.Arena3D.Design.Visualization;
 
     /// <summary>
     /// Implementation of the Visualization BC.

@@ -15,6 +15,7 @@ namespace ELDENIA.Arena.UI.Visualization
     using ELDENIA.Arena.UI.Services.Visualization;
     using ELDENIA.Arena.Logic;
     using ELDENIA.Arena3D.Design;
+    using Container = ELDENIA.DataStore.Container;
 
     /// <summary>
     /// Implements the extension point for document management for foreign documents.
@@ -156,7 +157,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 doeFileName = doeFile;
             }
 
-            Visualization vis = root.Data;
+            ELDENIA.Arena3D.Design.Visualization vis = root.Data;
             // Only a real change is written, and it marks the document dirty only when the caller
             // asks.
             if (string.Compare(vis.ProjectFile, doeFileName, true) != 0)

@@ -222,7 +222,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                             // Looks the thumbnails control up by name; if the tool window or
                             // control is missing, an exception is raised here and reported by the
                             // outer catch.
-                            Control ctrl = ((Control)tws.ToolWindows["ThumbnailsTW"]).Controls["teThumbnailsCtrl"];
+                            System.Windows.Forms.Control ctrl = ((System.Windows.Forms.Control)tws.ToolWindows["ThumbnailsTW"]).Controls["teThumbnailsCtrl"];
                             ctrl.Invalidate();
 
                             // Mark the doc as dirty and provide it's business class

@@ -20,7 +20,6 @@ using ELDENIA.Utilities.Mapping;
 using ELDENIA.DataStore.Client;
 using ELDENIA.DataStore.Common;
 using ELDENIA.Arena.Logic;
-using ELDENIA.Arena.Visualization;
 
 namespace ELDENIA.Arena.UI.ToolWindows.Visualization
 {

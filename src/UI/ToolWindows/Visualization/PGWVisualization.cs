@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using ELDENIA.ADK.UI;
+using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Defines;
 using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Registration;
