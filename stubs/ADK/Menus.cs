@@ -157,7 +157,7 @@ namespace ELDENIA.ADK.UI.Services
 
         internal void RegisterMethod(Type serviceType, MethodInfo method)
         {
-            foreach (object attribute in method.GetCustomAttributes(false))
+            foreach (object attribute in CServiceManager.GetRegistrationAttributes(method))
             {
                 MenuItemServiceProviderMethodAttribute item = attribute as MenuItemServiceProviderMethodAttribute;
                 ContextMenuItemServiceProviderMethodAttribute contextItem = attribute as ContextMenuItemServiceProviderMethodAttribute;

@@ -2,6 +2,7 @@
 // assembly by its attributes, creates its service providers, and reads the application's string table.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
@@ -95,7 +96,7 @@ namespace ELDENIA.ADK.UI
 
         private void RegisterType(Type type, string packageId, List<Type> onLoad)
         {
-            foreach (object attribute in type.GetCustomAttributes(false))
+            foreach (object attribute in GetRegistrationAttributes(type))
             {
                 if (attribute is ServiceProviderAttribute)
                 {
@@ -144,6 +145,22 @@ namespace ELDENIA.ADK.UI
             {
                 MenuServiceProvider.Instance.RegisterMethod(type, method);
             }
+        }
+
+        /// <summary>
+        /// The registration attributes (of ELDENIA.ADK.UI.Registration) on a member; other attributes are not built.
+        /// </summary>
+        internal static List<object> GetRegistrationAttributes(MemberInfo member)
+        {
+            List<object> result = new List<object>();
+            foreach (Type attributeType in member.GetCustomAttributesData().Select(data => data.AttributeType).Distinct())
+            {
+                if (attributeType.Namespace == typeof(ServiceProviderAttribute).Namespace)
+                {
+                    result.AddRange(member.GetCustomAttributes(attributeType, false).Where(a => a.GetType() == attributeType));
+                }
+            }
+            return result;
         }
 
         private static IEnumerable<Type> GetTypes(Assembly assembly)
