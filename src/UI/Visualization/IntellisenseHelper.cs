@@ -576,7 +576,7 @@ namespace ELDENIA.Arena.UI.Visualization
             // match is selected.
             this.m_listpopup.List.SelectedIndex = -1;
 
-            m_itemKeywords = m_items.Transform(item => item.Keyword);
+            m_itemKeywords = m_items.Transform<SenseItem, string>(item => item.Keyword);
         }
 
         protected string GetTooltipWordStub()

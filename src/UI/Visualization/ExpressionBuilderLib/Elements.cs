@@ -266,7 +266,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     {
                         // The quick list is grouped by the SimanObjectSpace value passed in, not
                         // by the path's category text.
-                        m_ExprnSymbols.AddToQuickList(SimanObject, elmnt);
+                        m_ExprnSymbols.AddToQuickList((SIMANObjectIDs)(int)SimanObject, elmnt);
                         // These are the same positional index parameters as in
                         // GetAllElementsInModel, so user-defined and model elements look alike to
                         // the builder.
@@ -401,7 +401,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 
                         // Empty names, such as an empty ID or an empty XML value, are not added to
                         // the element list.
-                        if (sName != string.Empty) { m_ExprnSymbols.AddElementList(SimanObject, sName); }
+                        if (sName != string.Empty) { m_ExprnSymbols.AddElementList((SIMANObjectIDs)(int)SimanObject, sName); }
                     }
                 }
             }
