@@ -318,7 +318,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             BCExplorerBase bc = DataObject.GetContextRoot();
             // Changes in nested panels are reported on the parent panel's node, unless the context
-            // root lists dashboards.
+            // root lists its nodes flat.
             if (!sender.IsRootPanel && ((VDCDashboardRoot)bc.Data).List != DisplayList.Flat)
             {
                 bc = new BCLayoutPanel(new VDCLayoutPanel(sender.ParentPanel));
