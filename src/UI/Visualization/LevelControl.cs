@@ -118,9 +118,9 @@ namespace ELDENIA.Arena.UI.Visualization
             this.progressBar1 = new LevelBar();
             this.lblTitle = new Label();
             this.SuspendLayout();
-            // 
+            //
             // lblTitle
-            // 
+            //
             this.lblTitle.Dock = DockStyle.Top;
             this.lblTitle.Name = "lblTitle";
             this.lblTitle.Size = new Size(185, 20);
@@ -128,18 +128,18 @@ namespace ELDENIA.Arena.UI.Visualization
             this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
             this.lblTitle.MouseClick += Part_MouseClick;
             this.lblTitle.DoubleClick += Part_DoubleClick;
-            // 
+            //
             // progressBar1
-            // 
+            //
             this.progressBar1.Dock = DockStyle.Fill;
             this.progressBar1.Name = "progressBar1";
             this.progressBar1.TabIndex = 0;
             this.progressBar1.MouseClick += Part_MouseClick;
             this.progressBar1.DoubleClick += Part_DoubleClick;
             this.progressBar1.KeyDown += progressBar1_KeyDown;
-            // 
+            //
             // LevelControl
-            // 
+            //
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.progressBar1);
