@@ -402,7 +402,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             return (type >= SeriesChartType.Bar && type <= SeriesChartType.StackedColumn100) || type == SeriesChartType.RangeBar;
         }
 
-        private static Color[] GetPalette(ChartColorPalette palette)
+        internal static Color[] GetPalette(ChartColorPalette palette)
         {
             string names;
             switch (palette)

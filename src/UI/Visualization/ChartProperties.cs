@@ -2577,7 +2577,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 get { return this.GridLines != GridLines.None; }
                 // Setting true always turns on major lines only. If only minor lines were on, the
                 // getter already reports true.
-                set { this.GridLines = value ? Visualization.GridLines.Major : Visualization.GridLines.None; }
+                set { this.GridLines = value ? GridLines.Major : GridLines.None; }
             }
 
             public GridLines GridLines
@@ -2609,14 +2609,14 @@ namespace ELDENIA.Arena.UI.Visualization
             /// </summary>
             protected GridLines GetAxisGridLines(Axis axis)
             {
-                GridLines value = Visualization.GridLines.None;
+                GridLines value = GridLines.None;
                 if (axis.MajorGrid.Enabled)
                 {
-                    value |= Visualization.GridLines.Major;
+                    value |= GridLines.Major;
                 }
                 if (axis.MinorGrid.Enabled)
                 {
-                    value |= Visualization.GridLines.Minor;
+                    value |= GridLines.Minor;
                 }
                 return value;
             }
@@ -2627,19 +2627,19 @@ namespace ELDENIA.Arena.UI.Visualization
                 // Values outside the four cases leave the grid unchanged.
                 switch (value)
                 {
-                    case Visualization.GridLines.None:
+                    case GridLines.None:
                         axis.MajorGrid.Enabled = false;
                         axis.MinorGrid.Enabled = false;
                         break;
-                    case Visualization.GridLines.Minor:
+                    case GridLines.Minor:
                         axis.MajorGrid.Enabled = false;
                         axis.MinorGrid.Enabled = true;
                         break;
-                    case Visualization.GridLines.Major:
+                    case GridLines.Major:
                         axis.MajorGrid.Enabled = true;
                         axis.MinorGrid.Enabled = false;
                         break;
-                    case Visualization.GridLines.MajorMinor:
+                    case GridLines.MajorMinor:
                         axis.MajorGrid.Enabled = true;
                         axis.MinorGrid.Enabled = true;
                         break;

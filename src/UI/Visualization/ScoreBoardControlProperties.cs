@@ -916,6 +916,7 @@ namespace ELDENIA.Arena.UI.Visualization
         [PGWResourceFileAttribute("ELDENIA.Arena.UI.Localization.VisCore.Dashboard.ScoreBoard.ScoreBoardControlPropertiesCellFormatting")]
         public class ScoreBoardControlPropertiesCellFormatting : Formatting
         {
+            public ScoreBoardControlPropertiesCellFormatting(ScoreBoardControlProperties parent, Func<CellPointList> cells) : base(() => new CellsContext(parent, cells())) { }
 
             protected ScoreBoardControlProperties Parent
             {

@@ -5,6 +5,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.ToolWindows;
 
 namespace ELDENIA.Arena.UI.Visualization
 {
