@@ -83,7 +83,8 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 foreach (Chart chart in new Chart[] { chart1, chart2, chart3, chart4, chart5, chart6, chart7, chart8, chart9 })
                 {
-                    if (chart.Visible && ((SelectControl)chart.Parent).IsControlSelected && chart.Series.Count > 0)
+                    // Only a shown sample can be selected, and a new list selection deselects all.
+                    if (((SelectControl)chart.Parent).IsControlSelected && chart.Series.Count > 0)
                     {
                         return chart.Series[0].ChartType;
                     }
