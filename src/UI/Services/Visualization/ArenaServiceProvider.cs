@@ -235,7 +235,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
             TaskListControl taskList = TaskListControl.Instance;
             // An engine error is added to the task list as a navigable item that brings the
             // application forward, and the list is shown before listeners get the status.
-            taskList.LogManager.AddItem(ValidationHelper.CreateError(CreateNavigationInfo("Arena"), "E_ARENA_FAILURE_0"));
+            taskList.LogManager.AddItem(ValidationHelper.CreateError(CreateNavigationInfo("Arena"), "E_ARENA_FAILURE_0", new string[0]));
             taskList.ActivateTool(true);
          }
 
@@ -511,7 +511,12 @@ namespace ELDENIA.Arena.UI.Services.Visualization
       {
          if (!IsModelAlive)
          {
-            Engine=null;
+            // In playback the engine is the interpreter that InitSimulationEngine built; only the
+            // model is bound here.
+            if (!Root.Data.Playback)
+            {
+               Engine=null;
+            }
             m_visualization = null;
 
             // The active window is captured before the application is fetched and restored twice:
@@ -525,13 +530,16 @@ namespace ELDENIA.Arena.UI.Services.Visualization
             m_model = ObtainArenaModel(arena);
 
             // The assignment inside the test sets m_modelUnbound to true exactly when no model was
-            // obtained, so the visualization and a new ArenaEngine are created only for a bound
-            // model; without a model, Engine stays null.
+            // obtained, so the visualization and, outside playback, a new ArenaEngine are created
+            // only for a bound model; without a model, Engine stays null.
             if(!(m_modelUnbound = null == m_model))
             {
                m_visualization = arena.GetVisualization(m_model);
                bool isAnimationEnabled = Root.Data.EnableArenaAnimation;
-               Engine = new ArenaEngine(arena, m_model, isAnimationEnabled);
+               if (!Root.Data.Playback)
+               {
+                  Engine = new ArenaEngine(arena, m_model, isAnimationEnabled);
+               }
 
             }
             

@@ -822,7 +822,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             {
                 GetUserDefinedModules();
 
-                m_Elements.GetAllElementsInModel();
+                GetUserDefinedElements();
 
                 return true;
             }

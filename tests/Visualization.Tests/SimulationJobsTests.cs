@@ -1,0 +1,508 @@
+// Tests of the runs, checks and expressions (issue 16: jobs J1-J23 of shared/gaps/simulation-expressions.md), and the
+// tests that issues 6 (a run of a model file), 10 (the Expression Builder) and 11 (validation texts) ask for.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using ArenaVis;
+using ELDENIA.ADK.UI;
+using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Logging;
+using ELDENIA.ADK.UI.Navigation;
+using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.States;
+using ELDENIA.ADK.UI.ToolWindows;
+using ELDENIA.Arena.Logic;
+using ELDENIA.Arena.SimanDataProvider;
+using ELDENIA.Arena.UI.Services.Visualization;
+using ELDENIA.Arena.UI.Visualization;
+using ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib;
+using Xunit;
+using Document = ELDENIA.Arena3D.Design.Visualization;
+using LayoutItem = ELDENIA.Arena3D.Design.Control;
+
+namespace Visualization.Tests
+{
+    public class SimulationJobsTests : IDisposable
+    {
+        /// <summary>
+        /// A model file of the engine stand-in: QueueLength(Queue 1) = 1 + t, ResourceBusy(Clerk) = t / 2, Queue_Wait = 5,
+        /// one replication of 4 minutes.
+        /// </summary>
+        private const string ModelText =
+            "<Model runLength='4'>" +
+            "<Space name='QueueNames' elements='Queues' module='Queue'><Object name='Queue 1'><Function name='QueueLength' start='1' rate='1'/></Object></Space>" +
+            "<Space name='Resource' elements='Resources' module='Resource'><Object name='Clerk'><Function name='ResourceBusy' rate='0.5'/></Object></Space>" +
+            "<Space name='VariableNames' elements='Variables'><Object name='Queue_Wait' start='5'/></Space>" +
+            "</Model>";
+
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "simjobs-" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> m_reports = new List<string>();
+        private readonly List<string> m_boxes = new List<string>();
+        private DialogResult m_answer = DialogResult.OK;
+
+        public SimulationJobsTests()
+        {
+            Directory.CreateDirectory(m_dir);
+            CReports.TestAnswer = (caption, text, buttons) => { m_reports.Add(text); return m_answer; };
+        }
+
+        public void Dispose()
+        {
+            m_answer = DialogResult.Yes;
+            CDataAccessServiceProvider.Instance.CloseDocument();
+            CReports.TestAnswer = null;
+            Directory.Delete(m_dir, true);
+        }
+
+        #region Helpers
+
+        private string ModelPath
+        {
+            get { return Path.Combine(m_dir, "Plant.doe"); }
+        }
+
+        private static ArenaServiceProvider Arena
+        {
+            get { return ArenaServiceProvider.Instance; }
+        }
+
+        private static BCVisualization Root
+        {
+            get { return (BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot; }
+        }
+
+        /// <summary>
+        /// Writes the model file and a document (filled by <paramref name="fill"/>), then opens the document as the start
+        /// does, with the model file linked when <paramref name="linkModel"/>.
+        /// </summary>
+        private BCVisualization Open(Action<Document> fill = null, bool linkModel = true)
+        {
+            File.WriteAllText(ModelPath, ModelText);
+            Document document = Document.CreateDocument();
+            if (fill != null)
+            {
+                fill(document);
+            }
+            string path = Path.Combine(m_dir, "View.a23");
+            document.Save(path);
+            Boot(linkModel ? new[] { path, ModelPath } : new[] { path });
+            return Root;
+        }
+
+        /// <summary>The host's part of the start (stands in for the start's boot until it is on main).</summary>
+        private static void Boot(string[] args)
+        {
+            CServiceManager.Instance.RegisterPackage(typeof(ArenaServiceProvider).Assembly);
+            if (StatusBarServiceProvider.Instance.StatusBarPanels["Immediate"] == null)
+            {
+                StatusBarServiceProvider.Instance.AddPanel("Immediate");
+                StatusBarServiceProvider.Instance.AddPanel("Doe");
+            }
+            CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+            data.RegisterDocumentType("A23", new VisualizationDocumentManagement(), DocumentExtensionCategory.FileDocumentCategory, "Dashboard");
+            Assert.True(data.OpenDocument(args[0], true, args.Skip(1).Cast<object>().ToArray()));
+        }
+
+        /// <summary>A dashboard of the document with one control of the given type.</summary>
+        private static LayoutItem AddControl(Document document, string type, string name, string propertyBag, bool autoStart = true)
+        {
+            ELDENIA.Arena3D.Design.Dashboard dashboard = document.Dashboards.Add("Board");
+            dashboard.AutoStart = autoStart;
+            LayoutItem control = (LayoutItem)dashboard.Layout.SetComponentControl();
+            control.Type = type;
+            control.Name = name;
+            control.PropertyBag = propertyBag;
+            return control;
+        }
+
+        /// <summary>Opens the dashboard's editor, as a double click on it in the Document Explorer does.</summary>
+        private static DashboardEditor OpenDashboard()
+        {
+            BCDashboard dashboard = Root.GetChildren().SelectMany(folder => folder.GetChildren()).OfType<BCDashboard>().First();
+            return (DashboardEditor)EditorWindowsServiceProvider.Instance.OpenEditor(dashboard);
+        }
+
+        /// <summary>
+        /// Clicks a menu item of the plug-in if it is enabled (false when it is disabled); the dialogs and message boxes the
+        /// program shows meanwhile are answered by <paramref name="answer"/>, by default OK, their captions kept.
+        /// </summary>
+        private bool Click(string path, Func<Form, DialogResult> answer = null)
+        {
+            MenuItemRegistration item = MenuServiceProvider.Instance.MenuItems.Single(i => i.Path == path);
+            if (!item.IsEnabled)
+            {
+                return false;
+            }
+            AnswerDialogs(answer ?? (dialog => { m_boxes.Add(dialog.Text); return DialogResult.OK; }), () => item.Invoke(null, EventArgs.Empty));
+            return true;
+        }
+
+        private static List<string> Tasks()
+        {
+            LogItemCollection items = TaskListControl.Instance.LogManager.Items;
+            return Enumerable.Range(0, items.Count).Select(i => items[i].Description).ToList();
+        }
+
+        private static string Panel(string name)
+        {
+            return StatusBarServiceProvider.Instance.StatusBarPanels[name].Text;
+        }
+
+        /// <summary>Lets the message loop run (the engine's timer, the program's UI work) until the condition holds.</summary>
+        private static void Pump(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>
+        /// Runs <paramref name="act"/> while a timer answers, as a user would, every modal dialog or message box that the
+        /// program shows itself (the program calls ShowDialog or MessageBox.Show without a seam): <paramref name="answer"/>
+        /// gets the dialog, may work its controls, and gives the button pressed.
+        /// </summary>
+        private static void AnswerDialogs(Func<Form, DialogResult> answer, Action act)
+        {
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    {
+                        dialog.DialogResult = answer(dialog);
+                    }
+                };
+                timer.Start();
+                act();
+            }
+        }
+
+        /// <summary>
+        /// The editor service a property grid gives a UITypeEditor: its ShowDialog shows the dialog modeless and lets
+        /// <see cref="Answer"/> work it in place of the user.
+        /// </summary>
+        private sealed class EditorService : IWindowsFormsEditorService, ITypeDescriptorContext
+        {
+            public Func<Form, DialogResult> Answer;
+
+            public EditorService(object instance)
+            {
+                Instance = instance;
+            }
+
+            public object Instance { get; private set; }
+            public IContainer Container { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+
+            public DialogResult ShowDialog(Form dialog)
+            {
+                dialog.Show();
+                try
+                {
+                    return Answer(dialog);
+                }
+                finally
+                {
+                    dialog.Hide();
+                }
+            }
+
+            public object GetService(Type serviceType)
+            {
+                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            }
+
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        #endregion
+
+        #region J1-J3, J11, J16, J22 run control
+
+        /// <summary>Issue 6: a registered status expression follows the model file while Step advances the run.</summary>
+        [Fact]
+        public void Step_DashboardExpressionTakesTheModelFileValues()
+        {
+            Open(document => AddControl(document, "TextboxControl", "Box", null));
+            TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
+            ((TextboxControlProperties)box.Properties).Expression = "=QueueLength(Queue 1)\r\n";
+
+            Assert.True(Click("Run/Step"));
+            Assert.Equal(2.0, box.Expressions["QueueLength(Queue 1)"].Value);
+            Assert.Equal("Entity step", StatusBarServiceProvider.Instance.StatusPanel.Text);
+            Assert.Equal("1/1,  1.0000 Minutes", Panel("Immediate"));
+            Assert.True(Click("Run/Step"));
+            Assert.Equal(3.0, box.Expressions["QueueLength(Queue 1)"].Value);
+            Assert.False(Click("Run/Verify"));
+        }
+
+        [Fact]
+        public void GoAndEnd_LockEditingInSimulateModeUntilTheRunEnds()
+        {
+            Open();
+            Assert.True(Click("Run/Go"));
+            Assert.Equal(RunMode.Go, Arena.GetRunMode());
+            Assert.True(Arena.IsSimulationRunning());
+            Assert.Equal("Simulate", ModeServiceProvider.Instance.CurrentMode.Id);
+            Assert.Contains("File/Save", ((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
+            Assert.False(Click("Run/Go"));
+
+            Assert.True(Click("Run/End"));
+            Assert.True(Arena.IsSimulationStopped());
+            Assert.Empty(((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
+            Assert.Equal("Edit", ModeServiceProvider.Instance.CurrentMode.Id);
+            Assert.False(Click("Run/End"));
+        }
+
+        [Fact]
+        public void FastForward_RunsToTheEndOfTheReplication()
+        {
+            Open();
+            Assert.True(Click("Run/FastForward"));
+            Pump(() => Arena.IsSimulationCompleted());
+            Assert.Equal("End of run", StatusBarServiceProvider.Instance.StatusPanel.Text);
+            Assert.Equal("1/1,  4.0000 Minutes", Panel("Immediate"));
+            Assert.False(Click("Run/Step"));
+            Assert.False(Click("Run/Pause"));
+        }
+
+        [Fact]
+        public void Pause_HoldsTheClock()
+        {
+            Open();
+            Assert.True(Click("Run/Go"));
+            Assert.True(Click("Run/Pause"));
+            Assert.Equal(RunMode.Pause, Arena.GetRunMode());
+            Assert.Equal("Paused", StatusBarServiceProvider.Instance.StatusPanel.Text);
+            string time = Panel("Immediate");
+            Application.DoEvents();
+            Thread.Sleep(120);
+            Application.DoEvents();
+            Assert.Equal(time, Panel("Immediate"));
+            Assert.True(Click("Run/Go"));
+            Assert.Equal(RunMode.Go, Arena.GetRunMode());
+        }
+
+        #endregion
+
+        #region J4, J15 checks
+
+        /// <summary>Issue 11: the check lists the formatted warning of a dashboard's empty text box; the item navigates to it.</summary>
+        [Fact]
+        public void CheckVisualization_ListsTheEmptyTextBoxWarning()
+        {
+            Open(document => AddControl(document, "RichTextBoxControl", "Note", "<textbox><text/></textbox>", false));
+            Assert.True(Click("Run/Verify"));
+
+            Assert.Equal(new[] { "Warning" }, m_boxes);
+            Assert.Equal(new[] { "Dashboard 'Board', control 'Note': the text is empty." }, Tasks());
+            TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
+            Assert.Equal("warning", item.IconKey);
+            Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
+            Assert.Equal("Note", OpenDashboard().Panel.SelectedControl.Name);
+        }
+
+        #endregion
+
+        #region J5-J8 animation, run speed, closing, engine failure
+
+        [Fact]
+        public void EnableAnimation_TogglesTheDocumentAndTheLiveEngine()
+        {
+            BCVisualization root = Open();
+            SimulationEngine engine = Arena.Engine;
+            Assert.True(engine.Properties.EnableAnimation);
+
+            Assert.True(Click("Run/EnableArenaAnimation"));
+            Assert.False(root.Data.EnableArenaAnimation);
+            Assert.False(engine.Properties.EnableAnimation);
+            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+            Assert.False(Arena.IsArenaAnimationEnabled());
+        }
+
+        [Fact]
+        public void RunSpeed_StaysInStepBetweenEngineAndDocument()
+        {
+            BCVisualization root = Open();
+            PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
+            Assert.True(Click("Run/Step"));
+
+            Arena.Engine.Properties.TimeUnitsPerFrame = 3;
+            Assert.Equal(3, root.Data.TimeUnitsPerFrame);
+            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+
+            TypeDescriptor.GetProperties(properties)["SimulationSpeedFactor"].SetValue(properties, 0.5);
+            Assert.Equal(0.5, Arena.Engine.Properties.TimeUnitsPerFrame);
+            Assert.True(Click("Run/Step"));
+            Assert.Equal("1/1,  1.5000 Minutes", Panel("Immediate"));
+        }
+
+        [Fact]
+        public void ClosingDuringARun_AsksFirst()
+        {
+            Open();
+            Assert.True(Click("Run/Go"));
+
+            m_answer = DialogResult.No;
+            Assert.False(CDataAccessServiceProvider.Instance.CloseDocument());
+            Assert.Equal(new[] { "Do you wish to end the simulation model run and close this project?" }, m_reports);
+            Assert.Equal(RunMode.Go, Arena.Engine.RunMode);
+
+            m_answer = DialogResult.Yes;
+            SimulationEngine engine = Arena.Engine;
+            Assert.True(CDataAccessServiceProvider.Instance.CloseDocument());
+            Assert.Equal(RunMode.EndSimulation, engine.RunMode);
+        }
+
+        [Fact]
+        public void EngineFailure_BecomesATaskItemThatNavigatesToTheApplication()
+        {
+            Open();
+            Assert.IsType<ArenaEngine>(Arena.Engine);
+            File.WriteAllText(ModelPath, "not a model");
+            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+
+            Assert.True(Click("Run/Go"));
+            Assert.Equal(new[] { "The simulation application failed." }, Tasks());
+            TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
+            Assert.Equal("error", item.IconKey);
+            Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
+        }
+
+        #endregion
+
+        #region J9, J10, J12 binding the model
+
+        /// <summary>Selects "[Create new project]" in the project dialog and presses OK.</summary>
+        private static DialogResult CreateNewProject(Form dialog)
+        {
+            ListBox projects = Find<ListBox>(dialog, "projectList");
+            projects.SelectedIndex = projects.Items.Count - 1;
+            Assert.Equal("[Create new project]", projects.SelectedItem.ToString());
+            return DialogResult.OK;
+        }
+
+        [Fact]
+        public void MissingProjectFile_TheProjectDialogCreatesANewModel()
+        {
+            BCVisualization root = Open(null, false);
+            Assert.True(Click("Run/Step", CreateNewProject));
+
+            Assert.Equal("View.doe", root.Data.ProjectFile);
+            Assert.Equal(Path.Combine(m_dir, "View.doe"), Arena.Model.FullName);
+            Assert.True(File.Exists(Arena.Model.FullName));
+            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+            Assert.Equal(RunMode.EntityStep, Arena.GetRunMode());
+            Assert.Equal("View.doe", Panel("Doe"));
+        }
+
+        [Fact]
+        public void ProjectFileEditor_MakesANewModelBesideTheDocument()
+        {
+            BCVisualization root = Open();
+            File.WriteAllText(Path.Combine(m_dir, "View.doe"), ModelText);
+            PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
+            PropertyDescriptor projectFile = TypeDescriptor.GetProperties(properties)["ProjectFile"];
+            UITypeEditor editor = (UITypeEditor)projectFile.GetEditor(typeof(UITypeEditor));
+
+            object value = null;
+            AnswerDialogs(CreateNewProject, () => value = editor.EditValue(null, null, projectFile.GetValue(properties)));
+            projectFile.SetValue(properties, value);
+
+            Assert.Equal("View1.doe", root.Data.ProjectFile);
+            Assert.Equal(Path.Combine(m_dir, "View1.doe"), Arena.Model.FullName);
+            Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+        }
+
+        /// <summary>A playback file (of the model file format) recorded with other values than the model gives.</summary>
+        [Fact]
+        public void Playback_RunsTheRecordedFileNotTheModel()
+        {
+            File.WriteAllText(Path.Combine(m_dir, "Run.pbf"), "<Model runLength='2'>" +
+                "<Space name='QueueNames'><Object name='Queue 1'><Function name='QueueLength' start='10'/></Object></Space>" +
+                "<StatusExpression>QueueLength(Queue 1)</StatusExpression></Model>");
+            Open(document => AddControl(document, "TextboxControl", "Box", null));
+            string path = Path.Combine(m_dir, "View.a23");
+            System.Xml.XmlDocument file = new System.Xml.XmlDocument();
+            file.Load(path);
+            ((System.Xml.XmlElement)file.SelectSingleNode("//*[@TimeUnitsPerFrame]")).SetAttribute("PlaybackFile", "Run.pbf");
+            file.Save(path);
+            Boot(new[] { path, ModelPath });
+            TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
+            ((TextboxControlProperties)box.Properties).Expression = "QueueLength(Queue 1)";
+
+            Assert.True(Click("Run/Step"));
+            Assert.IsType<SimanPBFInterpreter>(Arena.Engine);
+            Assert.Equal(10.0, box.Expressions[0].Value);
+            Assert.Equal(2, Tasks().Count(t => t == "The visualization plays back the file 'Run.pbf' instead of running the model."));
+            Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.QueueNames, "Name"));
+        }
+
+        [Fact]
+        public void ObjectLists_AreReadFromTheModelFile()
+        {
+            Open();
+            Assert.Equal(new[] { "Queue 1" }, Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames).Select(row => row[0]));
+            Assert.Equal(new[] { "Clerk", "<Name>\"Clerk\"</Name>" }, Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name").Single());
+
+            File.WriteAllText(ModelPath, "not a model");
+            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+            Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name"));
+            Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+            Assert.Single(m_reports);
+        }
+
+        #endregion
+
+        #region J13, J14 symbol table and checker
+
+        [Fact]
+        public void SymbolTable_HoldsTheModelElementsAndFollowsTheModelFile()
+        {
+            Open();
+            ExpressionSymbols symbols = Arena.GetExpressionSymbols();
+            Assert.True(symbols.SymbolExists("SimTime"));
+            Assert.True(symbols.SymbolExists("queue_wait"));
+            Assert.Equal(new[] { "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
+
+            File.WriteAllText(ModelPath, ModelText.Replace("<Object name='Queue 1'>", "<Object name='Queue 2'/><Object name='Queue 1'>"));
+            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+            Assert.Same(symbols, Arena.GetExpressionSymbols());
+            Assert.Equal(new[] { "Queue 2", "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
+        }
+
+        [Fact]
+        public void Checker_KnowsNamesFunctionsAndSyntax()
+        {
+            Open();
+            ExpressionChecker checker = new ExpressionChecker(Arena.GetExpressionSymbols());
+            string[] results = new[] { "QueueLength(Queue 1) * 2 + Queue_Wait", "Nope(Queue 1)", "Nope + 1", "Round(1, 2, 3)", "Abs()",
+                "(1 + 2", "1 + * 2", "Length(2) + Text(1)" }
+                .Select(e => checker.CheckExpression(e) + " " + checker.ErrorMessage + " " + checker.ErrorStartPos).ToArray();
+            Assert.Equal(new[] { "True No error. 0", "False Unknown function. 0", "False Unknown variable. 0", "False Too many arguments. 0",
+                "False Not enough arguments. 0", "False Right parenthesis missing. 0", "False Illegal use of operator. 4",
+                "False Data type mismatch. 12" }, results);
+        }
+
+        #endregion
+    }
+}
