@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.Design;
 using ArenaVis;
 using ELDENIA.ADK.UI;
@@ -196,26 +197,24 @@ namespace Visualization.Tests
         {
             public Func<Form, DialogResult> Answer;
 
-            public EditorService(object instance)
+            public EditorService(object instance, PropertyDescriptor property = null)
             {
                 Instance = instance;
+                PropertyDescriptor = property;
             }
 
             public object Instance { get; private set; }
+            public PropertyDescriptor PropertyDescriptor { get; private set; }
             public IContainer Container { get { return null; } }
-            public PropertyDescriptor PropertyDescriptor { get { return null; } }
 
+            /// <summary>Shows the dialog modeless, lets Answer work it, and closes it with the button Answer pressed.</summary>
             public DialogResult ShowDialog(Form dialog)
             {
                 dialog.Show();
-                try
-                {
-                    return Answer(dialog);
-                }
-                finally
-                {
-                    dialog.Hide();
-                }
+                dialog.DialogResult = Answer(dialog);
+                DialogResult result = dialog.DialogResult;
+                dialog.Close();
+                return result;
             }
 
             public object GetService(Type serviceType)
@@ -501,6 +500,171 @@ namespace Visualization.Tests
             Assert.Equal(new[] { "True No error. 0", "False Unknown function. 0", "False Unknown variable. 0", "False Too many arguments. 0",
                 "False Not enough arguments. 0", "False Right parenthesis missing. 0", "False Illegal use of operator. 4",
                 "False Data type mismatch. 12" }, results);
+        }
+
+        #endregion
+
+        #region J17, J18, J21, J23 editors and converters
+
+        /// <summary>Issue 10: the Expression Builder, opened through ExpressionEditor, gives the edited expression back.</summary>
+        [Fact]
+        public void ExpressionBuilder_GivesTheBuiltExpressionBack()
+        {
+            Open();
+            EditorService service = new EditorService(null);
+            service.Answer = dialog =>
+            {
+                TreeView tree = Find<TreeView>(dialog, "symbolTree");
+                tree.SelectedNode = tree.Nodes.Find(@"Elements\Queues\Queue length", true).Single();
+                ComboBox queue = Find<TableLayoutPanel>(dialog, "promptTable").Controls.OfType<ComboBox>().Single();
+                Assert.Equal(new object[] { "Queue 1" }, queue.Items.Cast<object>());
+                queue.Text = "Queue 1";
+                TextBox expression = Find<TextBox>(dialog, "expressionText");
+                expression.Select(expression.TextLength, 0);
+                Find<Button>(dialog, "addButton").PerformClick();
+                Find<Button>(dialog, "checkButton").PerformClick();
+                Assert.Equal("No error.", Find<Label>(dialog, "statusLabel").Text);
+                return DialogResult.OK;
+            };
+            Assert.Equal("2 * QueueLength(Queue 1)", new ExpressionEditor().EditValue(service, service, "2 * "));
+        }
+
+        [Fact]
+        public void ExpressionBuilder_WithoutAModelOpensNot()
+        {
+            Open(null, false);
+            object value = null;
+            AnswerDialogs(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
+            Assert.Equal("1", value);
+            Assert.Equal(new[] { "The operation failed: no simulation model is open." }, m_reports);
+        }
+
+        /// <summary>The column chart of an open dashboard, given two series of two values (in place of its sample), each with its expression.</summary>
+        private ChartProperties ColumnChart()
+        {
+            Open(document => AddControl(document, "MSColumnChartControl", "Chart", null));
+            MSColumnChartControl chart = OpenDashboard().Panel.AllControls.OfType<MSColumnChartControl>().Single();
+            chart.chart1.Series.Clear();
+            foreach (string name in new[] { "A", "B" })
+            {
+                Series series = new Series(name);
+                for (int i = 0; i < 2; i++)
+                {
+                    DataPoint point = new DataPoint();
+                    point.SetCustomProperty("expression", name + i);
+                    series.Points.Add(point);
+                }
+                chart.chart1.Series.Add(series);
+            }
+            return (ChartProperties)chart.Properties;
+        }
+
+        /// <summary>The chart's expressions in the Expression Assistant's grid: an edit survives re-entering another cell.</summary>
+        [Fact]
+        public void ExpressionAssistant_WritesTheEditedExpressionsToTheChart()
+        {
+            ChartProperties properties = ColumnChart();
+            PropertyDescriptor assistant = TypeDescriptor.GetProperties(properties)["ExpressionAssistant"];
+            EditorService service = new EditorService(properties, assistant);
+            service.Answer = dialog =>
+            {
+                ExpressionGridControl grid = Find<ExpressionGridControl>(dialog, "expressionGrid");
+                Assert.Equal(2, grid.ExpressionRows);
+                Assert.Equal(2, grid.ExpressionColumns);
+                grid.grid.Rows[0].Cells[0].Value = "QueueLength(Queue 1)";
+                grid.grid.Rows[1].Cells[0].Value = "A1";
+                return DialogResult.OK;
+            };
+            ((UITypeEditor)assistant.GetEditor(typeof(UITypeEditor))).EditValue(service, service, assistant.GetValue(properties));
+
+            Series series = ((MSChartControl)properties.Parent).chart1.Series[0];
+            Assert.Equal(new[] { "QueueLength(Queue 1)", "A1" }, series.Points.Select(point => point.GetCustomProperty("expression")));
+        }
+
+        /// <summary>The data label format of a chart expands into the properties its attribute lists, in that order.</summary>
+        [Fact]
+        public void Converters_ExpandTheListedPropertiesInOrderAndShowDates()
+        {
+            ChartProperties properties = ColumnChart();
+            PropertyDescriptor format = TypeDescriptor.GetProperties(properties)["DataLabelsFormat"];
+            EditorService context = new EditorService(properties, format);
+            object value = format.GetValue(properties);
+            Assert.True(format.Converter.GetPropertiesSupported(context));
+            format.Converter.GetProperties(context, value)["Format"].SetValue(value, FormatEnum.DateTime);
+            format.Converter.GetProperties(context, value)["UseArenaDateTimeOffset"].SetValue(value, false);
+
+            PropertyDescriptorCollection items = format.Converter.GetProperties(context, value);
+            Assert.Equal(new[] { "Format", "DateTimeFormat", "UseArenaDateTimeOffset", "DateTimeOffset", "Culture" },
+                items.Cast<PropertyDescriptor>().Select(item => item.Name));
+            TypeConverter date = items["DateTimeOffset"].Converter;
+            Assert.Equal("", date.ConvertToString(DateTime.MinValue));
+            DateTime time = new DateTime(2024, 3, 1, 8, 30, 0);
+            System.Globalization.DateTimeFormatInfo culture = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+            Assert.Equal(time.ToString(culture.ShortDatePattern + " " + culture.LongTimePattern), date.ConvertToString(time));
+        }
+
+        #endregion
+
+        #region J19, J20 scoreboard cells
+
+        /// <summary>Types the text, opens the completion list from the context menu and presses Enter.</summary>
+        private static void Complete(IntellisenseHelper helper, TextBox box, string text)
+        {
+            box.Text = text;
+            box.SelectionStart = box.TextLength;
+            box.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(item => item.Text == "Open Intellisense").PerformClick();
+            Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+            Assert.True(((IMessageFilter)helper).PreFilterMessage(ref enter));
+        }
+
+        /// <summary>
+        /// Mono puts its own text box into a cell being edited (shared/gaps/simulation-expressions.md section 7), so the
+        /// completion that the scoreboard's editing control sets up on itself is set up on a text box here, the same way.
+        /// </summary>
+        [Fact]
+        public void Completion_InsertsTheSymbolOfTheTypedWord()
+        {
+            Open();
+            using (Form form = new Form())
+            {
+                TextBox cell = new TextBox();
+                form.Controls.Add(cell);
+                List<SenseItem> items = new List<SenseItem>();
+                IntellisenseHelper.InitIntellisenseFixedItems(items);
+                using (IntellisenseHelper helper = new IntellisenseHelper(cell, items.ToArray()))
+                {
+                    form.Show();
+                    Complete(helper, cell, "2 * QueueL");
+                    Assert.Equal("2 * QueueLength", cell.Text);
+                    Complete(helper, cell, "@R");
+                    Assert.Equal("@ROW(1)", cell.Text);
+                    Assert.Equal("1", cell.SelectedText);
+                }
+            }
+        }
+
+        [Fact]
+        public void FillFormula_NumbersTheRowsAndColumnsOfTheSelection()
+        {
+            Open(document => AddControl(document, "ScoreBoardControl", "Scores", null));
+            DashboardEditor editor = OpenDashboard();
+            editor.Show();
+            {
+                ScoreBoardControl board = editor.Panel.AllControls.OfType<ScoreBoardControl>().Single();
+                ((ScoreBoardControlProperties)board.Properties).Columns = 2;
+                ((ScoreBoardControlProperties)board.Properties).Rows = 3;
+                ScoreBoardGrid grid = board.dataGridView1;
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                for (int row = 0; row < 3; row++)
+                {
+                    grid.Rows[row].Cells[0].Selected = grid.Rows[row].Cells[1].Selected = true;
+                }
+                Assert.True(grid.BeginEdit(true));
+                grid.EditingControl.Text = "Q@ROW(3)/@COL(1)";
+                Assert.True(grid.EndEdit());
+                Assert.Equal(new[] { "Q3/1", "Q3/2", "Q4/1", "Q4/2", "Q5/1", "Q5/2" },
+                    Enumerable.Range(0, 6).Select(i => grid.Rows[i / 2].Cells[i % 2].Value));
+            }
         }
 
         #endregion

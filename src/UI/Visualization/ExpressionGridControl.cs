@@ -386,7 +386,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 ScoreBoardGridCell c = (ScoreBoardGridCell)grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 // Uses the column index as the series id and the row index as the point id, the
                 // same mapping used when loading.
-                IsDirty = m_infos.SetExpression(c.Expression, e.ColumnIndex, e.RowIndex);
+                IsDirty |= m_infos.SetExpression(c.Expression, e.ColumnIndex, e.RowIndex);
             }
         }
 

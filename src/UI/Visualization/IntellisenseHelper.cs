@@ -550,8 +550,8 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             fixedItems.AddRange(new SenseItem[]
             {
-                new SenseItem("@COL", "@COL(1)", @"{\rtf @COL(\b from\b0 )\par Add generated column number\par   \b\i from:\b0  number to generate from, default is 1\i0}", 7, 0),
-                new SenseItem("@ROW", "@ROW(1)", @"{\rtf @ROW(\b from\b0 )\par Add generated row number\par   \b\i from:\b0  number to generate from, default is 1\i0}", 7, 0)
+                new SenseItem("@COL", "@COL(1)", @"{\rtf @COL(\b from\b0 )\par Add generated column number\par   \b\i from:\b0  number to generate from, default is 1\i0}", 5, 1),
+                new SenseItem("@ROW", "@ROW(1)", @"{\rtf @ROW(\b from\b0 )\par Add generated row number\par   \b\i from:\b0  number to generate from, default is 1\i0}", 5, 1)
             });
 
             var exprSymbols = Services.Visualization.ArenaServiceProvider.Instance.GetExpressionSymbols();
