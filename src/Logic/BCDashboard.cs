@@ -244,14 +244,17 @@ namespace ELDENIA.Arena.Logic
 		/// <param name="files">The reference to the list of found graphic files</param>
 		private void GetGraphicFileReferencesFromControl(Control control, ref List<string> files)
 		{
-			// A picture control's property bag is read here as four semicolon-separated fields
-			// with the image path in the fourth; any other field count yields no file.
+			// A picture control's property bag is the XML of PictureControlProperties; the image
+			// is its PictureBox/FileName element, and an empty one yields no file.
 			if (control.Type == "PictureControl")
 			{
-				string[] properties = control.PropertyBag.Split(';');
-				if (properties.Length == 4 && !string.IsNullOrEmpty(properties[3]))
+				System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+				document.XmlResolver = null;
+				document.LoadXml(control.PropertyBag);
+				System.Xml.XmlNode node = document.SelectSingleNode("//PictureBox/FileName");
+				if (node != null && !string.IsNullOrEmpty(node.InnerText))
 				{
-					files.Add(properties[3]);
+					files.Add(node.InnerText);
 				}
 			}
 		}

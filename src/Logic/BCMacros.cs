@@ -107,10 +107,10 @@ namespace ELDENIA.Arena.Logic
                 DataItem[] items = DtoHelper.DataItemsFromDataObject(obj);
                 if (items != null && items.Length > 0)
                 {                    
-                    // A dropped item is pasted into the visualization's Optimizations collection,
-                    // not its Macros, and only the first item is used.
-                    Optimization myCopy = Data.Optimizations.RenderXferString((string)items[0].Data, RenderType.Local);
-                    Data.Optimizations.Paste(myCopy, RenderType.Local);                    
+                    // A dropped macro is pasted into the visualization's Macros collection, and
+                    // only the first item is used.
+                    Macro myCopy = Data.Macros.RenderXferString((string)items[0].Data, RenderType.Local);
+                    Data.Macros.Paste(myCopy, RenderType.Local);                    
                 }
             }
         }
@@ -125,8 +125,8 @@ namespace ELDENIA.Arena.Logic
                     DataItem[] items = DtoHelper.DataItemsFromDataObject(data);
                     if (items != null && items.Length > 0)
                     {
-                        // The only drag type accepted here is Optimization, as a copy.
-                        if (items[0].FullClassName == typeof(Optimization).FullName)
+                        // The only drag type accepted here is Macro, as a copy.
+                        if (items[0].FullClassName == typeof(Macro).FullName)
                         {
                             ret |= DragDropEffects.Copy;
                         }

@@ -142,8 +142,8 @@ namespace ELDENIA.Arena.Logic {
                     return bc;
                 }
             }
-            // If no ID matches, the first entry is used, so an empty bcList throws here.
-            return m_ewsp.bcList[0];
+            // If no ID matches, the business class of the dragged optimization itself is used.
+            return m_dasp.CreateBusinessClass(m_dasp.DocumentPort.DocumentRoot.GetObjectByID(ID)) as BCExplorerBase;
         }
 
         private bool IsOptExit(string sName) {

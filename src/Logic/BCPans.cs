@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 using ELDENIA.Arena3D.Design;
 
@@ -81,11 +82,15 @@ namespace ELDENIA.Arena.Logic
                         if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
                             // The dashboard name is the file name without its last extension, e.g.
-                            // "Line A.v2.pan" gives "Line A.v2".
-                            var panName = ofd.SafeFileName.Substring(0, ofd.SafeFileName.LastIndexOf('.'));
-                            // The Yes/No answer is not read, so the import goes ahead either way.
-                            System.Windows.Forms.MessageBox.Show("The file " + panName + " exists. Do you want to replace it?",
-                GeneralProperties.Instance.ProductName, System.Windows.Forms.MessageBoxButtons.YesNo);
+                            // "Line A.v2.pan" gives "Line A.v2"; a name with no dot is kept whole.
+                            var panName = System.IO.Path.GetFileNameWithoutExtension(ofd.SafeFileName);
+                            // Only a pan of that name makes the question: Yes replaces it, No adds nothing.
+                            Pan oldPan = Data.Pans.FirstOrDefault(pan => string.Equals(pan.Name, panName, StringComparison.OrdinalIgnoreCase));
+                            if (oldPan != null && System.Windows.Forms.MessageBox.Show("The file " + panName + " exists. Do you want to replace it?",
+                GeneralProperties.Instance.ProductName, System.Windows.Forms.MessageBoxButtons.YesNo) != System.Windows.Forms.DialogResult.Yes)
+                                break;
+                            if (oldPan != null)
+                                oldPan.Remove();
                             newPan = AddPan(Data, panName);
                             // The full chosen path is kept on the new dashboard, while only the
                             // short name is used for Pans.Add.

@@ -1,6 +1,7 @@
 namespace ELDENIA.Arena.Logic
 {
     using System.Collections.Generic;
+    using System.Linq;
     using System.Windows.Forms;
     using System.IO;
     using ELDENIA.ADK.UI;
@@ -295,9 +296,9 @@ namespace ELDENIA.Arena.Logic
                         if (DialogResult.OK == openOptDlg.ShowDialog())
                         {
                             // The text before the last dot of the file name becomes the
-                            // optimization name, so "plan.v2.opt" gives "plan.v2". A name with no
-                            // dot makes LastIndexOf return -1, and Substring then throws.
-                            string strOptName = openOptDlg.SafeFileName.Substring(0, openOptDlg.SafeFileName.LastIndexOf('.'));
+                            // optimization name, so "plan.v2.opt" gives "plan.v2"; a name with no
+                            // dot is kept whole.
+                            string strOptName = Path.GetFileNameWithoutExtension(openOptDlg.SafeFileName);
 
                             // This check also records the matching node's ID, which the replace
                             // path below uses to delete that node.
@@ -334,12 +335,16 @@ namespace ELDENIA.Arena.Logic
                         if (DialogResult.OK == openPanDlg.ShowDialog())
                         {
                             // The text before the last dot of the file name becomes the analyzer
-                            // set name. The same rule applies as for optimization files, and a
-                            // name with no dot throws.
-                            string fileName = openPanDlg.SafeFileName.Substring(0, openPanDlg.SafeFileName.LastIndexOf('.'));
+                            // set name. The same rule applies as for optimization files.
+                            string fileName = Path.GetFileNameWithoutExtension(openPanDlg.SafeFileName);
 
-                            MessageBox.Show("The file " + fileName + " exists. Do you want to replace it?",
-                                GeneralProperties.Instance.ProductName, MessageBoxButtons.YesNo);
+                            // Only a pan of that name makes the question: Yes replaces it, No adds nothing.
+                            Pan oldPan = Data.Pans.FirstOrDefault(pan => string.Equals(pan.Name, fileName, System.StringComparison.OrdinalIgnoreCase));
+                            if (oldPan != null && MessageBox.Show("The file " + fileName + " exists. Do you want to replace it?",
+                                GeneralProperties.Instance.ProductName, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                                break;
+                            if (oldPan != null)
+                                oldPan.Remove();
                             objBase = BCPans.AddPan(Data as Visualization, fileName);
                             objBase.strFileName = openPanDlg.FileName;
                         }

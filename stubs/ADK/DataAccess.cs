@@ -128,6 +128,15 @@ namespace ELDENIA.ADK.UI.Services
                 ? CreateDocumentInternal(documentPath, documentTemplate, args) : null;
         }
 
+        /// <summary>
+        /// Adds an existing document (copied from <paramref name="sourcePath"/> to <paramref name="targetPath"/>) to the
+        /// integration package and loads it; null when that failed.
+        /// </summary>
+        public BCRootBase AddExistingDocument(ref string targetPath, ref string sourcePath)
+        {
+            return AddExistingDocumentInternal(ref targetPath, ref sourcePath);
+        }
+
         public abstract DocumentFormat GetDocumentFormat(string documentPath);
 
         public abstract DocumentFormat GetCurrentDocumentFormat();

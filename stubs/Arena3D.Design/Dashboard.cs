@@ -99,5 +99,13 @@ namespace ELDENIA.Arena3D.Design
         internal Pan()
         {
         }
+
+        /// <summary>
+        /// Takes the pan out of the document.
+        /// </summary>
+        public void Remove()
+        {
+            RemoveFromCollection();
+        }
     }
 }

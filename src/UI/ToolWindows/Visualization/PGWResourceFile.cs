@@ -16,6 +16,7 @@ namespace ELDENIA.Arena.UI.ToolWindows.Visualization
     ///This is the PropertyGridWindow definition for Resource.
     ///</summary>
     [PGWResourceFileAttribute("ELDENIA.Arena.UI.Localization.VisCore.DataProperties.PGWResourceFile")]
+    [ELDENIA.ADK.UI.Registration.PropertyWrapperClassAttribute("ELDENIA.Arena3D.Design.ResourceFile")]
     public class PGWResourceFile : PGWBase
     {
         private Size m_Size = Size.Empty;
