@@ -221,11 +221,16 @@ namespace ELDENIA.ADK.UI.Services
         /// <summary>Pastes the clipboard into the focused control (or the context menu's control).</summary>
         public void OnPasteItem(object sender, EventArgs e)
         {
+            Paste(FindControl<IDataTargetItem>(sender));
+        }
+
+        /// <summary>Pastes the clipboard into <paramref name="target"/>; returns the transfer, or null when nothing was pasted.</summary>
+        public TransferDataDTArgs Paste(IDataTargetItem target)
+        {
             IDataObject data = Clipboard.GetDataObject();
-            IDataTargetItem target = FindControl<IDataTargetItem>(sender);
             if (data == null || target == null)
             {
-                return;
+                return null;
             }
             DragDropEffects allowed = target.GetTargetEffects(data);
             DataItem[] items = DtoHelper.DataItemsFromDataObject(data);
@@ -233,21 +238,26 @@ namespace ELDENIA.ADK.UI.Services
                 ? DragDropEffects.Move : DragDropEffects.Copy;
             if ((allowed & wanted) == DragDropEffects.None)
             {
-                return;
+                return null;
             }
             TransferDataDTArgs args = new TransferDataDTArgs(data, wanted);
             target.TransferData(args);
             CDataAccessServiceProvider.Instance.DocumentPort.SetDocumentDirty();
+            return args;
         }
 
         private static void ToClipboard(object sender, DragDropEffects effect)
         {
             IDataSourceControl source = FindControl<IDataSourceControl>(sender);
-            if (source == null || (source.GetSourceEffects() & effect) == DragDropEffects.None)
+            if (source != null && (source.GetSourceEffects() & effect) != DragDropEffects.None)
             {
-                return;
+                ToClipboard(source.CreateDataObject(effect), effect);
             }
-            DataObject data = source.CreateDataObject(effect);
+        }
+
+        /// <summary>Puts <paramref name="data"/> on the clipboard, its items marked as cut (Move) or copied (Copy).</summary>
+        public static void ToClipboard(DataObject data, DragDropEffects effect)
+        {
             DataItem[] items = DtoHelper.DataItemsFromDataObject(data);
             if (items != null)
             {
