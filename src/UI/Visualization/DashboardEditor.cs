@@ -318,8 +318,8 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             BCExplorerBase bc = DataObject.GetContextRoot();
             // Changes in nested panels are reported on the parent panel's node, unless the context
-            // root lists dashboards.
-            if (!sender.IsRootPanel && ((VDCDashboardRoot)bc.Data).List != DashboardRootList.Dashboards)
+            // root lists its nodes flat.
+            if (!sender.IsRootPanel && ((VDCDashboardRoot)bc.Data).List != DisplayList.Flat)
             {
                 bc = new BCLayoutPanel(new VDCLayoutPanel(sender.ParentPanel));
             }
