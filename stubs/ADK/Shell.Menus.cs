@@ -55,7 +55,7 @@ namespace ELDENIA.ADK.UI
                 Checked = Ask(m_checked);
             }
 
-            /// <summary>Runs the command if it is enabled now; errors are reported.</summary>
+            /// <summary>Runs the command if it is enabled now (errors are reported), then shows its new states.</summary>
             public void Execute()
             {
                 UpdateState();
@@ -71,6 +71,7 @@ namespace ELDENIA.ADK.UI
                 {
                     CReports.ReportError(ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex);
                 }
+                UpdateState();
             }
 
             protected override void OnClick(EventArgs e)

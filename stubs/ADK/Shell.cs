@@ -32,8 +32,8 @@ namespace ELDENIA.ADK.UI
         public ShellWindow()
         {
             Text = GeneralProperties.Instance.ProductName;
-            Width = 1280;
-            Height = 860;
+            Width = 1240;
+            Height = 850;
             CServiceManager.Instance.Parent = this;
 
             m_editors.Dock = DockStyle.Fill;
@@ -45,11 +45,11 @@ namespace ELDENIA.ADK.UI
             m_toolbox.ItemDrag += OnToolboxItemDrag;
             AddPage(m_toolboxPane, "Toolbox", m_toolbox);
 
-            SplitContainer right = Split(Orientation.Horizontal, m_toolboxPane, m_propertyPane, 300);
-            SplitContainer top = Split(Orientation.Vertical, m_editors, right, 880);
-            SplitContainer centre = Split(Orientation.Horizontal, top, m_taskPane, 620);
-            SplitContainer left = Split(Orientation.Horizontal, m_explorerPane, m_toolPane, 380);
-            Controls.Add(Split(Orientation.Vertical, left, centre, 260));
+            SplitContainer right = Split(Orientation.Horizontal, m_toolboxPane, m_propertyPane, FixedPanel.Panel1, 240);
+            SplitContainer top = Split(Orientation.Vertical, m_editors, right, FixedPanel.Panel2, 300);
+            SplitContainer centre = Split(Orientation.Horizontal, top, m_taskPane, FixedPanel.Panel2, 180);
+            SplitContainer left = Split(Orientation.Horizontal, m_explorerPane, m_toolPane, FixedPanel.Panel1, 380);
+            Controls.Add(Split(Orientation.Vertical, left, centre, FixedPanel.Panel1, 260));
 
             StatusBarServiceProvider statusBar = StatusBarServiceProvider.Instance;
             statusBar.AddPanel("Immediate");
@@ -100,13 +100,16 @@ namespace ELDENIA.ADK.UI
 
         #region Panes
 
-        private static SplitContainer Split(Orientation orientation, Control first, Control second, int distance)
+        /// <summary>Two controls side by side (Vertical) or one above the other; the fixed panel keeps its size.</summary>
+        private SplitContainer Split(Orientation orientation, Control first, Control second, FixedPanel fixedPanel, int fixedSize)
         {
             SplitContainer split = new SplitContainer();
+            split.Size = ClientSize;
             split.Dock = DockStyle.Fill;
             split.Orientation = orientation;
-            split.Size = new System.Drawing.Size(1280, 860);
-            split.SplitterDistance = distance;
+            split.FixedPanel = fixedPanel;
+            int length = orientation == Orientation.Vertical ? split.Width : split.Height;
+            split.SplitterDistance = fixedPanel == FixedPanel.Panel1 ? fixedSize : length - fixedSize - split.SplitterWidth;
             first.Dock = DockStyle.Fill;
             second.Dock = DockStyle.Fill;
             split.Panel1.Controls.Add(first);
@@ -174,11 +177,12 @@ namespace ELDENIA.ADK.UI
             tree.ContextMenuStrip = new ContextMenuStrip();
             tree.ContextMenuStrip.Opening += (sender, e) => e.Cancel = !RefreshCommands(tree.ContextMenuStrip.Items);
             tree.CurrentNodeChanged += (sender, e) => FillContextMenu(tree);
-            tree.NodeMouseClick += (sender, e) =>
+            tree.MouseDown += (sender, e) =>
             {
-                if (e.Button == MouseButtons.Right)
+                TreeNode node = e.Button == MouseButtons.Right ? tree.GetNodeAt(e.Location) : null;
+                if (node != null)
                 {
-                    tree.SelectedNode = e.Node;
+                    tree.SelectedNode = node;
                 }
             };
             tree.BeforeLabelEdit += (sender, e) =>
@@ -220,6 +224,7 @@ namespace ELDENIA.ADK.UI
             }
             items.Add(CreateItem(null, "Rena&me", Keys.F2, () => bc.IsRenameEnabled, (sender, e) => RenameCurrentObject()));
             items.Add(CreateItem(null, "&Delete", Keys.Delete, () => bc.IsDeleteEnabled, (sender, e) => DeleteCurrentObject()));
+            RefreshCommands(items);
         }
 
         private static BCExplorerBase GetBusinessClass(TreeNode node)
