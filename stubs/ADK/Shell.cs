@@ -80,7 +80,10 @@ namespace ELDENIA.ADK.UI
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            e.Cancel |= !ConfirmSave() || !CDataAccessServiceProvider.Instance.CloseDocument();
+            if (!e.Cancel)
+            {
+                e.Cancel = !ConfirmSave() || !CDataAccessServiceProvider.Instance.CloseDocument();
+            }
         }
 
         protected override void Dispose(bool disposing)
