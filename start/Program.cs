@@ -30,6 +30,14 @@ namespace ELDENIA.Arena.Start
             shell.RegisterPackage(typeof(VisualizationDocumentManagement).Assembly);
             CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
             data.RegisterDocumentType("A23", new VisualizationDocumentManagement(), DocumentExtensionCategory.FileDocumentCategory, "Dashboard");
+            // What the explorer nodes of the plug-in's document insert ("New ...", imports), and under which nodes.
+            string document = "ELDENIA.Arena3D.Design.Visualization", design = "ELDENIA.Arena3D.Design.", logic = "ELDENIA.Arena.Logic.";
+            data.RegisterInsertClass(design + "Dashboard", "New &Dashboard", document, logic + "VDCDashboards");
+            data.RegisterInsertClass(design + "Optimization", "New &Optimization", document, logic + "VDCOptimizations");
+            data.RegisterInsertClass(design + "ImportOpt", "&Import Optimization File...", document, logic + "VDCOptimizations");
+            data.RegisterInsertClass(design + "Macro", "New &Macro", document, logic + "VDCMacros");
+            data.RegisterInsertClass(design + "Pan", "New &Pan", document, logic + "VDCPans");
+            data.RegisterInsertClass(design + "ImportPan", "Import Pa&n File...", document, logic + "VDCPans");
             if (args.Length > 0)
             {
                 data.OpenDocument(args[0], true, args.Skip(1).Cast<object>().ToArray());

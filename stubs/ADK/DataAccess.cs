@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.States;
 
@@ -187,6 +188,7 @@ namespace ELDENIA.ADK.UI.Services
         private readonly IntegrationDataAccessPort m_integrationPort = new IntegrationDataAccessPort();
         private readonly Dictionary<string, Type> m_businessClassTypes = new Dictionary<string, Type>();
         private readonly Dictionary<string, DocumentManagementBase> m_documentTypes = new Dictionary<string, DocumentManagementBase>();
+        private readonly Dictionary<string, KeyValuePair<string, string[]>> m_insertClasses = new Dictionary<string, KeyValuePair<string, string[]>>();
 
         private CDataAccessServiceProvider()
         {
@@ -238,6 +240,23 @@ namespace ELDENIA.ADK.UI.Services
             string key = extension.TrimStart('.').ToUpperInvariant();
             management.DocumentExtensions[key] = new DocumentExtensionInfo(category, templates);
             m_documentTypes[key] = management;
+        }
+
+        /// <summary>
+        /// Registers a data class that the explorers offer to insert, with its menu text, under the nodes whose data objects
+        /// are of one of <paramref name="parentDataClasses"/> (as a plug-in's registration file lists them).
+        /// </summary>
+        public void RegisterInsertClass(string dataClass, string text, params string[] parentDataClasses)
+        {
+            m_insertClasses[dataClass] = new KeyValuePair<string, string[]>(text, parentDataClasses);
+        }
+
+        /// <summary>The data classes (with their menu texts) that may be inserted under the node of <paramref name="parent"/>.</summary>
+        public List<KeyValuePair<string, string>> GetInsertClasses(BCBase parent)
+        {
+            string parentClass = parent == null || parent.UnderlyingData == null ? null : parent.UnderlyingData.GetType().FullName;
+            return m_insertClasses.Where(entry => Array.IndexOf(entry.Value.Value, parentClass) >= 0)
+                .Select(entry => new KeyValuePair<string, string>(entry.Key, entry.Value.Key)).ToList();
         }
 
         /// <summary>

@@ -1,8 +1,9 @@
 // Stand-in for the host application's main window: one plain WinForms form built only from what the host
-// stand-in's registries hold (document types, menu items, editors, tool windows, status bar panels). Standard
+// stand-in's registries hold (document types, insert classes, menu items, editors, tool windows, status bar panels). Standard
 // controls only: SplitContainers and TabControls instead of docking, no layout persistence, blank placeholder icons.
 // The menus are in Shell.Menus.cs.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -198,7 +199,7 @@ namespace ELDENIA.ADK.UI
 
         /// <summary>
         /// The context menu of the tree's selected node: the plug-ins' context-menu items for its data class, then
-        /// New (insert) for each data class that has an editor, Rename and Delete.
+        /// an insert item for each data class registered as insertable under its data class, Rename and Delete.
         /// </summary>
         private void FillContextMenu(ExplorerControl tree)
         {
@@ -218,11 +219,10 @@ namespace ELDENIA.ADK.UI
                 items.Add(new ToolStripSeparator());
             }
             ExplorerToolWindowBase explorer = (ExplorerToolWindowBase)tree.Parent;
-            foreach (string dataClass in EditorWindowsServiceProvider.Instance.EditorTypes.Keys)
+            foreach (KeyValuePair<string, string> insertClass in CDataAccessServiceProvider.Instance.GetInsertClasses(bc))
             {
-                ToolStripMenuItem insert = CreateItem(null, "New " + dataClass.Substring(dataClass.LastIndexOf('.') + 1), Keys.None,
-                    () => true, explorer.InsertObject);
-                insert.Tag = dataClass;
+                ToolStripMenuItem insert = CreateItem(null, insertClass.Value, Keys.None, () => true, explorer.InsertObject);
+                insert.Tag = insertClass.Key;
                 items.Add(insert);
             }
             items.Add(CreateItem(null, "Rena&me", Keys.F2, () => bc.IsRenameEnabled, (sender, e) => RenameCurrentObject()));

@@ -45,6 +45,7 @@ namespace Visualization.Tests
             public readonly List<string> Reports = new List<string>();
             public DialogResult Answer = DialogResult.Yes;
             private readonly Func<string, string, MessageBoxButtons, DialogResult> m_answers = CReports.TestAnswer;
+            private readonly string m_previous = Data.DocumentPort.DocumentFullName;
 
             public Session(string template)
             {
@@ -68,6 +69,11 @@ namespace Visualization.Tests
                 Data.CloseDocument();
                 CReports.TestAnswer = m_answers;
                 Directory.Delete(Folder, true);
+                // The shell is shared by all tests: the document open before (the boot's) opens again, as after the boot.
+                if (m_previous != null && File.Exists(m_previous) && Data.OpenDocument(m_previous) && Root.Data.Dashboards.Count > 0)
+                {
+                    EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(Root.Data.Dashboards.First()));
+                }
             }
         }
 
@@ -165,11 +171,11 @@ namespace Visualization.Tests
             Tree(explorer).CurrentNodeID = Node(explorer, path).Name;
         }
 
-        /// <summary>The shell's "New ..." on a node: a menu item tagged with the data class, handed to the explorer.</summary>
-        private static void Insert(ExplorerToolWindowBase explorer, string dataClass, params string[] path)
+        /// <summary>Clicks the item with this text in the shell's context menu of the node.</summary>
+        private static void Click(ExplorerToolWindowBase explorer, string text, params string[] path)
         {
             Select(explorer, path);
-            explorer.InsertObject(new ToolStripMenuItem { Tag = dataClass }, EventArgs.Empty);
+            Tree(explorer).ContextMenuStrip.Items.Cast<ToolStripItem>().Single(item => item.Text == text).PerformClick();
         }
 
         /// <summary>Tells the explorers that the document changed (as the host does after a change).</summary>
@@ -242,7 +248,7 @@ namespace Visualization.Tests
             Run("Dashboard", session =>
             {
                 // Inserting a second dashboard from the explorer is refused; the code behind the check adds it.
-                Insert(DocumentExplorerToolWindow.Instance, Design + "Dashboard", "Dashboards");
+                Click(DocumentExplorerToolWindow.Instance, "New &Dashboard", "Dashboards");
                 Assert.Equal(1, session.Root.Data.Dashboards.Count);
                 AddDashboard(session.Root.Data, "logo.png");
 
@@ -341,9 +347,9 @@ namespace Visualization.Tests
             Run(null, session =>
             {
                 DocumentExplorerToolWindow explorer = DocumentExplorerToolWindow.Instance;
-                foreach (string dataClass in new[] { "Dashboard", "Optimization", "Macro", "Pan" })
+                foreach (string item in new[] { "New &Dashboard", "New &Optimization", "New &Macro", "New &Pan" })
                 {
-                    Insert(explorer, Design + dataClass);
+                    Click(explorer, item);
                 }
                 Assert.Equal(new[] { "Graphic Files" }, Children(explorer));
                 Assert.False(Data.DocumentPort.IsDirty);
@@ -356,7 +362,7 @@ namespace Visualization.Tests
                     File.WriteAllText(session.PathOf(file), string.Empty);
                     using (DialogAnswers answers = new DialogAnswers(session.PathOf(file)))
                     {
-                        Insert(explorer, Design + (file.EndsWith(".pan") ? "ImportPan" : "ImportOpt"));
+                        Click(explorer, file.EndsWith(".pan") ? "Import Pa&n File..." : "&Import Optimization File...");
                         asked.Add(answers.Asked);
                     }
                 }
@@ -449,7 +455,8 @@ namespace Visualization.Tests
 
                 // "Remove Unused Graphic Files" is disabled behind the check; the command it guards asks, then removes.
                 vis.Library.GraphicResources.Add("unused.png", ResourceType.BMP);
-                Assert.False(MenuServiceProvider.Instance.GetContextMenuItems(new BCLibrary(vis.Library)).Single(item => item.Path == "CleanResources").IsEnabled);
+                Click(DocumentExplorerToolWindow.Instance, "&Remove Unused Graphic Files", "Graphic Files");
+                Assert.Equal(new[] { "logo.png", "unused.png" }, Names(vis.Library.GraphicResources));
                 session.Reports.Clear();
                 VisualizationServiceProvider.Instance.CleanUnusedResources(null, EventArgs.Empty);
                 Assert.Contains("\r\n1) unused.png", session.Reports.Single());
@@ -483,8 +490,7 @@ namespace Visualization.Tests
                         Select(explorer, paths[i]);
                         Assert.IsType(wrappers[i], PropertyToolWindow.Instance.SelectedObject);
                         activated = null;
-                        MenuServiceProvider.Instance.GetContextMenuItems(Node(explorer, paths[i]).SCReference)
-                            .Single(item => item.Text == "&Properties").Invoke(null, EventArgs.Empty);
+                        Click(explorer, "&Properties", paths[i]);
                         Assert.Same(PropertyToolWindow.Instance, activated);
                     }
                 }
