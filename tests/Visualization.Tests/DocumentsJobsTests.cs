@@ -556,7 +556,7 @@ namespace Visualization.Tests
                 Modified(session.Root);
                 EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(
                     Node(DocumentExplorerToolWindow.Instance, "Dashboards", "Dashboard 2").SCReference);
-                Assert.Equal("Dashboard 2", Node(explorer).Text);
+                Assert.Equal(new[] { "Editor Explorer", "Dashboard 2" }, new[] { explorer.Text, Node(explorer).Text });
                 Assert.Equal(new[] { "Logo", "Table" }, Children(explorer));
                 Assert.Equal(new[] { "image", "scoreboard" }, Node(explorer).Nodes.Cast<TreeNode>().Select(node => node.ImageKey));
 
