@@ -30,7 +30,6 @@ namespace ELDENIA.Arena3D.Design
             m_Optimizations = new DocumentCollection<Optimization>(this, () => new Optimization());
             m_Macros = new DocumentCollection<Macro>(this, () => new Macro());
             m_Pans = new DocumentCollection<Pan>(this, () => new Pan());
-            ProjectFile = string.Empty;
             TimeUnitsPerFrame = 1;
             EnableArenaAnimation = true;
         }
@@ -125,7 +124,7 @@ namespace ELDENIA.Arena3D.Design
         }
 
         /// <summary>
-        /// The simulation model file, relative to the document's folder or rooted; empty when none is linked.
+        /// The simulation model file, relative to the document's folder or rooted.
         /// </summary>
         public string ProjectFile { get; set; }
 
@@ -197,7 +196,7 @@ namespace ELDENIA.Arena3D.Design
         internal override void Read(XmlElement element)
         {
             base.Read(element);
-            ProjectFile = GetAttribute(element, "ProjectFile") ?? string.Empty;
+            ProjectFile = GetAttribute(element, "ProjectFile");
             PlaybackFile = GetAttribute(element, "PlaybackFile");
             TimeUnitsPerFrame = XmlConvert.ToDouble(element.GetAttribute("TimeUnitsPerFrame"));
             EnableArenaAnimation = XmlConvert.ToBoolean(element.GetAttribute("EnableArenaAnimation"));

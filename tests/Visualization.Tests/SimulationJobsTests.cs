@@ -29,7 +29,7 @@ using LayoutItem = ELDENIA.Arena3D.Design.Control;
 
 namespace Visualization.Tests
 {
-    public class SimulationJobsTests : IDisposable
+    public class SimulationJobsTests
     {
         /// <summary>
         /// A model file of the engine stand-in: QueueLength(Queue 1) = 1 + t, ResourceBusy(Clerk) = t / 2, Queue_Wait = 5,
@@ -46,26 +46,18 @@ namespace Visualization.Tests
         private readonly List<string> m_reports = new List<string>();
         private readonly List<string> m_boxes = new List<string>();
         private DialogResult m_answer = DialogResult.OK;
-
-        public SimulationJobsTests()
-        {
-            Directory.CreateDirectory(m_dir);
-            CReports.TestAnswer = (caption, text, buttons) => { m_reports.Add(text); return m_answer; };
-        }
-
-        public void Dispose()
-        {
-            m_answer = DialogResult.Yes;
-            CDataAccessServiceProvider.Instance.CloseDocument();
-            CReports.TestAnswer = null;
-            Directory.Delete(m_dir, true);
-        }
+        private ShellWindow m_shell;
 
         #region Helpers
 
         private string ModelPath
         {
             get { return Path.Combine(m_dir, "Plant.doe"); }
+        }
+
+        private static CDataAccessServiceProvider Data
+        {
+            get { return CDataAccessServiceProvider.Instance; }
         }
 
         private static ArenaServiceProvider Arena
@@ -75,16 +67,50 @@ namespace Visualization.Tests
 
         private static BCVisualization Root
         {
-            get { return (BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot; }
+            get { return (BCVisualization)Data.DocumentPort.DocumentRoot; }
         }
 
         /// <summary>
-        /// Writes the model file and a document (filled by <paramref name="fill"/>), then opens the document as the start
-        /// does, with the model file linked when <paramref name="linkModel"/>.
+        /// Runs <paramref name="test"/> in the shell booted by the start, with reports answered by m_answer and kept; then
+        /// closes the test's document (ending its run) and opens the boot's document again, as after the boot.
         /// </summary>
-        private BCVisualization Open(Action<Document> fill = null, bool linkModel = true)
+        private void Run(Action test)
         {
-            File.WriteAllText(ModelPath, ModelText);
+            Booted.Run(shell =>
+            {
+                m_shell = shell;
+                Func<string, string, MessageBoxButtons, DialogResult> answers = CReports.TestAnswer;
+                string previous = Data.DocumentPort.DocumentFullName;
+                CReports.TestAnswer = (caption, text, buttons) => { m_reports.Add(text); return m_answer; };
+                Directory.CreateDirectory(m_dir);
+                try
+                {
+                    test();
+                }
+                finally
+                {
+                    m_answer = DialogResult.Yes;
+                    Data.CloseDocument();
+                    CReports.TestAnswer = answers;
+                    Directory.Delete(m_dir, true);
+                    if (previous != null && File.Exists(previous) && Data.OpenDocument(previous) && Root.Data.Dashboards.Count > 0)
+                    {
+                        EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(Root.Data.Dashboards.First()));
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// Writes a document (filled by <paramref name="fill"/>) and, unless <paramref name="missingModel"/>, the model file,
+        /// then opens the document with the model file linked, as the start opens its arguments.
+        /// </summary>
+        private BCVisualization Open(Action<Document> fill = null, bool missingModel = false)
+        {
+            if (!missingModel)
+            {
+                File.WriteAllText(ModelPath, ModelText);
+            }
             Document document = Document.CreateDocument();
             if (fill != null)
             {
@@ -92,22 +118,8 @@ namespace Visualization.Tests
             }
             string path = Path.Combine(m_dir, "View.a23");
             document.Save(path);
-            Boot(linkModel ? new[] { path, ModelPath } : new[] { path });
+            Assert.True(Data.OpenDocument(path, true, ModelPath));
             return Root;
-        }
-
-        /// <summary>The host's part of the start (stands in for the start's boot until it is on main).</summary>
-        private static void Boot(string[] args)
-        {
-            CServiceManager.Instance.RegisterPackage(typeof(ArenaServiceProvider).Assembly);
-            if (StatusBarServiceProvider.Instance.StatusBarPanels["Immediate"] == null)
-            {
-                StatusBarServiceProvider.Instance.AddPanel("Immediate");
-                StatusBarServiceProvider.Instance.AddPanel("Doe");
-            }
-            CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
-            data.RegisterDocumentType("A23", new VisualizationDocumentManagement(), DocumentExtensionCategory.FileDocumentCategory, "Dashboard");
-            Assert.True(data.OpenDocument(args[0], true, args.Skip(1).Cast<object>().ToArray()));
         }
 
         /// <summary>A dashboard of the document with one control of the given type.</summary>
@@ -130,18 +142,16 @@ namespace Visualization.Tests
         }
 
         /// <summary>
-        /// Clicks a menu item of the plug-in if it is enabled (false when it is disabled); the dialogs and message boxes the
-        /// program shows meanwhile are answered by <paramref name="answer"/>, by default OK, their captions kept.
+        /// Clicks an item of the shell's Run menu; false when it is disabled (its rule does not hold). The dialogs and
+        /// message boxes the program shows meanwhile are answered by <paramref name="answer"/>, by default OK, their
+        /// captions kept.
         /// </summary>
         private bool Click(string path, Func<Form, DialogResult> answer = null)
         {
-            MenuItemRegistration item = MenuServiceProvider.Instance.MenuItems.Single(i => i.Path == path);
-            if (!item.IsEnabled)
-            {
-                return false;
-            }
-            AnswerDialogs(answer ?? (dialog => { m_boxes.Add(dialog.Text); return DialogResult.OK; }), () => item.Invoke(null, EventArgs.Empty));
-            return true;
+            ToolStripItem item = ((ToolStripMenuItem)m_shell.MainMenuStrip.Items["Run"]).DropDownItems[path];
+            bool enabled = MenuServiceProvider.Instance.MenuItems.Single(i => i.Path == path).IsEnabled;
+            AnswerDialogs(answer ?? (dialog => { m_boxes.Add(dialog.Text); return DialogResult.OK; }), () => item.PerformClick());
+            return enabled;
         }
 
         private static List<string> Tasks()
@@ -241,64 +251,76 @@ namespace Visualization.Tests
         [Fact]
         public void Step_DashboardExpressionTakesTheModelFileValues()
         {
-            Open(document => AddControl(document, "TextboxControl", "Box", null));
-            TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
-            ((TextboxControlProperties)box.Properties).Expression = "=QueueLength(Queue 1)\r\n";
+            Run(() =>
+            {
+                Open(document => AddControl(document, "TextboxControl", "Box", null));
+                TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
+                ((TextboxControlProperties)box.Properties).Expression = "=QueueLength(Queue 1)\r\n";
 
-            Assert.True(Click("Run/Step"));
-            Assert.Equal(2.0, box.Expressions["QueueLength(Queue 1)"].Value);
-            Assert.Equal("Entity step", StatusBarServiceProvider.Instance.StatusPanel.Text);
-            Assert.Equal("1/1,  1.0000 Minutes", Panel("Immediate"));
-            Assert.True(Click("Run/Step"));
-            Assert.Equal(3.0, box.Expressions["QueueLength(Queue 1)"].Value);
-            Assert.False(Click("Run/Verify"));
+                Assert.True(Click("Run/Step"));
+                Assert.Equal(2.0, box.Expressions["QueueLength(Queue 1)"].Value);
+                Assert.Equal("Entity step", StatusBarServiceProvider.Instance.StatusPanel.Text);
+                Assert.Equal("1/1,  1.0000 Minutes", Panel("Immediate"));
+                Assert.True(Click("Run/Step"));
+                Assert.Equal(3.0, box.Expressions["QueueLength(Queue 1)"].Value);
+                Assert.False(Click("Run/Verify"));
+            });
         }
 
         [Fact]
         public void GoAndEnd_LockEditingInSimulateModeUntilTheRunEnds()
         {
-            Open();
-            Assert.True(Click("Run/Go"));
-            Assert.Equal(RunMode.Go, Arena.GetRunMode());
-            Assert.True(Arena.IsSimulationRunning());
-            Assert.Equal("Simulate", ModeServiceProvider.Instance.CurrentMode.Id);
-            Assert.Contains("File/Save", ((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
-            Assert.False(Click("Run/Go"));
+            Run(() =>
+            {
+                Open();
+                Assert.True(Click("Run/Go"));
+                Assert.Equal(RunMode.Go, Arena.GetRunMode());
+                Assert.True(Arena.IsSimulationRunning());
+                Assert.Equal("Simulate", ModeServiceProvider.Instance.CurrentMode.Id);
+                Assert.Contains("File/Save", ((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
+                Assert.False(Click("Run/Go"));
 
-            Assert.True(Click("Run/End"));
-            Assert.True(Arena.IsSimulationStopped());
-            Assert.Empty(((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
-            Assert.Equal("Edit", ModeServiceProvider.Instance.CurrentMode.Id);
-            Assert.False(Click("Run/End"));
+                Assert.True(Click("Run/End"));
+                Assert.True(Arena.IsSimulationStopped());
+                Assert.Empty(((Application_DisabledMenuItems)CStateServiceProvider.Instance.GetState(typeof(Application_DisabledMenuItems))).MenuPaths);
+                Assert.Equal("Edit", ModeServiceProvider.Instance.CurrentMode.Id);
+                Assert.False(Click("Run/End"));
+            });
         }
 
         [Fact]
         public void FastForward_RunsToTheEndOfTheReplication()
         {
-            Open();
-            Assert.True(Click("Run/FastForward"));
-            Pump(() => Arena.IsSimulationCompleted());
-            Assert.Equal("End of run", StatusBarServiceProvider.Instance.StatusPanel.Text);
-            Assert.Equal("1/1,  4.0000 Minutes", Panel("Immediate"));
-            Assert.False(Click("Run/Step"));
-            Assert.False(Click("Run/Pause"));
+            Run(() =>
+            {
+                Open();
+                Assert.True(Click("Run/FastForward"));
+                Pump(() => Arena.IsSimulationCompleted());
+                Assert.Equal("End of run", StatusBarServiceProvider.Instance.StatusPanel.Text);
+                Assert.Equal("1/1,  4.0000 Minutes", Panel("Immediate"));
+                Assert.False(Click("Run/Step"));
+                Assert.False(Click("Run/Pause"));
+            });
         }
 
         [Fact]
         public void Pause_HoldsTheClock()
         {
-            Open();
-            Assert.True(Click("Run/Go"));
-            Assert.True(Click("Run/Pause"));
-            Assert.Equal(RunMode.Pause, Arena.GetRunMode());
-            Assert.Equal("Paused", StatusBarServiceProvider.Instance.StatusPanel.Text);
-            string time = Panel("Immediate");
-            Application.DoEvents();
-            Thread.Sleep(120);
-            Application.DoEvents();
-            Assert.Equal(time, Panel("Immediate"));
-            Assert.True(Click("Run/Go"));
-            Assert.Equal(RunMode.Go, Arena.GetRunMode());
+            Run(() =>
+            {
+                Open();
+                Assert.True(Click("Run/Go"));
+                Assert.True(Click("Run/Pause"));
+                Assert.Equal(RunMode.Pause, Arena.GetRunMode());
+                Assert.Equal("Paused", StatusBarServiceProvider.Instance.StatusPanel.Text);
+                string time = Panel("Immediate");
+                Application.DoEvents();
+                Thread.Sleep(120);
+                Application.DoEvents();
+                Assert.Equal(time, Panel("Immediate"));
+                Assert.True(Click("Run/Go"));
+                Assert.Equal(RunMode.Go, Arena.GetRunMode());
+            });
         }
 
         #endregion
@@ -309,15 +331,18 @@ namespace Visualization.Tests
         [Fact]
         public void CheckVisualization_ListsTheEmptyTextBoxWarning()
         {
-            Open(document => AddControl(document, "RichTextBoxControl", "Note", "<textbox><text/></textbox>", false));
-            Assert.True(Click("Run/Verify"));
+            Run(() =>
+            {
+                Open(document => AddControl(document, "RichTextBoxControl", "Note", "<textbox><text/></textbox>", false));
+                Assert.True(Click("Run/Verify"));
 
-            Assert.Equal(new[] { "Warning" }, m_boxes);
-            Assert.Equal(new[] { "Dashboard 'Board', control 'Note': the text is empty." }, Tasks());
-            TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
-            Assert.Equal("warning", item.IconKey);
-            Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
-            Assert.Equal("Note", OpenDashboard().Panel.SelectedControl.Name);
+                Assert.Equal(new[] { "Warning" }, m_boxes);
+                Assert.Equal(new[] { "Dashboard 'Board', control 'Note': the text is empty." }, Tasks());
+                TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
+                Assert.Equal("warning", item.IconKey);
+                Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
+                Assert.Equal("Note", OpenDashboard().Panel.SelectedControl.Name);
+            });
         }
 
         #endregion
@@ -327,64 +352,76 @@ namespace Visualization.Tests
         [Fact]
         public void EnableAnimation_TogglesTheDocumentAndTheLiveEngine()
         {
-            BCVisualization root = Open();
-            SimulationEngine engine = Arena.Engine;
-            Assert.True(engine.Properties.EnableAnimation);
+            Run(() =>
+            {
+                BCVisualization root = Open();
+                SimulationEngine engine = Arena.Engine;
+                Assert.True(engine.Properties.EnableAnimation);
 
-            Assert.True(Click("Run/EnableArenaAnimation"));
-            Assert.False(root.Data.EnableArenaAnimation);
-            Assert.False(engine.Properties.EnableAnimation);
-            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
-            Assert.False(Arena.IsArenaAnimationEnabled());
+                Assert.True(Click("Run/EnableArenaAnimation"));
+                Assert.False(root.Data.EnableArenaAnimation);
+                Assert.False(engine.Properties.EnableAnimation);
+                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Assert.False(Arena.IsArenaAnimationEnabled());
+            });
         }
 
         [Fact]
         public void RunSpeed_StaysInStepBetweenEngineAndDocument()
         {
-            BCVisualization root = Open();
-            PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
-            Assert.True(Click("Run/Step"));
+            Run(() =>
+            {
+                BCVisualization root = Open();
+                PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
+                Assert.True(Click("Run/Step"));
 
-            Arena.Engine.Properties.TimeUnitsPerFrame = 3;
-            Assert.Equal(3, root.Data.TimeUnitsPerFrame);
-            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Arena.Engine.Properties.TimeUnitsPerFrame = 3;
+                Assert.Equal(3, root.Data.TimeUnitsPerFrame);
+                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
 
-            TypeDescriptor.GetProperties(properties)["SimulationSpeedFactor"].SetValue(properties, 0.5);
-            Assert.Equal(0.5, Arena.Engine.Properties.TimeUnitsPerFrame);
-            Assert.True(Click("Run/Step"));
-            Assert.Equal("1/1,  1.5000 Minutes", Panel("Immediate"));
+                TypeDescriptor.GetProperties(properties)["SimulationSpeedFactor"].SetValue(properties, 0.5);
+                Assert.Equal(0.5, Arena.Engine.Properties.TimeUnitsPerFrame);
+                Assert.True(Click("Run/Step"));
+                Assert.Equal("1/1,  1.5000 Minutes", Panel("Immediate"));
+            });
         }
 
         [Fact]
         public void ClosingDuringARun_AsksFirst()
         {
-            Open();
-            Assert.True(Click("Run/Go"));
+            Run(() =>
+            {
+                Open();
+                Assert.True(Click("Run/Go"));
 
-            m_answer = DialogResult.No;
-            Assert.False(CDataAccessServiceProvider.Instance.CloseDocument());
-            Assert.Equal(new[] { "Do you wish to end the simulation model run and close this project?" }, m_reports);
-            Assert.Equal(RunMode.Go, Arena.Engine.RunMode);
+                m_answer = DialogResult.No;
+                Assert.False(CDataAccessServiceProvider.Instance.CloseDocument());
+                Assert.Equal(new[] { "Do you wish to end the simulation model run and close this project?" }, m_reports);
+                Assert.Equal(RunMode.Go, Arena.Engine.RunMode);
 
-            m_answer = DialogResult.Yes;
-            SimulationEngine engine = Arena.Engine;
-            Assert.True(CDataAccessServiceProvider.Instance.CloseDocument());
-            Assert.Equal(RunMode.EndSimulation, engine.RunMode);
+                m_answer = DialogResult.Yes;
+                SimulationEngine engine = Arena.Engine;
+                Assert.True(CDataAccessServiceProvider.Instance.CloseDocument());
+                Assert.Equal(RunMode.EndSimulation, engine.RunMode);
+            });
         }
 
         [Fact]
         public void EngineFailure_BecomesATaskItemThatNavigatesToTheApplication()
         {
-            Open();
-            Assert.IsType<ArenaEngine>(Arena.Engine);
-            File.WriteAllText(ModelPath, "not a model");
-            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+            Run(() =>
+            {
+                Open();
+                Assert.IsType<ArenaEngine>(Arena.Engine);
+                File.WriteAllText(ModelPath, "not a model");
+                File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
 
-            Assert.True(Click("Run/Go"));
-            Assert.Equal(new[] { "The simulation application failed." }, Tasks());
-            TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
-            Assert.Equal("error", item.IconKey);
-            Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
+                Assert.True(Click("Run/Go"));
+                Assert.Equal(new[] { "The simulation application failed." }, Tasks());
+                TaskListItemBase item = (TaskListItemBase)TaskListControl.Instance.LogManager.Items[0];
+                Assert.Equal("error", item.IconKey);
+                Assert.True(NavigationServiceProvider.Instance.NavigateObject(item.NavigationInfo));
+            });
         }
 
         #endregion
@@ -403,71 +440,83 @@ namespace Visualization.Tests
         [Fact]
         public void MissingProjectFile_TheProjectDialogCreatesANewModel()
         {
-            BCVisualization root = Open(null, false);
-            Assert.True(Click("Run/Step", CreateNewProject));
+            Run(() =>
+            {
+                BCVisualization root = Open(null, true);
+                Assert.True(Click("Run/Step", CreateNewProject));
 
-            Assert.Equal("View.doe", root.Data.ProjectFile);
-            Assert.Equal(Path.Combine(m_dir, "View.doe"), Arena.Model.FullName);
-            Assert.True(File.Exists(Arena.Model.FullName));
-            Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
-            Assert.Equal(RunMode.EntityStep, Arena.GetRunMode());
-            Assert.Equal("View.doe", Panel("Doe"));
+                Assert.Equal("View.doe", root.Data.ProjectFile);
+                Assert.Equal(Path.Combine(m_dir, "View.doe"), Arena.Model.FullName);
+                Assert.True(File.Exists(Arena.Model.FullName));
+                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Assert.Equal(RunMode.EntityStep, Arena.GetRunMode());
+                Assert.Equal("View.doe", Panel("Doe"));
+            });
         }
 
         [Fact]
         public void ProjectFileEditor_MakesANewModelBesideTheDocument()
         {
-            BCVisualization root = Open();
-            File.WriteAllText(Path.Combine(m_dir, "View.doe"), ModelText);
-            PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
-            PropertyDescriptor projectFile = TypeDescriptor.GetProperties(properties)["ProjectFile"];
-            UITypeEditor editor = (UITypeEditor)projectFile.GetEditor(typeof(UITypeEditor));
+            Run(() =>
+            {
+                BCVisualization root = Open();
+                File.WriteAllText(Path.Combine(m_dir, "View.doe"), ModelText);
+                PGWBase properties = PGWBase.CreatePropertyWrapper(root, false);
+                PropertyDescriptor projectFile = TypeDescriptor.GetProperties(properties)["ProjectFile"];
+                UITypeEditor editor = (UITypeEditor)projectFile.GetEditor(typeof(UITypeEditor));
 
-            object value = null;
-            AnswerDialogs(CreateNewProject, () => value = editor.EditValue(null, null, projectFile.GetValue(properties)));
-            projectFile.SetValue(properties, value);
+                object value = null;
+                AnswerDialogs(CreateNewProject, () => value = editor.EditValue(null, null, projectFile.GetValue(properties)));
+                projectFile.SetValue(properties, value);
 
-            Assert.Equal("View1.doe", root.Data.ProjectFile);
-            Assert.Equal(Path.Combine(m_dir, "View1.doe"), Arena.Model.FullName);
-            Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+                Assert.Equal("View1.doe", root.Data.ProjectFile);
+                Assert.Equal(Path.Combine(m_dir, "View1.doe"), Arena.Model.FullName);
+                Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+            });
         }
 
         /// <summary>A playback file (of the model file format) recorded with other values than the model gives.</summary>
         [Fact]
         public void Playback_RunsTheRecordedFileNotTheModel()
         {
-            File.WriteAllText(Path.Combine(m_dir, "Run.pbf"), "<Model runLength='2'>" +
-                "<Space name='QueueNames'><Object name='Queue 1'><Function name='QueueLength' start='10'/></Object></Space>" +
-                "<StatusExpression>QueueLength(Queue 1)</StatusExpression></Model>");
-            Open(document => AddControl(document, "TextboxControl", "Box", null));
-            string path = Path.Combine(m_dir, "View.a23");
-            System.Xml.XmlDocument file = new System.Xml.XmlDocument();
-            file.Load(path);
-            ((System.Xml.XmlElement)file.SelectSingleNode("//*[@TimeUnitsPerFrame]")).SetAttribute("PlaybackFile", "Run.pbf");
-            file.Save(path);
-            Boot(new[] { path, ModelPath });
-            TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
-            ((TextboxControlProperties)box.Properties).Expression = "QueueLength(Queue 1)";
+            Run(() =>
+            {
+                File.WriteAllText(Path.Combine(m_dir, "Run.pbf"), "<Model runLength='2'>" +
+                    "<Space name='QueueNames'><Object name='Queue 1'><Function name='QueueLength' start='10'/></Object></Space>" +
+                    "<StatusExpression>QueueLength(Queue 1)</StatusExpression></Model>");
+                Open(document => AddControl(document, "TextboxControl", "Box", null));
+                string path = Path.Combine(m_dir, "View.a23");
+                System.Xml.XmlDocument file = new System.Xml.XmlDocument();
+                file.Load(path);
+                ((System.Xml.XmlElement)file.SelectSingleNode("//*[@TimeUnitsPerFrame]")).SetAttribute("PlaybackFile", "Run.pbf");
+                file.Save(path);
+                Assert.True(Data.OpenDocument(path, true, ModelPath));
+                TextboxControl box = OpenDashboard().Panel.AllControls.OfType<TextboxControl>().Single();
+                ((TextboxControlProperties)box.Properties).Expression = "QueueLength(Queue 1)";
 
-            Assert.True(Click("Run/Step"));
-            Assert.IsType<SimanPBFInterpreter>(Arena.Engine);
-            Assert.Equal(10.0, box.Expressions[0].Value);
-            Assert.Equal(2, Tasks().Count(t => t == "The visualization plays back the file 'Run.pbf' instead of running the model."));
-            Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.QueueNames, "Name"));
+                Assert.True(Click("Run/Step"));
+                Assert.IsType<SimanPBFInterpreter>(Arena.Engine);
+                Assert.Equal(10.0, box.Expressions[0].Value);
+                Assert.Equal(2, Tasks().Count(t => t == "The visualization plays back the file 'Run.pbf' instead of running the model."));
+                Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.QueueNames, "Name"));
+            });
         }
 
         [Fact]
         public void ObjectLists_AreReadFromTheModelFile()
         {
-            Open();
-            Assert.Equal(new[] { "Queue 1" }, Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames).Select(row => row[0]));
-            Assert.Equal(new[] { "Clerk", "<Name>\"Clerk\"</Name>" }, Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name").Single());
+            Run(() =>
+            {
+                Open();
+                Assert.Equal(new[] { "Queue 1" }, Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames).Select(row => row[0]));
+                Assert.Equal(new[] { "Clerk", "<Name>\"Clerk\"</Name>" }, Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name").Single());
 
-            File.WriteAllText(ModelPath, "not a model");
-            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
-            Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name"));
-            Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
-            Assert.Single(m_reports);
+                File.WriteAllText(ModelPath, "not a model");
+                File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+                Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name"));
+                Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+                Assert.Single(m_reports);
+            });
         }
 
         #endregion
@@ -477,29 +526,35 @@ namespace Visualization.Tests
         [Fact]
         public void SymbolTable_HoldsTheModelElementsAndFollowsTheModelFile()
         {
-            Open();
-            ExpressionSymbols symbols = Arena.GetExpressionSymbols();
-            Assert.True(symbols.SymbolExists("SimTime"));
-            Assert.True(symbols.SymbolExists("queue_wait"));
-            Assert.Equal(new[] { "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
+            Run(() =>
+            {
+                Open();
+                ExpressionSymbols symbols = Arena.GetExpressionSymbols();
+                Assert.True(symbols.SymbolExists("SimTime"));
+                Assert.True(symbols.SymbolExists("queue_wait"));
+                Assert.Equal(new[] { "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
 
-            File.WriteAllText(ModelPath, ModelText.Replace("<Object name='Queue 1'>", "<Object name='Queue 2'/><Object name='Queue 1'>"));
-            File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
-            Assert.Same(symbols, Arena.GetExpressionSymbols());
-            Assert.Equal(new[] { "Queue 2", "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
+                File.WriteAllText(ModelPath, ModelText.Replace("<Object name='Queue 1'>", "<Object name='Queue 2'/><Object name='Queue 1'>"));
+                File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
+                Assert.Same(symbols, Arena.GetExpressionSymbols());
+                Assert.Equal(new[] { "Queue 2", "Queue 1" }, symbols.GetElementList(SIMANObjectIDs.QueuesList));
+            });
         }
 
         [Fact]
         public void Checker_KnowsNamesFunctionsAndSyntax()
         {
-            Open();
-            ExpressionChecker checker = new ExpressionChecker(Arena.GetExpressionSymbols());
-            string[] results = new[] { "QueueLength(Queue 1) * 2 + Queue_Wait", "Nope(Queue 1)", "Nope + 1", "Round(1, 2, 3)", "Abs()",
-                "(1 + 2", "1 + * 2", "Length(2) + Text(1)" }
-                .Select(e => checker.CheckExpression(e) + " " + checker.ErrorMessage + " " + checker.ErrorStartPos).ToArray();
-            Assert.Equal(new[] { "True No error. 0", "False Unknown function. 0", "False Unknown variable. 0", "False Too many arguments. 0",
-                "False Not enough arguments. 0", "False Right parenthesis missing. 0", "False Illegal use of operator. 4",
-                "False Data type mismatch. 12" }, results);
+            Run(() =>
+            {
+                Open();
+                ExpressionChecker checker = new ExpressionChecker(Arena.GetExpressionSymbols());
+                string[] results = new[] { "QueueLength(Queue 1) * 2 + Queue_Wait", "Nope(Queue 1)", "Nope + 1", "Round(1, 2, 3)", "Abs()",
+                    "(1 + 2", "1 + * 2", "Length(2) + Text(1)" }
+                    .Select(e => checker.CheckExpression(e) + " " + checker.ErrorMessage + " " + checker.ErrorStartPos).ToArray();
+                Assert.Equal(new[] { "True No error. 0", "False Unknown function. 0", "False Unknown variable. 0", "False Too many arguments. 0",
+                    "False Not enough arguments. 0", "False Right parenthesis missing. 0", "False Illegal use of operator. 4",
+                    "False Data type mismatch. 12" }, results);
+            });
         }
 
         #endregion
@@ -510,33 +565,39 @@ namespace Visualization.Tests
         [Fact]
         public void ExpressionBuilder_GivesTheBuiltExpressionBack()
         {
-            Open();
-            EditorService service = new EditorService(null);
-            service.Answer = dialog =>
+            Run(() =>
             {
-                TreeView tree = Find<TreeView>(dialog, "symbolTree");
-                tree.SelectedNode = tree.Nodes.Find(@"Elements\Queues\Queue length", true).Single();
-                ComboBox queue = Find<TableLayoutPanel>(dialog, "promptTable").Controls.OfType<ComboBox>().Single();
-                Assert.Equal(new object[] { "Queue 1" }, queue.Items.Cast<object>());
-                queue.Text = "Queue 1";
-                TextBox expression = Find<TextBox>(dialog, "expressionText");
-                expression.Select(expression.TextLength, 0);
-                Find<Button>(dialog, "addButton").PerformClick();
-                Find<Button>(dialog, "checkButton").PerformClick();
-                Assert.Equal("No error.", Find<Label>(dialog, "statusLabel").Text);
-                return DialogResult.OK;
-            };
-            Assert.Equal("2 * QueueLength(Queue 1)", new ExpressionEditor().EditValue(service, service, "2 * "));
+                Open();
+                EditorService service = new EditorService(null);
+                service.Answer = dialog =>
+                {
+                    TreeView tree = Find<TreeView>(dialog, "symbolTree");
+                    tree.SelectedNode = tree.Nodes.Find(@"Elements\Queues\Queue length", true).Single();
+                    ComboBox queue = Find<TableLayoutPanel>(dialog, "promptTable").Controls.OfType<ComboBox>().Single();
+                    Assert.Equal(new object[] { "Queue 1" }, queue.Items.Cast<object>());
+                    queue.Text = "Queue 1";
+                    TextBox expression = Find<TextBox>(dialog, "expressionText");
+                    expression.Select(expression.TextLength, 0);
+                    Find<Button>(dialog, "addButton").PerformClick();
+                    Find<Button>(dialog, "checkButton").PerformClick();
+                    Assert.Equal("No error.", Find<Label>(dialog, "statusLabel").Text);
+                    return DialogResult.OK;
+                };
+                Assert.Equal("2 * QueueLength(Queue 1)", new ExpressionEditor().EditValue(service, service, "2 * "));
+            });
         }
 
         [Fact]
         public void ExpressionBuilder_WithoutAModelOpensNot()
         {
-            Open(null, false);
-            object value = null;
-            AnswerDialogs(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
-            Assert.Equal("1", value);
-            Assert.Equal(new[] { "The operation failed: no simulation model is open." }, m_reports);
+            Run(() =>
+            {
+                Open(null, true);
+                object value = null;
+                AnswerDialogs(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
+                Assert.Equal("1", value);
+                Assert.Equal(new[] { "The operation failed: no simulation model is open." }, m_reports);
+            });
         }
 
         /// <summary>The column chart of an open dashboard, given two series of two values (in place of its sample), each with its expression.</summary>
@@ -563,44 +624,50 @@ namespace Visualization.Tests
         [Fact]
         public void ExpressionAssistant_WritesTheEditedExpressionsToTheChart()
         {
-            ChartProperties properties = ColumnChart();
-            PropertyDescriptor assistant = TypeDescriptor.GetProperties(properties)["ExpressionAssistant"];
-            EditorService service = new EditorService(properties, assistant);
-            service.Answer = dialog =>
+            Run(() =>
             {
-                ExpressionGridControl grid = Find<ExpressionGridControl>(dialog, "expressionGrid");
-                Assert.Equal(2, grid.ExpressionRows);
-                Assert.Equal(2, grid.ExpressionColumns);
-                grid.grid.Rows[0].Cells[0].Value = "QueueLength(Queue 1)";
-                grid.grid.Rows[1].Cells[0].Value = "A1";
-                return DialogResult.OK;
-            };
-            ((UITypeEditor)assistant.GetEditor(typeof(UITypeEditor))).EditValue(service, service, assistant.GetValue(properties));
+                ChartProperties properties = ColumnChart();
+                PropertyDescriptor assistant = TypeDescriptor.GetProperties(properties)["ExpressionAssistant"];
+                EditorService service = new EditorService(properties, assistant);
+                service.Answer = dialog =>
+                {
+                    ExpressionGridControl grid = Find<ExpressionGridControl>(dialog, "expressionGrid");
+                    Assert.Equal(2, grid.ExpressionRows);
+                    Assert.Equal(2, grid.ExpressionColumns);
+                    grid.grid.Rows[0].Cells[0].Value = "QueueLength(Queue 1)";
+                    grid.grid.Rows[1].Cells[0].Value = "A1";
+                    return DialogResult.OK;
+                };
+                ((UITypeEditor)assistant.GetEditor(typeof(UITypeEditor))).EditValue(service, service, assistant.GetValue(properties));
 
-            Series series = ((MSChartControl)properties.Parent).chart1.Series[0];
-            Assert.Equal(new[] { "QueueLength(Queue 1)", "A1" }, series.Points.Select(point => point.GetCustomProperty("expression")));
+                Series series = ((MSChartControl)properties.Parent).chart1.Series[0];
+                Assert.Equal(new[] { "QueueLength(Queue 1)", "A1" }, series.Points.Select(point => point.GetCustomProperty("expression")));
+            });
         }
 
         /// <summary>The data label format of a chart expands into the properties its attribute lists, in that order.</summary>
         [Fact]
         public void Converters_ExpandTheListedPropertiesInOrderAndShowDates()
         {
-            ChartProperties properties = ColumnChart();
-            PropertyDescriptor format = TypeDescriptor.GetProperties(properties)["DataLabelsFormat"];
-            EditorService context = new EditorService(properties, format);
-            object value = format.GetValue(properties);
-            Assert.True(format.Converter.GetPropertiesSupported(context));
-            format.Converter.GetProperties(context, value)["Format"].SetValue(value, FormatEnum.DateTime);
-            format.Converter.GetProperties(context, value)["UseArenaDateTimeOffset"].SetValue(value, false);
+            Run(() =>
+            {
+                ChartProperties properties = ColumnChart();
+                PropertyDescriptor format = TypeDescriptor.GetProperties(properties)["DataLabelsFormat"];
+                EditorService context = new EditorService(properties, format);
+                object value = format.GetValue(properties);
+                Assert.True(format.Converter.GetPropertiesSupported(context));
+                format.Converter.GetProperties(context, value)["Format"].SetValue(value, FormatEnum.DateTime);
+                format.Converter.GetProperties(context, value)["UseArenaDateTimeOffset"].SetValue(value, false);
 
-            PropertyDescriptorCollection items = format.Converter.GetProperties(context, value);
-            Assert.Equal(new[] { "Format", "DateTimeFormat", "UseArenaDateTimeOffset", "DateTimeOffset", "Culture" },
-                items.Cast<PropertyDescriptor>().Select(item => item.Name));
-            TypeConverter date = items["DateTimeOffset"].Converter;
-            Assert.Equal("", date.ConvertToString(DateTime.MinValue));
-            DateTime time = new DateTime(2024, 3, 1, 8, 30, 0);
-            System.Globalization.DateTimeFormatInfo culture = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
-            Assert.Equal(time.ToString(culture.ShortDatePattern + " " + culture.LongTimePattern), date.ConvertToString(time));
+                PropertyDescriptorCollection items = format.Converter.GetProperties(context, value);
+                Assert.Equal(new[] { "Format", "DateTimeFormat", "UseArenaDateTimeOffset", "DateTimeOffset", "Culture" },
+                    items.Cast<PropertyDescriptor>().Select(item => item.Name));
+                TypeConverter date = items["DateTimeOffset"].Converter;
+                Assert.Equal("", date.ConvertToString(DateTime.MinValue));
+                DateTime time = new DateTime(2024, 3, 1, 8, 30, 0);
+                System.Globalization.DateTimeFormatInfo culture = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+                Assert.Equal(time.ToString(culture.ShortDatePattern + " " + culture.LongTimePattern), date.ConvertToString(time));
+            });
         }
 
         #endregion
@@ -624,47 +691,53 @@ namespace Visualization.Tests
         [Fact]
         public void Completion_InsertsTheSymbolOfTheTypedWord()
         {
-            Open();
-            using (Form form = new Form())
+            Run(() =>
             {
-                TextBox cell = new TextBox();
-                form.Controls.Add(cell);
-                List<SenseItem> items = new List<SenseItem>();
-                IntellisenseHelper.InitIntellisenseFixedItems(items);
-                using (IntellisenseHelper helper = new IntellisenseHelper(cell, items.ToArray()))
+                Open();
+                using (Form form = new Form())
                 {
-                    form.Show();
-                    Complete(helper, cell, "2 * QueueL");
-                    Assert.Equal("2 * QueueLength", cell.Text);
-                    Complete(helper, cell, "@R");
-                    Assert.Equal("@ROW(1)", cell.Text);
-                    Assert.Equal("1", cell.SelectedText);
+                    TextBox cell = new TextBox();
+                    form.Controls.Add(cell);
+                    List<SenseItem> items = new List<SenseItem>();
+                    IntellisenseHelper.InitIntellisenseFixedItems(items);
+                    using (IntellisenseHelper helper = new IntellisenseHelper(cell, items.ToArray()))
+                    {
+                        form.Show();
+                        Complete(helper, cell, "2 * QueueL");
+                        Assert.Equal("2 * QueueLength", cell.Text);
+                        Complete(helper, cell, "@R");
+                        Assert.Equal("@ROW(1)", cell.Text);
+                        Assert.Equal("1", cell.SelectedText);
+                    }
                 }
-            }
+            });
         }
 
         [Fact]
         public void FillFormula_NumbersTheRowsAndColumnsOfTheSelection()
         {
-            Open(document => AddControl(document, "ScoreBoardControl", "Scores", null));
-            DashboardEditor editor = OpenDashboard();
-            editor.Show();
+            Run(() =>
             {
-                ScoreBoardControl board = editor.Panel.AllControls.OfType<ScoreBoardControl>().Single();
-                ((ScoreBoardControlProperties)board.Properties).Columns = 2;
-                ((ScoreBoardControlProperties)board.Properties).Rows = 3;
-                ScoreBoardGrid grid = board.dataGridView1;
-                grid.CurrentCell = grid.Rows[0].Cells[0];
-                for (int row = 0; row < 3; row++)
+                Open(document => AddControl(document, "ScoreBoardControl", "Scores", null));
+                DashboardEditor editor = OpenDashboard();
+                editor.Show();
                 {
-                    grid.Rows[row].Cells[0].Selected = grid.Rows[row].Cells[1].Selected = true;
+                    ScoreBoardControl board = editor.Panel.AllControls.OfType<ScoreBoardControl>().Single();
+                    ((ScoreBoardControlProperties)board.Properties).Columns = 2;
+                    ((ScoreBoardControlProperties)board.Properties).Rows = 3;
+                    ScoreBoardGrid grid = board.dataGridView1;
+                    grid.CurrentCell = grid.Rows[0].Cells[0];
+                    for (int row = 0; row < 3; row++)
+                    {
+                        grid.Rows[row].Cells[0].Selected = grid.Rows[row].Cells[1].Selected = true;
+                    }
+                    Assert.True(grid.BeginEdit(true));
+                    grid.EditingControl.Text = "Q@ROW(3)/@COL(1)";
+                    Assert.True(grid.EndEdit());
+                    Assert.Equal(new[] { "Q3/1", "Q3/2", "Q4/1", "Q4/2", "Q5/1", "Q5/2" },
+                        Enumerable.Range(0, 6).Select(i => grid.Rows[i / 2].Cells[i % 2].Value));
                 }
-                Assert.True(grid.BeginEdit(true));
-                grid.EditingControl.Text = "Q@ROW(3)/@COL(1)";
-                Assert.True(grid.EndEdit());
-                Assert.Equal(new[] { "Q3/1", "Q3/2", "Q4/1", "Q4/2", "Q5/1", "Q5/2" },
-                    Enumerable.Range(0, 6).Select(i => grid.Rows[i / 2].Cells[i % 2].Value));
-            }
+            });
         }
 
         #endregion
