@@ -1,5 +1,7 @@
 // Tests of the runs, checks and expressions (issue 16: jobs J1-J23 of shared/gaps/simulation-expressions.md), and the
-// tests that issues 6 (a run of a model file), 10 (the Expression Builder) and 11 (validation texts) ask for.
+// tests that issues 6 (a run of a model file), 10 (the Expression Builder) and 11 (validation texts) ask for. Each test
+// runs in the shell booted by the start, on a document of its own linked to a model file of the engine stand-in, in a
+// temp folder; it clicks the shell's Run menu, and answers the dialogs and message boxes the program shows as a user would.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,9 +12,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.Design;
-using ArenaVis;
 using ELDENIA.ADK.UI;
-using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Logging;
 using ELDENIA.ADK.UI.Navigation;
 using ELDENIA.ADK.UI.Services;
@@ -179,11 +179,13 @@ namespace Visualization.Tests
 
         /// <summary>
         /// Runs <paramref name="act"/> while a timer answers, as a user would, every modal dialog or message box that the
-        /// program shows itself (the program calls ShowDialog or MessageBox.Show without a seam): <paramref name="answer"/>
-        /// gets the dialog, may work its controls, and gives the button pressed.
+        /// program shows itself (it calls ShowDialog or MessageBox.Show directly): <paramref name="answer"/> gets the
+        /// dialog, may work its controls, and gives the button pressed; if it fails, the dialog is cancelled and the
+        /// failure thrown after <paramref name="act"/>.
         /// </summary>
         private static void AnswerDialogs(Func<Form, DialogResult> answer, Action act)
         {
+            Exception failure = null;
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
             {
                 timer.Interval = 50;
@@ -191,17 +193,30 @@ namespace Visualization.Tests
                 {
                     foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
                     {
-                        dialog.DialogResult = answer(dialog);
+                        try
+                        {
+                            dialog.DialogResult = answer(dialog);
+                        }
+                        catch (Exception ex)
+                        {
+                            failure = failure ?? ex;
+                            dialog.DialogResult = DialogResult.Cancel;
+                        }
                     }
                 };
                 timer.Start();
                 act();
             }
+            if (failure != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+            }
         }
 
         /// <summary>
-        /// The editor service a property grid gives a UITypeEditor: its ShowDialog shows the dialog modeless and lets
-        /// <see cref="Answer"/> work it in place of the user.
+        /// The editor service a property grid gives a UITypeEditor, the seam through which the program's type editors
+        /// (HistorySnapshotUITypeEditor) show their dialogs: its ShowDialog shows the dialog modeless and lets
+        /// <see cref="Answer"/> work the dialog's own controls in place of the user.
         /// </summary>
         private sealed class EditorService : IWindowsFormsEditorService, ITypeDescriptorContext
         {
@@ -361,7 +376,7 @@ namespace Visualization.Tests
                 Assert.True(Click("Run/EnableArenaAnimation"));
                 Assert.False(root.Data.EnableArenaAnimation);
                 Assert.False(engine.Properties.EnableAnimation);
-                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Assert.True(Data.DocumentPort.IsDirty);
                 Assert.False(Arena.IsArenaAnimationEnabled());
             });
         }
@@ -377,7 +392,7 @@ namespace Visualization.Tests
 
                 Arena.Engine.Properties.TimeUnitsPerFrame = 3;
                 Assert.Equal(3, root.Data.TimeUnitsPerFrame);
-                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Assert.True(Data.DocumentPort.IsDirty);
 
                 TypeDescriptor.GetProperties(properties)["SimulationSpeedFactor"].SetValue(properties, 0.5);
                 Assert.Equal(0.5, Arena.Engine.Properties.TimeUnitsPerFrame);
@@ -395,13 +410,13 @@ namespace Visualization.Tests
                 Assert.True(Click("Run/Go"));
 
                 m_answer = DialogResult.No;
-                Assert.False(CDataAccessServiceProvider.Instance.CloseDocument());
+                Assert.False(Data.CloseDocument());
                 Assert.Equal(new[] { "Do you wish to end the simulation model run and close this project?" }, m_reports);
                 Assert.Equal(RunMode.Go, Arena.Engine.RunMode);
 
                 m_answer = DialogResult.Yes;
                 SimulationEngine engine = Arena.Engine;
-                Assert.True(CDataAccessServiceProvider.Instance.CloseDocument());
+                Assert.True(Data.CloseDocument());
                 Assert.Equal(RunMode.EndSimulation, engine.RunMode);
             });
         }
@@ -448,7 +463,7 @@ namespace Visualization.Tests
                 Assert.Equal("View.doe", root.Data.ProjectFile);
                 Assert.Equal(Path.Combine(m_dir, "View.doe"), Arena.Model.FullName);
                 Assert.True(File.Exists(Arena.Model.FullName));
-                Assert.True(CDataAccessServiceProvider.Instance.DocumentPort.IsDirty);
+                Assert.True(Data.DocumentPort.IsDirty);
                 Assert.Equal(RunMode.EntityStep, Arena.GetRunMode());
                 Assert.Equal("View.doe", Panel("Doe"));
             });
@@ -620,7 +635,10 @@ namespace Visualization.Tests
             return (ChartProperties)chart.Properties;
         }
 
-        /// <summary>The chart's expressions in the Expression Assistant's grid: an edit survives re-entering another cell.</summary>
+        /// <summary>
+        /// The chart's expressions in the Expression Assistant's grid (the chart wizard's ExpressionGridControl): an edit
+        /// survives re-entering another cell's expression, and OK writes it to the chart.
+        /// </summary>
         [Fact]
         public void ExpressionAssistant_WritesTheEditedExpressionsToTheChart()
         {
