@@ -596,6 +596,10 @@ namespace Visualization.Tests
                     Find<Button>(dialog, "addButton").PerformClick();
                     Find<Button>(dialog, "checkButton").PerformClick();
                     Assert.Equal("No error.", Find<Label>(dialog, "statusLabel").Text);
+
+                    tree.SelectedNode = tree.Nodes.Find(@"Model\Element name", true).Single();
+                    ComboBox element = Find<TableLayoutPanel>(dialog, "promptTable").Controls.OfType<ComboBox>().Single();
+                    Assert.Equal(new object[] { "DefaultEntity" }, element.Items.Cast<object>());
                     return DialogResult.OK;
                 };
                 Assert.Equal("2 * QueueLength(Queue 1)", new ExpressionEditor().EditValue(service, service, "2 * "));

@@ -321,10 +321,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     case "Group":       //New Group node
                         GroupName = string.Empty;
                         GetGroupName(TmpNode, ref GroupName);
-                        // Path is reassigned, not copied, so each sibling group appends to the
-                        // path already extended by earlier siblings in the same parent.
-                        Path = Path + '\\' + GroupName;
-                        LoadNodes(TmpNode, SymbolObj, Path, SymbolType);
+                        // The group's path extends this level's path, so sibling groups do not
+                        // accumulate path segments.
+                        LoadNodes(TmpNode, SymbolObj, Path + '\\' + GroupName, SymbolType);
                         break;
 
                     case "Symbol":      //New Symbol node
@@ -572,8 +571,8 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 
 
         /// <summary>
-        /// Unlike LoadNodes, a Group builds its child path in a separate variable, so sibling
-        /// groups do not accumulate path segments.
+        /// A Group builds its child path in a separate variable, so sibling groups do not
+        /// accumulate path segments.
         /// </summary>
         private void LoadDisplayNodes(XmlNode ParentNode, string Path, DisplayItemInfo DisplayItem)
         {           
