@@ -651,6 +651,7 @@ namespace Visualization.Tests
                 ChartProperties properties = ColumnChart();
                 PropertyDescriptor assistant = TypeDescriptor.GetProperties(properties)["ExpressionAssistant"];
                 EditorService service = new EditorService(properties, assistant);
+                UITypeEditor editor = (UITypeEditor)assistant.GetEditor(typeof(UITypeEditor));
                 service.Answer = dialog =>
                 {
                     ExpressionGridControl grid = Find<ExpressionGridControl>(dialog, "expressionGrid");
@@ -660,7 +661,7 @@ namespace Visualization.Tests
                     grid.grid.Rows[1].Cells[0].Value = "A1";
                     return DialogResult.OK;
                 };
-                ((UITypeEditor)assistant.GetEditor(typeof(UITypeEditor))).EditValue(service, service, assistant.GetValue(properties));
+                editor.EditValue(service, service, assistant.GetValue(properties));
 
                 Series series = ((MSChartControl)properties.Parent).chart1.Series[0];
                 Assert.Equal(new[] { "QueueLength(Queue 1)", "A1" }, series.Points.Select(point => point.GetCustomProperty("expression")));
