@@ -469,6 +469,20 @@ namespace Visualization.Tests
             });
         }
 
+        /// <summary>Cancelling the project dialog leaves no model: the run does not start, and only the check says why.</summary>
+        [Fact]
+        public void Go_WithTheProjectDialogCancelledDoesNotStart()
+        {
+            Run(() =>
+            {
+                Open(null, true);
+                Assert.True(Click("Run/Go", dialog => { m_boxes.Add(dialog.Text); return DialogResult.Cancel; }));
+                Assert.Equal(new[] { "Select Project", "Error" }, m_boxes);
+                Assert.Empty(m_reports);
+                Assert.True(Arena.IsSimulationStopped());
+            });
+        }
+
         [Fact]
         public void ProjectFileEditor_MakesANewModelBesideTheDocument()
         {

@@ -1173,7 +1173,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
 
             // Start is also sent while the engine is fast-forwarding, matching the menu rule that
             // enables Go during fast-forward even though the run counts as running.
-            if ((!isSimulationRunning && isAnySimStarted && isEngineNotNull) || Engine.RunMode.ToString().Equals("FastForward"))
+            if ((!isSimulationRunning && isAnySimStarted && isEngineNotNull) || (isEngineNotNull && Engine.RunMode.ToString().Equals("FastForward")))
             {
                   Engine.Start();
             }
