@@ -310,16 +310,15 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                                     }
                                     break;
                             }
-                            // The start position assumes a two-character operator and is set to i
-                            // - 1. For a single '<' at index 3, the token is reported as spanning
-                            // 2..3.
+                            // The start position is that of the operator's first character: i - 1
+                            // for a two-character operator, i for a single one.
                             if (i < 1)
                             {
                                 TokenPos = 0;
                             }
                             else
                             {
-                                TokenPos = i - 1;
+                                TokenPos = i - TokenString.Length + 1;
                             }
                             // The operator token is only added when it is not the last character.
                             // A trailing operator is left in TokenString and picked up by the
