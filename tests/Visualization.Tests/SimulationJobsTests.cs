@@ -514,6 +514,7 @@ namespace Visualization.Tests
                     "<Space name='QueueNames'><Object name='Queue 1'><Function name='QueueLength' start='10'/></Object></Space>" +
                     "<StatusExpression>QueueLength(Queue 1)</StatusExpression></Model>");
                 Open(document => AddControl(document, "TextboxControl", "Box", null));
+                // The playback file is a setting of the document file (the document model has no setter for it).
                 string path = Path.Combine(m_dir, "View.a23");
                 System.Xml.XmlDocument file = new System.Xml.XmlDocument();
                 file.Load(path);
@@ -544,6 +545,7 @@ namespace Visualization.Tests
                 File.SetLastWriteTime(ModelPath, DateTime.Now.AddMinutes(1));
                 Assert.Null(Arena.GetSimanObjectsList(SimanObjectSpace.Resource, "Name"));
                 Assert.Empty(Arena.GetSimanObjectsID(SimanObjectSpace.QueueNames));
+                // Only the first failure of the process is reported (no other test makes one).
                 Assert.Single(m_reports);
             });
         }
