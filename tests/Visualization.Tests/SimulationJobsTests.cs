@@ -623,7 +623,7 @@ namespace Visualization.Tests
         }
 
         [Fact]
-        public void ExpressionBuilder_WithoutAModelOpensNot()
+        public void ExpressionBuilder_DoesNotOpenWithoutAModel()
         {
             Run(() =>
             {
