@@ -124,9 +124,15 @@ namespace ELDENIA.Arena3D.Design
         }
 
         /// <summary>
-        /// The simulation model file, relative to the document's folder or rooted.
+        /// The simulation model file, relative to the document's folder or rooted; empty when none is linked.
         /// </summary>
-        public string ProjectFile { get; set; }
+        public string ProjectFile
+        {
+            get { return m_ProjectFile; }
+            set { m_ProjectFile = value ?? ""; }
+        }
+
+        private string m_ProjectFile = "";
 
         /// <summary>
         /// The playback file that runs stand in for the model, if any (kept in the document file).

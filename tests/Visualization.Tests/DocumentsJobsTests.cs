@@ -531,7 +531,7 @@ namespace Visualization.Tests
                 VisualizationServiceProvider service = VisualizationServiceProvider.Instance;
                 service.SetProjectFile(session.PathOf("other.a23"), session.PathOf("model.doe"));
                 ApplicationServerServiceProvider.Instance.RunPendingTasks();
-                Assert.Null(session.Root.Data.ProjectFile);
+                Assert.Empty(session.Root.Data.ProjectFile);
                 Assert.False(Data.DocumentPort.IsDirty);
                 service.SetProjectFile(session.PathOf("v.a23"), session.PathOf("model.doe"));
                 ApplicationServerServiceProvider.Instance.RunPendingTasks();
