@@ -11,13 +11,12 @@ namespace ELDENIA.ADK.UI
     /// <summary>A do or undo step; returns true when it succeeded.</summary>
     public delegate bool ActionStep(ActionState state);
 
-    /// <summary>What changed in an <see cref="ActionHistory"/>.</summary>
+    /// <summary>What changed in an <see cref="ActionHistory"/> (a redo does its action again: DoAction).</summary>
     public enum ActionHistoryUpdateType
     {
         ApplyChanges,
         DoAction,
-        Undo,
-        Redo
+        Undo
     }
 
     /// <summary>Raised after an <see cref="ActionHistory"/> changed.</summary>
@@ -140,7 +139,7 @@ namespace ELDENIA.ADK.UI
             }
             m_lastDoneIndex++;
             bool done = m_items[m_lastDoneIndex].Redo(new ActionState());
-            OnUpdated(ActionHistoryUpdateType.Redo);
+            OnUpdated(ActionHistoryUpdateType.DoAction);
             return done;
         }
 

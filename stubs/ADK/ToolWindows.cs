@@ -448,6 +448,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
         {
             _ExplorerCtrl.CurrentNodeChanged += OnCurrentNodeChanged;
             CStateServiceProvider.Instance.SubscribeState(OnLastEditorChange, typeof(EditorWindows_LastEditorChange));
+            CStateServiceProvider.Instance.SubscribeState(OnObjectModified, typeof(DataAccess_ObjectModified));
             InitializeTree();
         }
 
@@ -613,6 +614,8 @@ namespace ELDENIA.ADK.UI.ToolWindows
             m_selecting = true;
             try
             {
+                // Nodes about to be dropped must not hand the selection on to their neighbours.
+                _ExplorerCtrl.SelectedNode = null;
                 RootNode.UpdateNode(true);
                 _ExplorerCtrl.ExpandedNodesIDs = expanded;
                 _ExplorerCtrl.CurrentNodeID = current;
@@ -634,8 +637,15 @@ namespace ELDENIA.ADK.UI.ToolWindows
             if (disposing)
             {
                 CStateServiceProvider.Instance.UnsubscribeState(OnLastEditorChange, typeof(EditorWindows_LastEditorChange));
+                CStateServiceProvider.Instance.UnsubscribeState(OnObjectModified, typeof(DataAccess_ObjectModified));
             }
             base.Dispose(disposing);
+        }
+
+        /// <summary>A change announced by any window (an inserted, removed or changed object) rebuilds the nodes.</summary>
+        private void OnObjectModified(StateBase state)
+        {
+            RefreshTree();
         }
 
         private void OnCurrentNodeChanged(object sender, EventArgs e)
@@ -654,7 +664,6 @@ namespace ELDENIA.ADK.UI.ToolWindows
             : base(serviceProvider)
         {
             CStateServiceProvider.Instance.SubscribeState(OnDocumentLoadedHandler, typeof(DataAccess_DocumentLoaded));
-            CStateServiceProvider.Instance.SubscribeState(OnObjectModified, typeof(DataAccess_ObjectModified));
             CStateServiceProvider.Instance.SubscribeState(OnCurrentObjectChangedHandler, typeof(Application_CurrentObject));
             if (DataAccessDocumentPort.IsLoaded)
             {
@@ -694,15 +703,9 @@ namespace ELDENIA.ADK.UI.ToolWindows
             if (disposing)
             {
                 CStateServiceProvider.Instance.UnsubscribeState(OnDocumentLoadedHandler, typeof(DataAccess_DocumentLoaded));
-                CStateServiceProvider.Instance.UnsubscribeState(OnObjectModified, typeof(DataAccess_ObjectModified));
                 CStateServiceProvider.Instance.UnsubscribeState(OnCurrentObjectChangedHandler, typeof(Application_CurrentObject));
             }
             base.Dispose(disposing);
-        }
-
-        private void OnObjectModified(StateBase state)
-        {
-            RefreshTree();
         }
     }
 

@@ -26,7 +26,6 @@ namespace ELDENIA.Arena.SimanDataProvider
         private ModelFile m_model;
         private double m_time;
         private bool m_completed;
-        private bool m_hasRun;
 
         internal SimulationEngine()
         {
@@ -137,8 +136,9 @@ namespace ELDENIA.Arena.SimanDataProvider
 
         /// <summary>
         /// Begins a run unless one is under way; false when the run under way is complete or none could begin.
-        /// A run begins in Go, the mode in which the program switches its dashboards live, and reports Started
-        /// before the first values, so that the dashboards are bound to the status expressions when these arrive.
+        /// A run begins in Go, the mode in which the program switches its dashboards live, and reports Started, then
+        /// SystemRestarted (the system starts at time 0), before the first values, so that the dashboards are bound to
+        /// the status expressions and have set up their drawing when these arrive.
         /// </summary>
         private bool BeginRun()
         {
@@ -170,12 +170,7 @@ namespace ELDENIA.Arena.SimanDataProvider
                    new StatusExpression(expressions[i], Formula.TryParse(expressions[i], model)));
             }
 
-            if (m_hasRun)
-            {
-                m_state.OnSystemRestarted();
-            }
             m_model = model;
-            m_hasRun = true;
             m_completed = false;
             m_time = 0.0;
             m_state.Replication = 1;
@@ -183,6 +178,7 @@ namespace ELDENIA.Arena.SimanDataProvider
 
             SetRunMode(RunMode.Go);
             OnRunReplicationChanged(RunReplication.Started);
+            m_state.OnSystemRestarted();
             UpdateValues();
             CheckCompleted();
             return !m_completed;

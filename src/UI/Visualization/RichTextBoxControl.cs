@@ -576,7 +576,7 @@ namespace ELDENIA.Arena.UI.Visualization
 			{
 				m_rtf = value;
 
-				richTextBox1.RichTextBox.Rtf = value;
+				richTextBox1.RichTextBox.Rtf = value ?? string.Empty;
 				// An empty or null Rtf leaves the box with no text, so the grey placeholder is
 				// shown instead; m_rtf still keeps the value given, so Rtf returns null rather
 				// than the placeholder.
