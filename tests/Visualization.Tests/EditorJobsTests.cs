@@ -134,9 +134,10 @@ namespace Visualization.Tests
             return control.Type + ":" + control.Name + ":" + control.Index;
         }
 
-        private static string Text(LayoutControl control)
+        /// <summary>Sets a property of the control's properties as the property window does.</summary>
+        private static void SetProperty(LayoutControl control, string name, object value)
         {
-            return string.Join("|", control.Controls.Cast<WinControl>().Select(child => child.Text));
+            System.ComponentModel.TypeDescriptor.GetProperties(control.Properties)[name].SetValue(control.Properties, value);
         }
 
         #endregion
@@ -258,6 +259,182 @@ namespace Visualization.Tests
         private static List<string> Nodes(TreeNode node)
         {
             return node.Nodes.Cast<TreeNode>().SelectMany(child => new[] { child.Text }.Concat(Nodes(child))).ToList();
+        }
+
+        /// <summary>B5: a control dragged onto another panel moves (Shift) or copies (Ctrl); a copy gets a new index and name.</summary>
+        [Fact]
+        public void DragOntoAnotherPanel_MovesOrCopiesTheControl()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Menu(panel.Control, "General.SplitHorizontally");
+                Insert(panel.Panels[0], "MSPieChartControl");
+                LayoutControl pie = panel.Panels[0].Control;
+                Assert.Equal(DragDropEffects.Move, Drop(panel.Panels[1], pie.GetData(), 4));
+                Assert.Equal("(H LabelControl:Container:1 MSPieChartControl:Pie 1:0)", Tree(panel));
+                Assert.Equal(DragDropEffects.Copy, Drop(panel.Panels[0], panel.Panels[1].Control.GetData(), 8));
+                Assert.Equal("(H MSPieChartControl:Pie 1 1:1 MSPieChartControl:Pie 1:0)", Tree(panel));
+                Click("Edit/Undo");
+                Click("Edit/Undo");
+                Assert.Equal("(H MSPieChartControl:Pie 1:0 LabelControl:Container:1)", Tree(panel));
+            });
+        }
+
+        /// <summary>B6: Edit/Cut and Edit/Paste move the selected control; Edit/Copy and Edit/Paste copy it; both undo.</summary>
+        [Fact]
+        public void CutCopyAndPaste_ThroughTheEditMenu()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Menu(panel.Control, "General.SplitVertically");
+                Insert(panel.Panels[0], "MSBarChartControl");
+                panel.Panels[0].Control.Select();
+                Click("Edit/Cut");
+                panel.Panels[1].Control.Select();
+                Click("Edit/Paste");
+                Assert.Equal("(V LabelControl:Container:0 MSBarChartControl:Bar 1:1)", Tree(panel));
+                Click("Edit/Copy");
+                panel.Panels[0].Control.Select();
+                Click("Edit/Paste");
+                Assert.Equal("(V MSBarChartControl:Bar 1 1:0 MSBarChartControl:Bar 1:1)", Tree(panel));
+                Assert.True(panel.Panels[0].Control.Selected);
+                Click("Edit/Undo");
+                Assert.Equal("(V LabelControl:Container:0 MSBarChartControl:Bar 1:1)", Tree(panel));
+            });
+        }
+
+        /// <summary>B7, B10: remove a control, delete its container, rename a control; each undoes.</summary>
+        [Fact]
+        public void RemoveDeleteContainerAndRename_Undo()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Menu(panel.Control, "General.SplitVertically");
+                Insert(panel.Panels[0], "LevelChartControl");
+                Insert(panel.Panels[1], "LevelChartControl");
+                string tree = Tree(panel);
+                Assert.Equal("(V LevelChartControl:Level 1:0 LevelChartControl:Level 2:1)", tree);
+                Menu(panel.Panels[0].Control, "General.RemoveControl");
+                Assert.Equal("(V LabelControl:Container:0 LevelChartControl:Level 2:1)", Tree(panel));
+                Click("Edit/Undo");
+                Menu(panel.Panels[1].Control, "General.DeleteContainer");
+                Assert.Equal("LevelChartControl:Level 1:0", Tree(panel));
+                Click("Edit/Undo");
+                Assert.Equal(tree, Tree(panel));
+                panel.Panels[1].Control.Properties.Name = "Level 1";
+                Assert.Equal("Level 1 1", panel.Panels[1].Control.Name);
+                Click("Edit/Undo");
+                Assert.Equal(tree, Tree(panel));
+            });
+        }
+
+        #endregion
+
+        #region C: controls
+
+        /// <summary>C9, slip: undoing a text change reaches the control that stands in the panel now, not a rebuilt-away one.</summary>
+        [Fact]
+        public void RichTextBox_UndoOfTextAfterTheControlWasRebuilt()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Insert(panel, "RichTextBoxControl");
+                RichTextBoxControl box = (RichTextBoxControl)panel.Control;
+                Assert.Null(box.Rtf);
+                box.ActionSetRtf(@"{\rtf1\ansi Hello}");
+                Menu(box, "General.RemoveControl");
+                Click("Edit/Undo");
+                RichTextBoxControl rebuilt = (RichTextBoxControl)panel.Control;
+                Assert.NotSame(box, rebuilt);
+                Assert.Equal("Hello", rebuilt.RawText.Trim());
+                Click("Edit/Undo");
+                Assert.Null(rebuilt.Rtf);
+                Click("Edit/Redo");
+                Assert.Equal("Hello", rebuilt.RawText.Trim());
+            });
+        }
+
+        #endregion
+
+        #region A4, A9, job 5: live values
+
+        /// <summary>
+        /// A4, A9, C1-C7, C10, C11: a stored dashboard opened with a model file; each control is bound to the same
+        /// expression, and Run/Step shows the model's values in each; Run/End brings back the design view.
+        /// </summary>
+        [Fact]
+        public void Run_EachControlShowsTheValuesOfItsExpression()
+        {
+            string model = Path.Combine(m_dir, "Plant.doe");
+            File.WriteAllText(model, Model);
+            ELDENIA.Arena3D.Design.Visualization document = ELDENIA.Arena3D.Design.Visualization.CreateDocument();
+            Dashboard stored = document.Dashboards.Add("Live");
+            stored.AutoStart = true;
+            string[] types = { "MSColumnChartControl", "MSBarChartControl", "MSPieChartControl", "MSPlotChartControl",
+                "HistogramChartControl", "LevelChartControl", "LevelGauge", "TextboxControl", "LabelControl" };
+            ELDENIA.Arena3D.Design.Layout.IPanel free = stored.Layout;
+            foreach (string type in types)
+            {
+                ELDENIA.Arena3D.Design.Layout.IContainer split = free.SetComponentContainer();
+                split.DistanceRatio = 2;
+                IControl control = split.SetPanel1Panel().SetComponentControl();
+                control.Type = type;
+                control.Name = type;
+                free = split.SetPanel2Panel();
+            }
+            document.Save(Document);
+            Booted.Run(shell =>
+            {
+                m_shell = shell;
+                Assert.True(CDataAccessServiceProvider.Instance.OpenDocument(Document, true, model));
+                BCDashboard bc = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot)
+                    .GetChildren().SelectMany(folder => folder.GetChildren()).OfType<BCDashboard>().Single();
+                DashboardEditor editor = (DashboardEditor)EditorWindowsServiceProvider.Instance.OpenEditor(bc);
+                LayoutPanel panel = Unlock(editor);
+                List<LayoutControl> controls = panel.AllControls;
+                Insert(controls.Last().LayoutPanel, "ScoreBoardControl");
+                foreach (MSChartControl chart in controls.OfType<MSChartControl>())
+                {
+                    foreach (System.Windows.Forms.DataVisualization.Charting.Series series in chart.chart1.Series)
+                    {
+                        series.SetCustomProperty("expression", X);
+                        foreach (System.Windows.Forms.DataVisualization.Charting.DataPoint point in series.Points)
+                        {
+                            point.SetCustomProperty("expression", X);
+                        }
+                    }
+                }
+                ((HistogramChartControl)controls[4]).Maximum = 10;
+                SetProperty(controls[6], "Expression", X);
+                SetProperty(controls[7], "Expression", X);
+                ScoreBoardControl scoreboard = (ScoreBoardControl)panel.AllControls.Last();
+                scoreboard.dataGridView1.Rows[1].Cells[1].Value = "=" + X;
+
+                RunMenu("Run/Step");
+                RunMenu("Run/Step");
+                Assert.True(panel.Locked);
+                Assert.All(controls.Take(3).Cast<MSChartControl>().SelectMany(c => c.chart1.Series[0].Points), p => Assert.Equal(4.0, p.YValues[0]));
+                Assert.Equal(new[] { 2.0, 3.0, 4.0 }, ((MSChartControl)controls[3]).chart1.Series[0].Points.Select(p => p.YValues[0]).Distinct());
+                Assert.Equal(3.0, ((HistogramChartControl)controls[4]).HistogramSeries.Points[0].YValues[0]);
+                Assert.Equal(4.0, ((MSChartControl)controls[5]).chart1.Series[0].Points[0].YValues[0]);
+                Assert.Equal(4, ((LevelGauge)controls[6]).slidingScale1.Value);
+                Assert.Equal(4.0, ((DashboardControl)controls[7]).Expressions[X].Value);
+                Assert.False(scoreboard.dataGridView1.ColumnHeadersVisible);
+                Assert.Equal("4", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
+
+                RunMenu("Run/End");
+                Assert.Equal("=" + X, scoreboard.dataGridView1.Rows[1].Cells[1].Value);
+                Assert.True(scoreboard.dataGridView1.ColumnHeadersVisible);
+                Assert.DoesNotContain(4.0, ((MSChartControl)controls[0]).chart1.Series[0].Points.Select(p => p.YValues[0]));
+                RunMenu("Run/Step");
+                Assert.Equal("3", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
+                Assert.Equal(3, ((LevelGauge)controls[6]).slidingScale1.Value);
+                RunMenu("Run/End");
+            });
         }
 
         #endregion

@@ -71,6 +71,8 @@ namespace ELDENIA.Arena.UI.Visualization
             m_history.Updated += m_history_Updated;
 
             InitializeLayout();
+            // An editor opens only while the simulation is stopped, so in edit mode: the lock applies at once.
+            InitEditMode();
 
 
             // runOnUIThread is needed because the handler sets panel properties and subscribes to

@@ -793,9 +793,7 @@ namespace ELDENIA.Arena.UI.Visualization
 				 delegate(ActionState s)
 				 {
 					 RichTextBoxControl klass = (RichTextBoxControl)GetContextByRootPath(path);
-					 // Sets Rtf on this instance, while the layout change is raised on the
-					 // instance found through the path.
-					 this.Rtf = value;
+					 klass.Rtf = value;
 					 klass.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
 
 					 return true;
@@ -804,7 +802,7 @@ namespace ELDENIA.Arena.UI.Visualization
 				 delegate(ActionState s)
 				 {
 					 RichTextBoxControl klass = (RichTextBoxControl)GetContextByRootPath(path);
-					 Rtf = oldValue;
+					 klass.Rtf = oldValue;
 					 klass.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
 
 					 return true;
