@@ -79,6 +79,7 @@ namespace ELDENIA.ADK.UI
     {
         private readonly List<ActionHistoryItem> m_items = new List<ActionHistoryItem>();
         private int m_lastDoneIndex = -1;
+        private bool m_stepping;
 
         public event ActionHistoryUpdatedHandler Updated;
 
@@ -125,7 +126,7 @@ namespace ELDENIA.ADK.UI
             {
                 return false;
             }
-            bool done = m_items[m_lastDoneIndex].Undo(new ActionState());
+            bool done = Step(m_items[m_lastDoneIndex].Undo);
             m_lastDoneIndex--;
             OnUpdated(ActionHistoryUpdateType.Undo);
             return done;
@@ -138,7 +139,7 @@ namespace ELDENIA.ADK.UI
                 return false;
             }
             m_lastDoneIndex++;
-            bool done = m_items[m_lastDoneIndex].Redo(new ActionState());
+            bool done = Step(m_items[m_lastDoneIndex].Redo);
             OnUpdated(ActionHistoryUpdateType.DoAction);
             return done;
         }
@@ -151,8 +152,26 @@ namespace ELDENIA.ADK.UI
             OnUpdated(ActionHistoryUpdateType.ApplyChanges);
         }
 
+        /// <summary>Runs an undo or redo step; the actions it causes on the way belong to it and are not recorded.</summary>
+        private bool Step(ActionStep step)
+        {
+            m_stepping = true;
+            try
+            {
+                return step(new ActionState());
+            }
+            finally
+            {
+                m_stepping = false;
+            }
+        }
+
         private void Record(ActionHistoryItem item)
         {
+            if (m_stepping)
+            {
+                return;
+            }
             // A new step drops the undone steps after the last done one.
             m_items.RemoveRange(m_lastDoneIndex + 1, m_items.Count - m_lastDoneIndex - 1);
             m_items.Add(item);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Logging;
+using ELDENIA.ADK.UI.Navigation;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.ToolWindows;
 using ELDENIA.Arena.Logic;
@@ -40,7 +41,8 @@ namespace Visualization.Tests
 
         public void Dispose()
         {
-            Booted.Run(shell => CDataAccessServiceProvider.Instance.CloseDocument());
+            // Leaves the shell as the start left it: a new document from the template, outside this test's folder.
+            Booted.Run(shell => CDataAccessServiceProvider.Instance.CreateDocument(Path.Combine(Path.GetTempPath(), "Visualization1.a23"), "Dashboard"));
             Directory.Delete(m_dir, true);
         }
 
@@ -358,6 +360,108 @@ namespace Visualization.Tests
             });
         }
 
+        /// <summary>C8: an image resource dropped from the explorer onto a panel becomes a picture control showing it.</summary>
+        [Fact]
+        public void ImageResourceDroppedOnAPanel_BecomesAPictureControl()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                ResourceFile image = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data
+                    .Library.GraphicResources.Add("Dot.png", ResourceType.Images);
+                MemoryStream png = new MemoryStream();
+                new Bitmap(4, 4).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                image.ResourceStream = png;
+                Assert.Equal(DragDropEffects.Copy, Drop(panel, DtoHelper.CreateDataObject(new[] { new BCResourceFile(image).CreateDataItem() })));
+                PictureControl picture = (PictureControl)panel.Control;
+                Assert.Equal("Dot.png", ((PictureControlProperties)picture.Properties).ImageResource);
+                Assert.Equal(new Size(4, 4), picture.pictureBox1.Image.Size);
+                Assert.Contains("Dot.png", picture.StoreLayout().PropertyBag);
+            });
+        }
+
+        /// <summary>C11: "=expression" cells, a colour and a border, copied in the spreadsheet format and pasted; undo.</summary>
+        [Fact]
+        public void Scoreboard_CellsStylesAndBordersCopyAndPasteThroughTheClipboard()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Insert(panel, "ScoreBoardControl");
+                ScoreBoardControl scoreboard = (ScoreBoardControl)panel.Control;
+                ScoreBoardGrid grid = scoreboard.dataGridView1;
+                ScoreBoardControlProperties properties = (ScoreBoardControlProperties)scoreboard.Properties;
+                int inserted = editor.History.Count;
+                grid.Rows[0].Cells[0].Value = "=" + X;
+                grid.Rows[0].Cells[1].Value = "Queue";
+                Assert.Equal(X, ((ScoreBoardGridCell)grid.Rows[0].Cells[0]).Expression);
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                grid.Rows[0].Cells[1].Selected = true;
+                properties.CellBackColor = Color.Yellow;
+                properties.ActionSetBorderLineStyle(grid.SelectedCells.ToPoints(), BorderLine.Outline, LineStyle.Thick);
+                int steps = editor.History.Count;
+                scoreboard.Select();
+                Click("Edit/Copy");
+                Assert.True(Clipboard.GetDataObject().GetDataPresent("XML Spreadsheet"));
+                grid.CurrentCell = grid.Rows[2].Cells[1];
+                Click("Edit/Paste");
+                Assert.Equal(steps + 1, editor.History.Count);
+                Assert.Equal("=" + X, grid.Rows[2].Cells[1].Value);
+                Assert.Equal("Queue", grid.Rows[2].Cells[2].Value);
+                CellPointList pasted = grid.SelectedCells.ToPoints();
+                Assert.Equal(Color.Yellow.ToArgb(), properties.GetCellBackColor(pasted).ToArgb());
+                Assert.Equal(LineStyle.Thick, properties.GetBorderLineStyle(pasted, BorderLine.Top));
+                Click("Edit/Undo");
+                Assert.Equal("", grid.Rows[2].Cells[1].Value ?? "");
+                for (int i = inserted; i < steps; i++)
+                {
+                    Click("Edit/Undo");
+                }
+                Assert.Same(scoreboard, panel.Control);
+                Assert.Equal("", grid.Rows[0].Cells[0].Value ?? "");
+                Assert.NotEqual(Color.Yellow.ToArgb(), properties.GetCellBackColor(grid.SelectedCells.ToPoints()).ToArgb());
+            });
+        }
+
+        /// <summary>A7, A6, B8: a validation message leads to its control; F1 asks for its topic; pictures go to the clipboard.</summary>
+        [Fact]
+        public void ValidationMessageNavigatesToTheControl_HelpAndPictures()
+        {
+            Run(editor =>
+            {
+                LayoutPanel panel = Unlock(editor);
+                Menu(panel.Control, "General.SplitVertically");
+                Insert(panel.Panels[0], "RichTextBoxControl");
+                Click("File/Save");
+                List<TaskListItemBase> items = new List<TaskListItemBase>();
+                BCDashboard dashboard = (BCDashboard)editor.DataObject;
+                dashboard.ValidateDesign(ProjectValidationScope.All, ref items);
+                TaskListItemBase placeholder = items.Single(item => item.Description.Contains("'Container'"));
+                Assert.True(panel.Panels[0].Control.Selected);
+                Assert.True(NavigationServiceProvider.Instance.NavigateObject(placeholder.NavigationInfo));
+                Assert.True(panel.Panels[1].Control.Selected);
+
+                string folder = Path.Combine(m_dir, "help");
+                Directory.CreateDirectory(folder);
+                CHelpServiceProvider.Instance.HelpFolder = folder;
+                HelpEventArgs help = new HelpEventArgs(Point.Empty);
+                typeof(WinControl).GetMethod("OnHelpRequested", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(editor, new object[] { help });
+                Assert.False(help.Handled);
+                CHelpServiceProvider.Instance.HelpFolder = null;
+
+                int reports = Booted.Reports.Count;
+                Menu(panel.Panels[0].Control, "General.CopyControlClipboard");
+                Menu(panel.Panels[0].Control, "General.CopyDashboardClipboard");
+                Assert.Equal(reports, Booted.Reports.Count);
+                using (Bitmap picture = ((DashboardPanel)panel).GetLayoutBitmap())
+                {
+                    Assert.Equal(panel.ClientSize, picture.Size);
+                }
+                Clipboard.SetText("-");
+            });
+        }
+
         #endregion
 
         #region A4, A9, job 5: live values
@@ -414,6 +518,8 @@ namespace Visualization.Tests
                 ScoreBoardControl scoreboard = (ScoreBoardControl)panel.AllControls.Last();
                 scoreboard.dataGridView1.Rows[1].Cells[1].Value = "=" + X;
 
+                Func<double[]> columns = () => ((MSChartControl)controls[0]).chart1.Series[0].Points.Select(p => p.YValues[0]).ToArray();
+                double[] design = columns();
                 RunMenu("Run/Step");
                 RunMenu("Run/Step");
                 Assert.True(panel.Locked);
@@ -429,7 +535,7 @@ namespace Visualization.Tests
                 RunMenu("Run/End");
                 Assert.Equal("=" + X, scoreboard.dataGridView1.Rows[1].Cells[1].Value);
                 Assert.True(scoreboard.dataGridView1.ColumnHeadersVisible);
-                Assert.DoesNotContain(4.0, ((MSChartControl)controls[0]).chart1.Series[0].Points.Select(p => p.YValues[0]));
+                Assert.Equal(design, columns());
                 RunMenu("Run/Step");
                 Assert.Equal("3", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
                 Assert.Equal(3, ((LevelGauge)controls[6]).slidingScale1.Value);
