@@ -441,6 +441,7 @@ namespace Visualization.Tests
                 Assert.True(NavigationServiceProvider.Instance.NavigateObject(placeholder.NavigationInfo));
                 Assert.True(panel.Panels[1].Control.Selected);
 
+                Assert.Equal("Dashboard_Controls_-_Text_Box.htm", panel.Panels[0].Control.Properties.HelpTopic);
                 string folder = Path.Combine(m_dir, "help");
                 Directory.CreateDirectory(folder);
                 CHelpServiceProvider.Instance.HelpFolder = folder;
@@ -479,7 +480,7 @@ namespace Visualization.Tests
             Dashboard stored = document.Dashboards.Add("Live");
             stored.AutoStart = true;
             string[] types = { "MSColumnChartControl", "MSBarChartControl", "MSPieChartControl", "MSPlotChartControl",
-                "HistogramChartControl", "LevelChartControl", "LevelGauge", "TextboxControl", "LabelControl" };
+                "HistogramChartControl", "LevelChartControl", "LevelGauge", "TextboxControl", "LevelControl" };
             ELDENIA.Arena3D.Design.Layout.IPanel free = stored.Layout;
             foreach (string type in types)
             {
@@ -515,6 +516,7 @@ namespace Visualization.Tests
                 ((HistogramChartControl)controls[4]).Maximum = 10;
                 SetProperty(controls[6], "Expression", X);
                 SetProperty(controls[7], "Expression", X);
+                ((LevelControl)controls[8]).Expression = X;
                 ScoreBoardControl scoreboard = (ScoreBoardControl)panel.AllControls.Last();
                 scoreboard.dataGridView1.Rows[1].Cells[1].Value = "=" + X;
 
@@ -529,6 +531,7 @@ namespace Visualization.Tests
                 Assert.Equal(4.0, ((MSChartControl)controls[5]).chart1.Series[0].Points[0].YValues[0]);
                 Assert.Equal(4, ((LevelGauge)controls[6]).slidingScale1.Value);
                 Assert.Equal(4.0, ((DashboardControl)controls[7]).Expressions[X].Value);
+                Assert.Equal(4, ((LevelControl)controls[8]).progressBar1.Value);
                 Assert.False(scoreboard.dataGridView1.ColumnHeadersVisible);
                 Assert.Equal("4", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
 
@@ -539,7 +542,26 @@ namespace Visualization.Tests
                 RunMenu("Run/Step");
                 Assert.Equal("3", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
                 Assert.Equal(3, ((LevelGauge)controls[6]).slidingScale1.Value);
-                RunMenu("Run/End");
+
+                // A5: closing the editor during the run asks to end it; No keeps both, Yes ends the run and closes.
+                Func<string, string, MessageBoxButtons, DialogResult> answer = CReports.TestAnswer;
+                List<string> asked = new List<string>();
+                try
+                {
+                    CReports.TestAnswer = (caption, text, buttons) => { asked.Add(text); return DialogResult.No; };
+                    Click("File/CloseEditor");
+                    Assert.Contains(editor, EditorWindowsServiceProvider.Instance.EditorWindows);
+                    CReports.TestAnswer = (caption, text, buttons) => { asked.Add(text); return DialogResult.Yes; };
+                    Click("File/CloseEditor");
+                }
+                finally
+                {
+                    CReports.TestAnswer = answer;
+                }
+                string question = CServiceManager.Instance.ApplicationResourceReader.GetString("", "DashboardEditor.EndModelRun");
+                Assert.Equal(new[] { question, question }, asked);
+                Assert.DoesNotContain(editor, EditorWindowsServiceProvider.Instance.EditorWindows);
+                Assert.True(ArenaServiceProvider.Instance.IsSimulationStopped());
             });
         }
 
