@@ -1,7 +1,7 @@
 // Stand-in for the host framework's property wrappers (ELDENIA.ADK.UI.ToolWindows: PGWBase, PGWStruct,
 // PGWResourceFileAttribute): a wrapper shows its own public properties in the property grid, with names,
-// descriptions and categories read from its [PGWResourceFile] table, hides some on demand (HideFlag), honours
-// IsReadOnly, and reports changes.
+// descriptions and categories read from its [PGWResourceFile] table, hides some on demand (HideFlag) and those not
+// [Browsable], honours IsReadOnly, and reports changes.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -263,7 +263,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
             List<PropertyDescriptor> result = new List<PropertyDescriptor>();
             foreach (PGWPropertyDescriptor descriptor in m_descriptors.All)
             {
-                if (!descriptor.HideFlag && Matches(descriptor, attributes))
+                if (!descriptor.HideFlag && descriptor.IsBrowsable && Matches(descriptor, attributes))
                 {
                     result.Add(descriptor);
                 }

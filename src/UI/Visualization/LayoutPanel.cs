@@ -624,12 +624,12 @@ namespace ELDENIA.Arena.UI.Visualization
 			bool initNew)
 		{
 			bool convertedProps = false;
-			// ConvertFrom reports whether the template's properties were carried over. If not, the
+			// CanConvertFrom tells whether the template's properties are carried over. If not, the
 			// control falls back to ResetLayout. ctrl must not be null, since it is dereferenced
 			// below regardless.
 			if (ctrl != null && ctrl.Properties != null && propertiesTemplate != null)
 			{
-				convertedProps = ctrl.Properties.ConvertFrom(propertiesTemplate);
+				convertedProps = ctrl.Properties.CanConvertFrom(propertiesTemplate);
 			}
 			this.SuspendLayout();
 			PlaceLayoutControlCore(ctrl);
@@ -640,6 +640,11 @@ namespace ELDENIA.Arena.UI.Visualization
 			if (initNew)
 			{
 				ctrl.InitNewControl();
+			}
+			// Converted after a new control's defaults, so that the defaults do not overwrite them.
+			if (convertedProps)
+			{
+				ctrl.Properties.ConvertFrom(propertiesTemplate);
 			}
 			this.ResumeLayout();
 

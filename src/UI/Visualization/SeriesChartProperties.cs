@@ -20,7 +20,8 @@ namespace ELDENIA.Arena.UI.Visualization
 
 		/// <summary>
 		/// Replaces this chart's series with copies of the source chart's series. Each copy keeps
-		/// its name, colour, x value type, "expression" property and points.
+		/// its name, colour, x value type, "expression" property and points, and its data labels
+		/// and y value type (a new control has no series yet for the base to set them on).
 		/// </summary>
 		protected override void ConvertFromCore(LayoutControlProperties properties)
 		{
@@ -39,9 +40,16 @@ namespace ELDENIA.Arena.UI.Visualization
                         ChartType = chartProps.Type == Type ? series.ChartType : Type,
 						XValueType = series.XValueType,
 						Color = series.Color,
+						IsValueShownAsLabel = series.IsValueShownAsLabel,
+						Font = series.Font,
+						LabelForeColor = series.LabelForeColor,
+						LabelFormat = series.LabelFormat,
+						YValueType = series.YValueType,
 					};
 
 					ns.SetCustomProperty("expression", series.GetCustomProperty("expression"));
+					ns.SetCustomProperty("LabelStyle", series.GetCustomProperty("LabelStyle"));
+					ns.SetCustomProperty("BarLabelStyle", series.GetCustomProperty("BarLabelStyle"));
 
 					foreach (DataPoint point in series.Points)
 					{

@@ -1,0 +1,430 @@
+// Jobs of the control settings, their editors and dialogs (issue 15), and the chart series values set through
+// ChartProperties (issue 7). Each test runs in the shell booted by the start: a saved dashboard holding the control is
+// opened in its editor as the Document Explorer opens it, in edit mode, and the control is selected as a click selects
+// it, so the shell's property window shows its settings. The licence check stays in force: the panel is locked and
+// the grid read-only, so the settings are set through the grid items' own SetValue (the code the lock guards), and
+// undo goes through the editor's history.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using System.Windows.Forms.Design;
+using ELDENIA.ADK.UI;
+using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.ToolWindows;
+using ELDENIA.Arena.Logic;
+using ELDENIA.Arena.UI.Visualization;
+using ELDENIA.Arena.UI.Visualization.Design;
+using IControl = ELDENIA.Arena3D.Design.IControl;
+using Xunit;
+using Vis = ELDENIA.Arena3D.Design.Visualization;
+
+namespace Visualization.Tests
+{
+    public class PropertiesJobsTests
+    {
+        private static readonly Attribute[] Browsable = { BrowsableAttribute.Yes };
+
+        #region Helpers
+
+        /// <summary>
+        /// Saves a dashboard holding one control of <typeparamref name="T"/> in a temp folder, opens it in the booted
+        /// shell and its editor in edit mode, selects the control and runs <paramref name="test"/> with the editor,
+        /// the control and what the property window shows.
+        /// </summary>
+        private static void Open<T>(Action<DashboardEditor, T, object> test) where T : LayoutControl
+        {
+            Booted.Run(shell =>
+            {
+                string folder = Path.Combine(Path.GetTempPath(), "props-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                try
+                {
+                    Vis document = Vis.CreateDocument();
+                    IControl stored = document.Dashboards.Add("Dashboard 1").Layout.SetComponentControl();
+                    stored.Type = stored.Name = typeof(T).Name;
+                    document.Save(Path.Combine(folder, "p.a23"));
+                    DashboardEditor editor = OpenEditor(Path.Combine(folder, "p.a23"));
+                    T control = (T)editor.Panel.AllControls.Single();
+                    Assert.True(editor.Panel.Locked);
+                    Assert.Same(control.Properties, PropertyToolWindow.Instance.SelectedObject);
+                    test(editor, control, PropertyToolWindow.Instance.SelectedObject);
+                }
+                finally
+                {
+                    // The shell keeps a saved document open, as after the boot.
+                    CDataAccessServiceProvider.Instance.SaveDocument();
+                    Directory.Delete(folder, true);
+                }
+            });
+        }
+
+        /// <summary>Opens the document and its dashboard's editor in edit mode and selects the dashboard's control.</summary>
+        private static DashboardEditor OpenEditor(string path)
+        {
+            Assert.True(CDataAccessServiceProvider.Instance.OpenDocument(path));
+            BCVisualization root = (BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot;
+            DashboardEditor editor = (DashboardEditor)EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(root.Data.Dashboards.First()));
+            ModeServiceProvider.Instance.SetPackageMode("Edit");
+            editor.Panel.AllControls.Single().Select();
+            return editor;
+        }
+
+        /// <summary>Saves the open document and opens it again.</summary>
+        private static DashboardEditor Reopen()
+        {
+            Assert.True(CDataAccessServiceProvider.Instance.SaveDocument());
+            return OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName);
+        }
+
+        /// <summary>The grid item at a dotted path ("YAxis.Scale.Minimum") and the object that owns it.</summary>
+        private static PropertyDescriptor Item(object grid, string path, out object owner)
+        {
+            owner = grid;
+            PropertyDescriptor item = null;
+            foreach (string name in path.Split('.'))
+            {
+                if (item == null)
+                {
+                    item = TypeDescriptor.GetProperties(owner, Browsable)[name];
+                }
+                else
+                {
+                    object value = item.GetValue(owner);
+                    item = item.Converter.GetProperties(new Grid(owner, item), value, Browsable)[name];
+                    owner = value;
+                }
+                Assert.True(item != null, path + " is not shown");
+            }
+            return item;
+        }
+
+        private static object Get(object grid, string path)
+        {
+            object owner;
+            return Item(grid, path, out owner).GetValue(owner);
+        }
+
+        /// <summary>Sets a grid item as the grid does.</summary>
+        private static void Set(object grid, string path, object value)
+        {
+            object owner;
+            Item(grid, path, out owner).SetValue(owner, value);
+        }
+
+        private static bool Shown(object grid, string path)
+        {
+            object owner = null;
+            int dot = path.LastIndexOf('.');
+            object parent = dot < 0 ? grid : Get(grid, path.Substring(0, dot));
+            PropertyDescriptor item = dot < 0 ? null : Item(grid, path.Substring(0, dot), out owner);
+            PropertyDescriptorCollection items = item == null ? TypeDescriptor.GetProperties(grid, Browsable)
+                : item.Converter.GetProperties(new Grid(owner, item), parent, Browsable);
+            return items[path.Substring(dot + 1)] != null;
+        }
+
+        /// <summary>
+        /// Sets a grid item and checks that it made one undo step of the editor, which undo takes back and redo does again,
+        /// as <paramref name="seen"/> shows it.
+        /// </summary>
+        private static void Edit(DashboardEditor editor, object grid, string path, object value, Func<object> seen)
+        {
+            object before = seen();
+            int steps = editor.History.Count;
+            Set(grid, path, value);
+            object after = seen();
+            Assert.NotEqual(before, after);
+            Assert.Equal(steps + 1, editor.History.Count);
+            editor.History.Undo();
+            Assert.Equal(before, seen());
+            editor.History.Redo();
+            Assert.Equal(after, seen());
+        }
+
+        /// <summary>The values the grid's drop-down offers for an item, as the grid shows them.</summary>
+        private static string[] Offered(object grid, string path)
+        {
+            object owner;
+            PropertyDescriptor item = Item(grid, path, out owner);
+            Grid context = new Grid(owner, item);
+            return item.Converter.GetStandardValues(context).Cast<object>().Select(v => item.Converter.ConvertToString(context, v)).ToArray();
+        }
+
+        /// <summary>
+        /// What the property grid hands to converters and type editors; instead of showing them, its dialogs and
+        /// drop-downs are driven by <see cref="Dialog"/>.
+        /// </summary>
+        private sealed class Grid : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            public Func<Control, DialogResult> Dialog;
+
+            public Grid(object instance, PropertyDescriptor item)
+            {
+                Instance = instance;
+                PropertyDescriptor = item;
+            }
+
+            public object Instance { get; private set; }
+
+            public PropertyDescriptor PropertyDescriptor { get; private set; }
+
+            public IContainer Container
+            {
+                get { return null; }
+            }
+
+            public object GetService(Type serviceType)
+            {
+                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            }
+
+            public void OnComponentChanged()
+            {
+            }
+
+            public bool OnComponentChanging()
+            {
+                return true;
+            }
+
+            public void CloseDropDown()
+            {
+            }
+
+            public void DropDownControl(Control control)
+            {
+                Dialog(control);
+            }
+
+            public DialogResult ShowDialog(Form dialog)
+            {
+                return Dialog(dialog);
+            }
+        }
+
+        /// <summary>Opens the item's type editor as the grid's "..." or arrow button does; <paramref name="dialog"/> drives it.</summary>
+        private static object EditWith(object grid, string path, Func<Control, DialogResult> dialog)
+        {
+            object owner;
+            PropertyDescriptor item = Item(grid, path, out owner);
+            Grid context = new Grid(owner, item) { Dialog = dialog };
+            return ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).EditValue(context, context, item.GetValue(owner));
+        }
+
+        /// <summary>Clicks a button of a dialog (found by name) as the user does.</summary>
+        private static void Click(Control dialog, string button)
+        {
+            Control found = dialog.Controls.Find(button, true).Single();
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(found, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Drives a type editor's dialog: shows it without its modal loop, does what the user does in it and closes it
+        /// with its OK or Cancel button.
+        /// </summary>
+        private static Func<Control, DialogResult> User(Action<Form> user, DialogResult close)
+        {
+            return control =>
+            {
+                Form dialog = (Form)control;
+                dialog.Show();
+                user(dialog);
+                Click(dialog, close == DialogResult.OK ? "btOK" : "btCancel");
+                return close;
+            };
+        }
+
+        /// <summary>Selects a row of a collection editor's list; returns the item wrapper its grid shows.</summary>
+        private static object Row(Form dialog, int index)
+        {
+            ((ListView)dialog.Controls.Find("lstTupples", true).Single()).Items[index].Selected = true;
+            return ((PropertyGrid)dialog.Controls.Find("pGrid", true).Single()).SelectedObject;
+        }
+
+        private static Series First(MSChartControl control)
+        {
+            return control.chart1.Series[0];
+        }
+
+        #endregion
+
+        #region Charts
+
+        [Fact]
+        public void ChartSettings_EachGridEditIsOneUndoStepAndTheGridFollows()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Assert.Same(control.Properties, grid);
+                Assert.True(Item(grid, "Title", out _).IsReadOnly);
+                Chart chart = control.chart1;
+                Edit(editor, grid, "Title", "Sales", () => chart.Titles[0].Text);
+                Edit(editor, grid, "TitlePosition", ElementPosition.BottomFar, () => chart.Titles[0].Docking + " " + chart.Titles[0].Alignment);
+                Edit(editor, grid, "LegendPosition", ElementPosition.None, () => chart.Legends[0].Enabled);
+                Edit(editor, grid, "LegendBorderWidth", 3, () => chart.Legends[0].BorderWidth);
+                Edit(editor, grid, "Enable3DStyle", false, () => Shown(grid, "Inclination"));
+                Edit(editor, grid, "BackGradientStyle", GradientStyle.TopBottom, () => Shown(grid, "BackSecondaryColor"));
+                Edit(editor, grid, "DataLabelsPosition", DataLabelsPosition.Above, () => First(control).IsValueShownAsLabel);
+                First(control).Color = Color.Red;
+                Edit(editor, grid, "ChartPalette", ChartColorPalette.Fire, () => chart.Palette + " " + First(control).Color.Name);
+            });
+        }
+
+        [Fact]
+        public void ChartSettings_3DTrackbarPreviewsWhileDraggingAndMakesOneUndoStep()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                ChartArea3DStyle style = control.chart1.ChartAreas[0].Area3DStyle;
+                int steps = editor.History.Count, before = style.Inclination;
+                object result = EditWith(grid, "Inclination", dropDown =>
+                {
+                    TrackBar trackBar = dropDown.Controls.OfType<TrackBar>().Single();
+                    Assert.Equal(-90, trackBar.Minimum);
+                    trackBar.Value = 10;
+                    trackBar.Value = 60;
+                    Assert.Equal(60, style.Inclination);
+                    Assert.Equal(steps, editor.History.Count);
+                    return DialogResult.OK;
+                });
+                Assert.Equal(60, result);
+                Assert.Equal(steps + 1, editor.History.Count);
+                editor.History.Undo();
+                Assert.Equal(before, style.Inclination);
+            });
+        }
+
+        [Fact]
+        public void AxisSettings_CustomScaleFreezesTheRangeAndLimitsSetTheInterval()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Axis axis = control.chart1.ChartAreas[0].AxisY;
+                Edit(editor, grid, "YAxis.Scale.Scale", AxisScale.Custom, () => Shown(grid, "YAxis.Scale.Minimum"));
+                Edit(editor, grid, "YAxis.Scale.Maximum", 90.0, () => axis.Maximum + "/" + axis.Interval);
+                Assert.Equal(30, axis.Interval);
+                Edit(editor, grid, "YAxis.Title", "Units", () => axis.Title);
+                Edit(editor, grid, "YAxis.GridLines", GridLines.None, () => axis.MajorGrid.Enabled);
+                Assert.Equal("Auto|1|1,000|1,000,000|1,000,000,000", string.Join("|", Offered(grid, "XAxis.Interval")));
+            });
+        }
+
+        [Fact]
+        public void FormatSettings_BuildTheLabelFormatAndShowOnlyTheMembersThatFit()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Assert.False(Shown(grid, "DataLabelsFormat.Precision"));
+                Edit(editor, grid, "DataLabelsFormat.Format", FormatEnum.Number, () => Shown(grid, "DataLabelsFormat.Precision"));
+                Edit(editor, grid, "DataLabelsFormat.Precision", 3, () => First(control).LabelFormat);
+                Edit(editor, grid, "DataLabelsFormat.UseSeparator", true, () => First(control).LabelFormat);
+                Assert.Equal("N3", First(control).LabelFormat);
+                Edit(editor, grid, "DataLabelsFormat.Format", FormatEnum.DateTime, () => Shown(grid, "DataLabelsFormat.DateTimeFormat"));
+            });
+        }
+
+        [Fact]
+        public void ColumnAndBarCharts_OfferTheirOwnChartTypes()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Assert.Equal(12, Offered(grid, "ChartType").Length);
+                Assert.True(Shown(grid, "XAxis.Interval"));
+                Assert.False(Shown(grid, "XAxis.Format"));
+                Assert.Equal("Dashboard_Controls_-_Column.htm", control.Properties.HelpTopic);
+                Edit(editor, grid, "ChartType", SeriesChartType.Line, () => First(control).ChartType);
+            });
+            Open<MSBarChartControl>((editor, control, grid) =>
+            {
+                Assert.Equal(3, Offered(grid, "ChartType").Length);
+                Edit(editor, grid, "ChartType", SeriesChartType.StackedBar, () => First(control).ChartType);
+                Assert.True(Shown(grid, "BarDataLabelsPosition"));
+            });
+        }
+
+        [Fact]
+        public void PlotChart_HidesZoomIn3DAndKeepsItWithTheDashboard()
+        {
+            Open<MSPlotChartControl>((editor, control, grid) =>
+            {
+                Assert.Equal(4, Offered(grid, "ChartType").Length);
+                Assert.False(Shown(grid, "DataLabelsPosition"));
+                Edit(editor, grid, "EnableZoom", true, () => control.EnableZoom);
+                Edit(editor, grid, "Enable3DStyle", true, () => Shown(grid, "EnableZoom"));
+                Set(grid, "Title", "Queue");
+                DashboardEditor reopened = Reopen();
+                MSPlotChartControl saved = (MSPlotChartControl)reopened.Panel.AllControls.Single();
+                Assert.True(saved.EnableZoom);
+                Assert.Equal("Queue", saved.chart1.Titles[0].Text);
+                Assert.Equal(SeriesChartType.FastLine, ((SeriesChartProperties)saved.Properties).GetNewSeries().ChartType);
+            });
+        }
+
+        [Fact]
+        public void PieChart_LabelStyleIsOneUndoStep()
+        {
+            Open<MSPieChartControl>((editor, control, grid) =>
+            {
+                Assert.False(Shown(grid, "Series") || Shown(grid, "XAxis") || Shown(grid, "ChartType"));
+                Edit(editor, grid, "Style", PieLabelStyle.Outside, () => Get(grid, "Style"));
+                Assert.Equal("Outside", First(control).GetCustomProperty("PieLabelStyle"));
+                Assert.Equal(new[] { "Number", "Auto", "Currency", "Percentage", "Scientific" }, Offered(grid, "DataLabelsFormat.Format"));
+            });
+        }
+
+        [Fact]
+        public void HistogramSettings_KeepTheBoundsInOrderAndSetTheColumns()
+        {
+            Open<HistogramChartControl>((editor, control, grid) =>
+            {
+                Assert.False(Shown(grid, "LegendPosition") || Shown(grid, "ChartType"));
+                Edit(editor, grid, "Maximum", 10.0, () => control.Maximum);
+                Assert.Throws<ArgumentOutOfRangeException>(() => Set(grid, "Minimum", 10.0));
+                Assert.Throws<ArgumentOutOfRangeException>(() => Set(grid, "NumberOfColumns", 0));
+                Edit(editor, grid, "NumberOfColumns", 4, () => control.HistogramSeries.Points.Count);
+                Edit(editor, grid, "ShowExteriorColumns", true, () => control.HistogramSeries.Points.Count + "/" + Get(grid, "NumberOfColumns"));
+                Edit(editor, grid, "FillColor", Color.Green, () => control.HistogramSeries.Color);
+            });
+        }
+
+        [Fact]
+        public void LevelChartSettings_PreviewDrawStyleAndHalfRangeInterval()
+        {
+            Open<LevelChartControl>((editor, control, grid) =>
+            {
+                Assert.Equal(2, Offered(grid, "ChartType").Length);
+                Edit(editor, grid, "PreviewValue", 40.0, () => control.LevelPoint.YValues[0]);
+                Edit(editor, grid, "DrawStyle", DrawingStyleEnum.Cylinder, () => Get(grid, "DrawStyle"));
+                Set(grid, "YAxis.Scale.Scale", AxisScale.Custom);
+                Edit(editor, grid, "YAxis.Scale.Maximum", 90.0, () => control.chart1.ChartAreas[0].AxisY.Interval);
+                Assert.Equal(45, control.chart1.ChartAreas[0].AxisY.Interval);
+            });
+        }
+
+        [Fact]
+        public void SwappingTheControlType_CarriesTheSettingsOverTheNewControlsDefaults()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Set(grid, "Title", "Sales");
+                Set(grid, "DataLabelsColor", Color.Red);
+                int steps = editor.History.Count;
+                editor.Panel.ActionInsertControl(new LayoutControlType("MSBarChartControl", null), true);
+                Assert.Equal(steps, editor.History.Count);
+                Assert.Same(control, editor.Panel.Control);
+                // What the refused insert does behind the lock.
+                MSBarChartControl bar = new MSBarChartControl();
+                editor.Panel.PlaceLayoutControl(bar, control.Properties, true);
+                Assert.Equal("Sales", bar.chart1.Titles[0].Text);
+                Assert.Equal(Color.Red, ((ChartProperties)bar.Properties).DataLabelsColor);
+            });
+        }
+
+        #endregion
+    }
+}
