@@ -216,26 +216,27 @@ namespace Visualization.Tests
             return ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).EditValue(context, context, item.GetValue(owner));
         }
 
-        /// <summary>Clicks a button of a dialog (found by name) as the user does.</summary>
+        /// <summary>Clicks a button of a dialog (found by its name, else by its field) as the user does.</summary>
         private static void Click(Control dialog, string button)
         {
-            Control found = dialog.Controls.Find(button, true).Single();
+            Control found = dialog.Controls.Find(button, true).SingleOrDefault()
+                ?? (Control)dialog.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(found, new object[] { EventArgs.Empty });
         }
 
         /// <summary>
         /// Drives a type editor's dialog: shows it without its modal loop, does what the user does in it and closes it
-        /// with its OK or Cancel button.
+        /// with <paramref name="button"/>.
         /// </summary>
-        private static Func<Control, DialogResult> User(Action<Form> user, DialogResult close)
+        private static Func<Control, DialogResult> User(Action<Form> user, string button)
         {
             return control =>
             {
                 Form dialog = (Form)control;
                 dialog.Show();
                 user(dialog);
-                Click(dialog, close == DialogResult.OK ? "btOK" : "btCancel");
-                return close;
+                Click(dialog, button);
+                return dialog.DialogResult;
             };
         }
 
@@ -422,6 +423,232 @@ namespace Visualization.Tests
                 editor.Panel.PlaceLayoutControl(bar, control.Properties, true);
                 Assert.Equal("Sales", bar.chart1.Titles[0].Text);
                 Assert.Equal(Color.Red, ((ChartProperties)bar.Properties).DataLabelsColor);
+            });
+        }
+
+        #endregion
+
+        #region Dialogs
+
+        [Fact]
+        public void ColumnChartSeriesValues_SetThroughTheSeriesAndPointEditors_AreTheChartsValues()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                int steps = editor.History.Count;
+                EditWith(grid, "Series", User(series => EditWith(Row(series, 0), "Points", User(points =>
+                {
+                    for (int i = 0; i < 5; i++)
+                    {
+                        Set(Row(points, i), "Value", 10.0 * i);
+                    }
+                }, "btOK")), "btOK"));
+                Assert.Equal(new[] { 0.0, 10, 20, 30, 40 }, First(control).Points.Select(p => p.YValues[0]));
+                Assert.Equal(steps + 1, editor.History.Count);
+                MSColumnChartControl saved = (MSColumnChartControl)Reopen().Panel.AllControls.Single();
+                Assert.Equal(new[] { 0.0, 10, 20, 30, 40 }, First(saved).Points.Select(p => p.YValues[0]));
+            });
+        }
+
+        [Fact]
+        public void SeriesEditor_AddCopyRemoveAndMoveOkIsOneUndoStep_CancelRestores()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                object owner;
+                PropertyDescriptor item = Item(grid, "Series", out owner);
+                Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).GetEditStyle(new Grid(owner, item)));
+                Func<string> names = () => string.Join(",", control.chart1.Series.Select(x => x.Name + ":" + x.Points.Count));
+                string before = names();
+                int steps = editor.History.Count;
+                EditWith(grid, "Series", User(dialog =>
+                {
+                    Row(dialog, 0);
+                    Click(dialog, "btClone");
+                    Row(dialog, 0);
+                    Click(dialog, "btClone");
+                    Click(dialog, "btUp");
+                    Row(dialog, 1);
+                    Click(dialog, "btRemove");
+                    Click(dialog, "btCreate");
+                }, "btOK"));
+                Assert.Equal("Series1:5,Copy (2) of Series1:5,Copy of Series1:5,Series2:5", names());
+                Assert.Equal(steps + 1, editor.History.Count);
+                editor.History.Undo();
+                Assert.Equal(before, names());
+                EditWith(grid, "Series", User(dialog => Click(dialog, "btCreate"), "btCancel"));
+                Assert.Equal(before, names());
+                Assert.Equal(steps + 1, editor.History.Count);
+            });
+        }
+
+        [Fact]
+        public void PiePointEditor_NamesExplodesAndAddsPoints()
+        {
+            Open<MSPieChartControl>((editor, control, grid) =>
+            {
+                int count = First(control).Points.Count;
+                EditWith(grid, "Points", User(dialog =>
+                {
+                    object point = Row(dialog, 0);
+                    Set(point, "Name", "North");
+                    Set(point, "Exploded", true);
+                    Click(dialog, "btCreate");
+                }, "btOK"));
+                Assert.Equal("North", First(control).Points[0].LegendText);
+                Assert.Equal("True", First(control).Points[0].GetCustomProperty("Exploded"));
+                Assert.Equal(count + 1, First(control).Points.Count);
+                editor.History.Undo();
+                Assert.Equal(count, First(control).Points.Count);
+            });
+        }
+
+        [Fact]
+        public void ChartTypePictures_ArePaintedInTheGrid()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                object owner;
+                PropertyDescriptor item = Item(grid, "ChartType", out owner);
+                UITypeEditor pictures = (UITypeEditor)item.GetEditor(typeof(UITypeEditor));
+                Assert.True(pictures.GetPaintValueSupported(new Grid(owner, item)));
+                using (Bitmap bitmap = new Bitmap(20, 20))
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    foreach (SeriesChartType type in Enum.GetValues(typeof(SeriesChartType)))
+                    {
+                        Assert.NotNull(ChartTypeEditor.GetChartPreviewImage(type));
+                        pictures.PaintValue(new PaintValueEventArgs(new Grid(owner, item), type, graphics, new Rectangle(0, 0, 20, 20)));
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void ChartWizard_PicksATypeAmongTheSamplesAndKeepsTheSeriesValues()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                int steps = editor.History.Count;
+                object owner;
+                PropertyDescriptor item = Item(grid, "ChartType", out owner);
+                Grid context = new Grid(owner, item);
+                context.Dialog = User(dialog =>
+                {
+                    ChartWizard wizard = (ChartWizard)dialog;
+                    Assert.Equal(9, wizard.listView1.Items.Count);
+                    wizard.SetSelectedItem("Bar");
+                    Click(wizard, "chart2");
+                    Click(wizard, "btNext");
+                    Assert.Equal(control.chart1, wizard.expressionGrid.ChartControl);
+                }, "btFinish");
+                object chosen = new ChartWizardTypeEditor().EditValue(context, context, item.GetValue(owner));
+                Assert.Equal(SeriesChartType.StackedBar, chosen);
+                Assert.Equal(steps + 1, editor.History.Count);
+            });
+        }
+
+        #endregion
+
+        #region Other controls
+
+        [Fact]
+        public void ScoreboardSettings_RowsColumnsAndSelectedCellsAreUndoableAndSaved()
+        {
+            Open<ScoreBoardControl>((editor, control, grid) =>
+            {
+                ScoreBoardGrid cells = control.dataGridView1;
+                Set(grid, "Columns", 10);
+                Set(grid, "Rows", 10);
+                Edit(editor, grid, "Columns", 2, () => cells.Columns.Count);
+                Edit(editor, grid, "Rows", 3, () => cells.Rows.Count);
+                Assert.Throws<ArgumentOutOfRangeException>(() => Set(grid, "Rows", 51));
+                cells.Rows[2].Cells[1].Selected = true;
+                Edit(editor, grid, "CellBackColor", Color.Yellow, () => cells.Rows[2].Cells[1].Style.BackColor);
+                Edit(editor, grid, "CellTextAlignment", DataGridViewContentAlignment.MiddleRight, () => cells.Rows[2].Cells[1].Style.Alignment);
+                Edit(editor, grid, "CellFormat.Format", FormatEnum.Percentage, () => Get(grid, "CellFormat.Format"));
+                Assert.StartsWith("P", cells.Rows[2].Cells[1].Style.Format);
+                Func<string, string, MessageBoxButtons, DialogResult> answer = CReports.TestAnswer;
+                CReports.TestAnswer = (caption, text, buttons) => DialogResult.Cancel;
+                Set(grid, "Rows", 1);
+                CReports.TestAnswer = answer;
+                Assert.Equal(3, cells.Rows.Count);
+                ScoreBoardGrid saved = ((ScoreBoardControl)Reopen().Panel.AllControls.Single()).dataGridView1;
+                Assert.Equal(Color.Yellow, saved.Rows[2].Cells[1].Style.BackColor);
+                Assert.StartsWith("P", saved.Rows[2].Cells[1].Style.Format);
+            });
+        }
+
+        [Fact]
+        public void TextboxSettings_AreUndoableAndSaved()
+        {
+            Open<TextboxControl>((editor, control, grid) =>
+            {
+                Edit(editor, grid, "Text", "Queue {0:f0}", () => control.Format);
+                Edit(editor, grid, "BackColor", Color.Navy, () => control.BackColor);
+                Edit(editor, grid, "BorderLineWidth", 2, () => control.BorderLineWidth);
+                Edit(editor, grid, "Alignment", ContentAlignment.MiddleCenter, () => Get(grid, "Alignment"));
+                Assert.Equal(5, Offered(grid, "BorderDashStyle").Length);
+                Edit(editor, grid, "BorderDashStyle", System.Drawing.Drawing2D.DashStyle.Dot, () => Get(grid, "BorderDashStyle"));
+                TextboxControl saved = (TextboxControl)Reopen().Panel.AllControls.Single();
+                Assert.Equal("Queue {0:f0}", saved.Format);
+                Assert.Equal(Color.Navy, saved.BackColor);
+            });
+        }
+
+        [Fact]
+        public void PictureSettings_OfferTheProjectImagesAndShowThePlaceholderWithoutOne()
+        {
+            Open<PictureControl>((editor, control, grid) =>
+            {
+                string name = "logo.png";
+                using (Bitmap bitmap = new Bitmap(4, 4))
+                {
+                    MemoryStream png = new MemoryStream();
+                    bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                    control.SaveFileToProjectResources(png, ref name);
+                }
+                Assert.Equal(new[] { name, "<Browse folders...>", "<Browse library...>" }, Offered(grid, "ImageResource"));
+                Edit(editor, grid, "ImageResource", name, () => control.pictureBox1.Image != null);
+                editor.History.Undo();
+                Assert.NotNull(control.pictureBox1.BackgroundImage);
+                editor.History.Redo();
+                Assert.Equal(4, Offered(grid, "Layout").Length);
+                Edit(editor, grid, "Layout", PictureBoxSizeMode.StretchImage, () => control.pictureBox1.SizeMode);
+                PictureControl saved = (PictureControl)Reopen().Panel.AllControls.Single();
+                Assert.Equal(name, ((PictureControlProperties)saved.Properties).ImageResource);
+                Assert.NotNull(saved.pictureBox1.Image);
+            });
+        }
+
+        [Fact]
+        public void LevelGaugeSettings_AreUndoableAndSaved()
+        {
+            Open<LevelGauge>((editor, control, grid) =>
+            {
+                Edit(editor, grid, "PreviewValue", 70.0, () => control.slidingScale1.Value);
+                Edit(editor, grid, "ScaleRange", 200.0, () => control.slidingScale1.ScaleRange);
+                Edit(editor, grid, "SmallTicksCount", 2, () => control.slidingScale1.SmallTickCount);
+                Edit(editor, grid, "Orientation", Orientation.Vertical, () => control.slidingScale1.Orientation);
+                Edit(editor, grid, "NeedleColor", Color.Red, () => control.slidingScale1.NeedleColor);
+                LevelGauge saved = (LevelGauge)Reopen().Panel.AllControls.Single();
+                Assert.Equal(2, saved.slidingScale1.SmallTickCount);
+                Assert.Equal(Orientation.Vertical, saved.slidingScale1.Orientation);
+            });
+        }
+
+        [Fact]
+        public void LevelBarSettings_AreUndoableAndSaved()
+        {
+            Open<LevelControl>((editor, control, grid) =>
+            {
+                Edit(editor, grid, "Maximum", 50, () => control.progressBar1.Maximum);
+                Edit(editor, grid, "PreviewValue", 20, () => control.progressBar1.Value);
+                Edit(editor, grid, "Direction", FillDirection.Right, () => control.progressBar1.Direction);
+                Edit(editor, grid, "Title", "Stock", () => control.lblTitle.Text);
+                LevelControl saved = (LevelControl)Reopen().Panel.AllControls.Single();
+                Assert.Equal(50, saved.progressBar1.Maximum);
+                Assert.Equal("Stock", saved.lblTitle.Text);
             });
         }
 

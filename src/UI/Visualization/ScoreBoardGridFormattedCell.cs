@@ -99,9 +99,9 @@ namespace ELDENIA.Arena.UI.Visualization
 			set
 			{
 				TypeCode typeCode = m_typeCode;
-				// Text that GetExpression finds an expression in is stored as a string whatever
-				// TypeCode says.
-				if (!string.IsNullOrEmpty(GetExpression(value)))
+				// Empty text, and text that GetExpression finds an expression in, is stored as a
+				// string whatever TypeCode says.
+				if (string.IsNullOrEmpty(value) || !string.IsNullOrEmpty(GetExpression(value)))
 					typeCode = TypeCode.String;
 
 				switch (typeCode)
