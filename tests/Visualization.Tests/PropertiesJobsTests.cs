@@ -5,6 +5,7 @@
 // the grid read-only, so the settings are set through the grid items' own SetValue (the code the lock guards), and
 // undo goes through the editor's history.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
@@ -216,10 +217,15 @@ namespace Visualization.Tests
             return ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).EditValue(context, context, item.GetValue(owner));
         }
 
-        /// <summary>Clicks a button of a dialog (found by its name, else by its field) as the user does.</summary>
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
+        /// <summary>Clicks a button of a dialog (found by its name or text, else by its field) as the user does.</summary>
         private static void Click(Control dialog, string button)
         {
-            Control found = dialog.Controls.Find(button, true).SingleOrDefault()
+            Control found = All(dialog).FirstOrDefault(c => c.Name == button || c.Text == button)
                 ?? (Control)dialog.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(found, new object[] { EventArgs.Empty });
         }
@@ -550,7 +556,7 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region Other controls
+        #region Other controls and dialogs
 
         [Fact]
         public void ScoreboardSettings_RowsColumnsAndSelectedCellsAreUndoableAndSaved()
@@ -568,6 +574,10 @@ namespace Visualization.Tests
                 Edit(editor, grid, "CellTextAlignment", DataGridViewContentAlignment.MiddleRight, () => cells.Rows[2].Cells[1].Style.Alignment);
                 Edit(editor, grid, "CellFormat.Format", FormatEnum.Percentage, () => Get(grid, "CellFormat.Format"));
                 Assert.StartsWith("P", cells.Rows[2].Cells[1].Style.Format);
+                int steps = editor.History.Count;
+                EditWith(grid, "CellBorderLines", dropDown => { Click(dropDown, "Outline"); return DialogResult.OK; });
+                Assert.Equal(steps + 1, editor.History.Count);
+                Assert.Equal(LineStyle.Thin, ((ScoreBoardControlProperties)control.Properties).GetBorderLineStyle(cells.SelectedCells.ToPoints(), BorderLine.Top));
                 Func<string, string, MessageBoxButtons, DialogResult> answer = CReports.TestAnswer;
                 CReports.TestAnswer = (caption, text, buttons) => DialogResult.Cancel;
                 Set(grid, "Rows", 1);
@@ -650,6 +660,130 @@ namespace Visualization.Tests
                 Assert.Equal(50, saved.progressBar1.Maximum);
                 Assert.Equal("Stock", saved.lblTitle.Text);
             });
+        }
+
+        [Fact]
+        public void RichTextEditor_OkIsOneUndoStep()
+        {
+            Open<RichTextBoxControl>((editor, control, grid) =>
+            {
+                int steps = editor.History.Count;
+                EditWith(grid, "TextEditor", User(dialog =>
+                    ((RichTextBox)dialog.GetType().GetField("rtbText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = "Shift A", "btOK"));
+                Assert.Contains("Shift A", control.Rtf);
+                Assert.Equal(steps + 1, editor.History.Count);
+                editor.History.Undo();
+                Assert.DoesNotContain("Shift A", control.Rtf);
+            });
+        }
+
+        #endregion
+
+        #region Fonts, formats and drop-downs
+
+        [Fact]
+        public void DashboardFonts_ShowTheFontAndSetItAsOneUndoStep()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Title title = control.chart1.Titles[0];
+                Edit(editor, grid, "TitleDashboardFont.Bold", true, () => title.Font.Bold);
+                Edit(editor, grid, "TitleDashboardFont.Size", 12f, () => title.Font.Size);
+                Assert.Equal(title.Font.Name + ", 12pt, style=Bold", Item(grid, "TitleDashboardFont", out _).Converter.ConvertToString(Get(grid, "TitleDashboardFont")));
+                Edit(editor, grid, "LegendDashboardFont.Italic", true, () => control.chart1.Legends[0].Font.Italic);
+            });
+        }
+
+        [Fact]
+        public void TextboxFont_ExpandsThroughTheFontConverterAndHasNoButtonWhileReadOnly()
+        {
+            Open<TextboxControl>((editor, control, grid) =>
+            {
+                object owner;
+                PropertyDescriptor item = Item(grid, "Font", out owner);
+                Grid context = new Grid(owner, item);
+                Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).GetEditStyle(context));
+                Assert.Equal(new FontConverter().ConvertToString(control.Font), item.Converter.ConvertToString(context, control.Font));
+                System.Collections.Hashtable values = new System.Collections.Hashtable();
+                foreach (PropertyDescriptor member in item.Converter.GetProperties(context, control.Font, Browsable))
+                {
+                    values[member.Name] = member.GetValue(control.Font);
+                }
+                values["Bold"] = true;
+                Edit(editor, grid, "Font", item.Converter.CreateInstance(context, values), () => control.Font.Bold);
+            });
+        }
+
+        [Fact]
+        public void DropDowns_ShowLocalizedMixedTypesAndCulturesByName()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                First(control).ChartType = SeriesChartType.Line;
+                object owner;
+                PropertyDescriptor item = Item(grid, "ChartType", out owner);
+                Assert.Equal("Line + Column", item.Converter.ConvertToString(new Grid(owner, item), item.GetValue(owner)));
+                Set(grid, "DataLabelsFormat.Format", FormatEnum.Number);
+                string[] cultures = Offered(grid, "DataLabelsFormat.Culture");
+                Assert.Equal(cultures.OrderBy(name => name, StringComparer.CurrentCulture), cultures);
+                Edit(editor, grid, "DataLabelsFormat.Culture", new System.Globalization.CultureInfo("de-DE"), () => control.DataLabelCulture.Name);
+            });
+        }
+
+        [Fact]
+        public void XAxisLabels_ExpandToOneItemAPointAndSetTheLabels()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                object owner;
+                PropertyDescriptor item = Item(grid, "XAxisLabels", out owner);
+                string[] labels = (string[])item.GetValue(owner);
+                Grid context = new Grid(owner, item);
+                Assert.Equal("(Labels)", item.Converter.ConvertToString(context, labels));
+                PropertyDescriptorCollection elements = item.Converter.GetProperties(context, labels, Browsable);
+                Assert.Equal(new[] { "[1]", "[2]", "[3]", "[4]", "[5]" }, elements.Cast<PropertyDescriptor>().Select(e => e.Name));
+                elements["[2]"].SetValue(labels, "Tue");
+                Edit(editor, grid, "XAxisLabels", labels, () => First(control).Points[1].AxisLabel);
+                Assert.Equal(1, control.chart1.ChartAreas[0].AxisX.Interval);
+            });
+        }
+
+        [Fact]
+        public void NumberFormats_GoWithScoreboardCellsThroughSpreadsheetXml()
+        {
+            Open<ScoreBoardControl>((editor, control, grid) =>
+            {
+                ScoreBoardGrid cells = control.dataGridView1;
+                Set(grid, "Columns", 2);
+                Set(grid, "Rows", 1);
+                cells.Rows[0].Cells[0].Selected = true;
+                Set(grid, "CellFormat.Format", FormatEnum.Percentage);
+                CellTable table = ScoreBoardClipboardFormatProcessing.GetCellTableFromXmlStream(ScoreBoardClipboardFormatProcessing.CreateXMLSpreadsheet(cells));
+                ScoreBoardClipboardFormatProcessing.PasteCellTable(cells, 0, 1, DragDropEffects.Copy, table, true);
+                Assert.Equal(cells.Rows[0].Cells[0].Style.Format, cells.Rows[0].Cells[1].Style.Format);
+            });
+        }
+
+        [Fact]
+        public void Percentages_AreReadInEveryPercentPatternOfTheCulture()
+        {
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.PercentPositivePattern = 3;
+            culture.NumberFormat.PercentNegativePattern = 7;
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            try
+            {
+                double value;
+                Assert.True(Percentage.TryParse("% 12.5", out value));
+                Assert.Equal(0.125, value, 10);
+                Assert.True(Percentage.TryParse("-% 50", out value));
+                Assert.Equal(-0.5, value, 10);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
         }
 
         #endregion

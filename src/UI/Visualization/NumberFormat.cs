@@ -231,9 +231,9 @@ namespace ELDENIA.Arena.UI.Visualization
                 if (cell is ScoreBoardGridFormattedCell)
                 {
                     ScoreBoardGridFormattedCell c = (ScoreBoardGridFormattedCell)cell;
-                    // Culture comes from XML and may be null. It is passed to the CultureInfo
-                    // constructor as it stands.
-                    c.Culture = new CultureInfo(Culture); // should only need if bound to value
+                    // Culture comes from XML; a missing one is the invariant culture, whose empty
+                    // name ToXml leaves out.
+                    c.Culture = new CultureInfo(Culture ?? string.Empty); // should only need if bound to value
                     c.UseArenaDateTimeOffset = UseArenaStartDateTime;
                     c.DateTimeOffset = DateTimeOffset;
                 }

@@ -10,8 +10,8 @@ namespace ELDENIA.Arena.UI.Visualization
 		/// the same place, e.g. percent 0 "n %" maps to currency 3 "n $", and negative 2 "-%n" maps
 		/// to 1 "-$n".
 		/// </summary>
-		static int[] positivePatterns = { 3, 1, 0 };
-		static int[] negativePatterns = { 8, 5, 1 };
+		static int[] positivePatterns = { 3, 1, 0, 2 };
+		static int[] negativePatterns = { 8, 5, 1, 2, 3, 6, 7, 9, 10, 11, 12, 13 };
 
 		public static bool TryParse(string value, out double result)
 		{
