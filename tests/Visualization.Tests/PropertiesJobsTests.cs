@@ -9,9 +9,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.Design;
@@ -83,24 +85,19 @@ namespace Visualization.Tests
             return OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName);
         }
 
-        /// <summary>The grid item at a dotted path ("YAxis.Scale.Minimum") and the object that owns it.</summary>
+        /// <summary>The grid item at a dotted path ("YAxis.Scale.Minimum") and the object that owns it; null while hidden.</summary>
         private static PropertyDescriptor Item(object grid, string path, out object owner)
         {
             owner = grid;
             PropertyDescriptor item = null;
             foreach (string name in path.Split('.'))
             {
-                if (item == null)
+                PropertyDescriptorCollection items = item == null ? TypeDescriptor.GetProperties(owner, Browsable)
+                    : item.Converter.GetProperties(new Grid(owner, item), owner = item.GetValue(owner), Browsable);
+                if ((item = items[name]) == null)
                 {
-                    item = TypeDescriptor.GetProperties(owner, Browsable)[name];
+                    return null;
                 }
-                else
-                {
-                    object value = item.GetValue(owner);
-                    item = item.Converter.GetProperties(new Grid(owner, item), value, Browsable)[name];
-                    owner = value;
-                }
-                Assert.True(item != null, path + " is not shown");
             }
             return item;
         }
@@ -120,13 +117,8 @@ namespace Visualization.Tests
 
         private static bool Shown(object grid, string path)
         {
-            object owner = null;
-            int dot = path.LastIndexOf('.');
-            object parent = dot < 0 ? grid : Get(grid, path.Substring(0, dot));
-            PropertyDescriptor item = dot < 0 ? null : Item(grid, path.Substring(0, dot), out owner);
-            PropertyDescriptorCollection items = item == null ? TypeDescriptor.GetProperties(grid, Browsable)
-                : item.Converter.GetProperties(new Grid(owner, item), parent, Browsable);
-            return items[path.Substring(dot + 1)] != null;
+            object owner;
+            return Item(grid, path, out owner) != null;
         }
 
         /// <summary>
@@ -147,13 +139,19 @@ namespace Visualization.Tests
             Assert.Equal(after, seen());
         }
 
-        /// <summary>The values the grid's drop-down offers for an item, as the grid shows them.</summary>
-        private static string[] Offered(object grid, string path)
+        /// <summary>What the grid hands to the converter and type editor of the item at <paramref name="path"/>.</summary>
+        private static Grid At(object grid, string path)
         {
             object owner;
             PropertyDescriptor item = Item(grid, path, out owner);
-            Grid context = new Grid(owner, item);
-            return item.Converter.GetStandardValues(context).Cast<object>().Select(v => item.Converter.ConvertToString(context, v)).ToArray();
+            return new Grid(owner, item);
+        }
+
+        /// <summary>The values the grid's drop-down offers for an item, as the grid shows them.</summary>
+        private static string[] Offered(object grid, string path)
+        {
+            Grid context = At(grid, path);
+            return context.Converter.GetStandardValues(context).Cast<object>().Select(v => context.Converter.ConvertToString(context, v)).ToArray();
         }
 
         /// <summary>
@@ -173,6 +171,21 @@ namespace Visualization.Tests
             public object Instance { get; private set; }
 
             public PropertyDescriptor PropertyDescriptor { get; private set; }
+
+            public TypeConverter Converter
+            {
+                get { return PropertyDescriptor.Converter; }
+            }
+
+            public UITypeEditor Editor
+            {
+                get { return (UITypeEditor)PropertyDescriptor.GetEditor(typeof(UITypeEditor)); }
+            }
+
+            public object Value
+            {
+                get { return PropertyDescriptor.GetValue(Instance); }
+            }
 
             public IContainer Container
             {
@@ -211,10 +224,9 @@ namespace Visualization.Tests
         /// <summary>Opens the item's type editor as the grid's "..." or arrow button does; <paramref name="dialog"/> drives it.</summary>
         private static object EditWith(object grid, string path, Func<Control, DialogResult> dialog)
         {
-            object owner;
-            PropertyDescriptor item = Item(grid, path, out owner);
-            Grid context = new Grid(owner, item) { Dialog = dialog };
-            return ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).EditValue(context, context, item.GetValue(owner));
+            Grid context = At(grid, path);
+            context.Dialog = dialog;
+            return context.Editor.EditValue(context, context, context.Value);
         }
 
         private static IEnumerable<Control> All(Control parent)
@@ -268,7 +280,7 @@ namespace Visualization.Tests
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
                 Assert.Same(control.Properties, grid);
-                Assert.True(Item(grid, "Title", out _).IsReadOnly);
+                Assert.True(At(grid, "Title").PropertyDescriptor.IsReadOnly);
                 Chart chart = control.chart1;
                 Edit(editor, grid, "Title", "Sales", () => chart.Titles[0].Text);
                 Edit(editor, grid, "TitlePosition", ElementPosition.BottomFar, () => chart.Titles[0].Docking + " " + chart.Titles[0].Alignment);
@@ -461,9 +473,8 @@ namespace Visualization.Tests
         {
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
-                object owner;
-                PropertyDescriptor item = Item(grid, "Series", out owner);
-                Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).GetEditStyle(new Grid(owner, item)));
+                Grid series = At(grid, "Series");
+                Assert.Equal(UITypeEditorEditStyle.None, series.Editor.GetEditStyle(series));
                 Func<string> names = () => string.Join(",", control.chart1.Series.Select(x => x.Name + ":" + x.Points.Count));
                 string before = names();
                 int steps = editor.History.Count;
@@ -514,17 +525,15 @@ namespace Visualization.Tests
         {
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
-                object owner;
-                PropertyDescriptor item = Item(grid, "ChartType", out owner);
-                UITypeEditor pictures = (UITypeEditor)item.GetEditor(typeof(UITypeEditor));
-                Assert.True(pictures.GetPaintValueSupported(new Grid(owner, item)));
+                Grid context = At(grid, "ChartType");
+                Assert.True(context.Editor.GetPaintValueSupported(context));
                 using (Bitmap bitmap = new Bitmap(20, 20))
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
                     foreach (SeriesChartType type in Enum.GetValues(typeof(SeriesChartType)))
                     {
                         Assert.NotNull(ChartTypeEditor.GetChartPreviewImage(type));
-                        pictures.PaintValue(new PaintValueEventArgs(new Grid(owner, item), type, graphics, new Rectangle(0, 0, 20, 20)));
+                        context.Editor.PaintValue(new PaintValueEventArgs(context, type, graphics, new Rectangle(0, 0, 20, 20)));
                     }
                 }
             });
@@ -536,9 +545,7 @@ namespace Visualization.Tests
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
                 int steps = editor.History.Count;
-                object owner;
-                PropertyDescriptor item = Item(grid, "ChartType", out owner);
-                Grid context = new Grid(owner, item);
+                Grid context = At(grid, "ChartType");
                 context.Dialog = User(dialog =>
                 {
                     ChartWizard wizard = (ChartWizard)dialog;
@@ -548,7 +555,7 @@ namespace Visualization.Tests
                     Click(wizard, "btNext");
                     Assert.Equal(control.chart1, wizard.expressionGrid.ChartControl);
                 }, "btFinish");
-                object chosen = new ChartWizardTypeEditor().EditValue(context, context, item.GetValue(owner));
+                object chosen = new ChartWizardTypeEditor().EditValue(context, context, context.Value);
                 Assert.Equal(SeriesChartType.StackedBar, chosen);
                 Assert.Equal(steps + 1, editor.History.Count);
             });
@@ -689,7 +696,7 @@ namespace Visualization.Tests
                 Title title = control.chart1.Titles[0];
                 Edit(editor, grid, "TitleDashboardFont.Bold", true, () => title.Font.Bold);
                 Edit(editor, grid, "TitleDashboardFont.Size", 12f, () => title.Font.Size);
-                Assert.Equal(title.Font.Name + ", 12pt, style=Bold", Item(grid, "TitleDashboardFont", out _).Converter.ConvertToString(Get(grid, "TitleDashboardFont")));
+                Assert.Equal(title.Font.Name + ", 12pt, style=Bold", At(grid, "TitleDashboardFont").Converter.ConvertToString(Get(grid, "TitleDashboardFont")));
                 Edit(editor, grid, "LegendDashboardFont.Italic", true, () => control.chart1.Legends[0].Font.Italic);
             });
         }
@@ -699,18 +706,16 @@ namespace Visualization.Tests
         {
             Open<TextboxControl>((editor, control, grid) =>
             {
-                object owner;
-                PropertyDescriptor item = Item(grid, "Font", out owner);
-                Grid context = new Grid(owner, item);
-                Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)item.GetEditor(typeof(UITypeEditor))).GetEditStyle(context));
-                Assert.Equal(new FontConverter().ConvertToString(control.Font), item.Converter.ConvertToString(context, control.Font));
+                Grid context = At(grid, "Font");
+                Assert.Equal(UITypeEditorEditStyle.None, context.Editor.GetEditStyle(context));
+                Assert.Equal(new FontConverter().ConvertToString(control.Font), context.Converter.ConvertToString(context, control.Font));
                 System.Collections.Hashtable values = new System.Collections.Hashtable();
-                foreach (PropertyDescriptor member in item.Converter.GetProperties(context, control.Font, Browsable))
+                foreach (PropertyDescriptor member in context.Converter.GetProperties(context, control.Font, Browsable))
                 {
                     values[member.Name] = member.GetValue(control.Font);
                 }
                 values["Bold"] = true;
-                Edit(editor, grid, "Font", item.Converter.CreateInstance(context, values), () => control.Font.Bold);
+                Edit(editor, grid, "Font", context.Converter.CreateInstance(context, values), () => control.Font.Bold);
             });
         }
 
@@ -720,13 +725,12 @@ namespace Visualization.Tests
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
                 First(control).ChartType = SeriesChartType.Line;
-                object owner;
-                PropertyDescriptor item = Item(grid, "ChartType", out owner);
-                Assert.Equal("Line + Column", item.Converter.ConvertToString(new Grid(owner, item), item.GetValue(owner)));
+                Grid context = At(grid, "ChartType");
+                Assert.Equal("Line + Column", context.Converter.ConvertToString(context, context.Value));
                 Set(grid, "DataLabelsFormat.Format", FormatEnum.Number);
                 string[] cultures = Offered(grid, "DataLabelsFormat.Culture");
                 Assert.Equal(cultures.OrderBy(name => name, StringComparer.CurrentCulture), cultures);
-                Edit(editor, grid, "DataLabelsFormat.Culture", new System.Globalization.CultureInfo("de-DE"), () => control.DataLabelCulture.Name);
+                Edit(editor, grid, "DataLabelsFormat.Culture", new CultureInfo("de-DE"), () => control.DataLabelCulture.Name);
             });
         }
 
@@ -735,12 +739,10 @@ namespace Visualization.Tests
         {
             Open<MSColumnChartControl>((editor, control, grid) =>
             {
-                object owner;
-                PropertyDescriptor item = Item(grid, "XAxisLabels", out owner);
-                string[] labels = (string[])item.GetValue(owner);
-                Grid context = new Grid(owner, item);
-                Assert.Equal("(Labels)", item.Converter.ConvertToString(context, labels));
-                PropertyDescriptorCollection elements = item.Converter.GetProperties(context, labels, Browsable);
+                Grid context = At(grid, "XAxisLabels");
+                string[] labels = (string[])context.Value;
+                Assert.Equal("(Labels)", context.Converter.ConvertToString(context, labels));
+                PropertyDescriptorCollection elements = context.Converter.GetProperties(context, labels, Browsable);
                 Assert.Equal(new[] { "[1]", "[2]", "[3]", "[4]", "[5]" }, elements.Cast<PropertyDescriptor>().Select(e => e.Name));
                 elements["[2]"].SetValue(labels, "Tue");
                 Edit(editor, grid, "XAxisLabels", labels, () => First(control).Points[1].AxisLabel);
@@ -767,11 +769,11 @@ namespace Visualization.Tests
         [Fact]
         public void Percentages_AreReadInEveryPercentPatternOfTheCulture()
         {
-            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            CultureInfo old = Thread.CurrentThread.CurrentCulture;
+            CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
             culture.NumberFormat.PercentPositivePattern = 3;
             culture.NumberFormat.PercentNegativePattern = 7;
-            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentCulture = culture;
             try
             {
                 double value;
@@ -782,7 +784,7 @@ namespace Visualization.Tests
             }
             finally
             {
-                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+                Thread.CurrentThread.CurrentCulture = old;
             }
         }
 
