@@ -624,12 +624,12 @@ namespace ELDENIA.Arena.UI.Visualization
 			bool initNew)
 		{
 			bool convertedProps = false;
-			// CanConvertFrom tells whether the template's properties are carried over. If not, the
+			// ConvertFrom reports whether the template's properties were carried over. If not, the
 			// control falls back to ResetLayout. ctrl must not be null, since it is dereferenced
 			// below regardless.
 			if (ctrl != null && ctrl.Properties != null && propertiesTemplate != null)
 			{
-				convertedProps = ctrl.Properties.CanConvertFrom(propertiesTemplate);
+				convertedProps = ctrl.Properties.ConvertFrom(propertiesTemplate);
 			}
 			this.SuspendLayout();
 			PlaceLayoutControlCore(ctrl);
@@ -639,12 +639,14 @@ namespace ELDENIA.Arena.UI.Visualization
 			}
 			if (initNew)
 			{
+				// A converted control gets its converted settings back over the new control's
+				// defaults.
+				string converted = convertedProps ? ctrl.Properties.GetControlProperties() : null;
 				ctrl.InitNewControl();
-			}
-			// Converted after a new control's defaults, so that the defaults do not overwrite them.
-			if (convertedProps)
-			{
-				ctrl.Properties.ConvertFrom(propertiesTemplate);
+				if (converted != null)
+				{
+					ctrl.Properties.SetControlProperties(converted);
+				}
 			}
 			this.ResumeLayout();
 
