@@ -5,6 +5,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI;
+using ELDENIA.ADK.UI.Services;
 using ELDENIA.Arena.Start;
 
 namespace Visualization.Tests
@@ -38,6 +39,11 @@ namespace Visualization.Tests
         /// <summary>The reports made while booting.</summary>
         public static string[] BootReports { get; private set; }
 
+        /// <summary>The document root and the active editor right after booting.</summary>
+        public static object BootRoot { get; private set; }
+
+        public static object BootEditor { get; private set; }
+
         public static void Run(Action<ShellWindow> test)
         {
             ExceptionDispatchInfo error = null;
@@ -56,6 +62,8 @@ namespace Visualization.Tests
                             };
                             s_shell = Program.Boot();
                             BootReports = Reports.ToArray();
+                            BootRoot = CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot;
+                            BootEditor = EditorWindowsServiceProvider.Instance.ActiveEditorWindow;
                         }
                         test(s_shell);
                     }

@@ -34,8 +34,8 @@ namespace Visualization.Tests
                 Assert.Contains(MenuServiceProvider.Instance.MenuItems, item => item.Path == "Run/Go");
                 Assert.Contains(MenuServiceProvider.Instance.ContextMenuItems, item => item.Path == "CleanResources");
 
-                Assert.IsType<BCVisualization>(CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot);
-                Assert.IsType<DashboardEditor>(EditorWindowsServiceProvider.Instance.ActiveEditorWindow);
+                Assert.IsType<BCVisualization>(Booted.BootRoot);
+                Assert.IsType<DashboardEditor>(Booted.BootEditor);
                 Assert.Empty(Booted.BootReports);
             });
         }
@@ -45,6 +45,10 @@ namespace Visualization.Tests
         {
             Booted.Run(shell =>
             {
+                if (CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot == null)
+                {
+                    CDataAccessServiceProvider.Instance.CreateDocument(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ShellTests.a23"), "Dashboard");
+                }
                 ELDENIA.Arena3D.Design.Visualization visualization = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data;
                 ToolStripMenuItem run = (ToolStripMenuItem)shell.MainMenuStrip.Items["Run"];
                 ToolStripItem animation = run.DropDownItems["Run/EnableArenaAnimation"];
