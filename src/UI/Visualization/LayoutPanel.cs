@@ -639,7 +639,14 @@ namespace ELDENIA.Arena.UI.Visualization
 			}
 			if (initNew)
 			{
+				// A converted control gets its converted settings back over the new control's
+				// defaults.
+				string converted = convertedProps ? ctrl.Properties.GetControlProperties() : null;
 				ctrl.InitNewControl();
+				if (converted != null)
+				{
+					ctrl.Properties.SetControlProperties(converted);
+				}
 			}
 			this.ResumeLayout();
 
