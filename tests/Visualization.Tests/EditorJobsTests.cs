@@ -41,8 +41,14 @@ namespace Visualization.Tests
 
         public void Dispose()
         {
-            // Leaves the shell as the start left it: a new document from the template, outside this test's folder.
-            Booted.Run(shell => CDataAccessServiceProvider.Instance.CreateDocument(Path.Combine(Path.GetTempPath(), "Visualization1.a23"), "Dashboard"));
+            // Leaves the shell as the boot left it (hidden, without window handles, which later tests' grids notice) with a
+            // new document from the template, outside this test's folder.
+            Booted.Run(shell =>
+            {
+                shell.Hide();
+                typeof(WinControl).GetMethod("DestroyHandle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(shell, null);
+                CDataAccessServiceProvider.Instance.CreateDocument(Path.Combine(Path.GetTempPath(), "Visualization1.a23"), "Dashboard");
+            });
             Directory.Delete(m_dir, true);
         }
 
@@ -495,6 +501,7 @@ namespace Visualization.Tests
             Booted.Run(shell =>
             {
                 m_shell = shell;
+                shell.Show();
                 Assert.True(CDataAccessServiceProvider.Instance.OpenDocument(Document, true, model));
                 BCDashboard bc = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot)
                     .GetChildren().SelectMany(folder => folder.GetChildren()).OfType<BCDashboard>().Single();
