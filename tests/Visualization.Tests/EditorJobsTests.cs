@@ -216,7 +216,7 @@ namespace Visualization.Tests
                 LayoutPanel panel = editor.Panel;
                 Assert.True(panel.Locked);
                 Menu(panel.Control, "General.SplitVertically");
-                Assert.Equal(DragDropEffects.None, Drop(panel, new ToolboxType("MSColumnChartControl")) & DragDropEffects.Move);
+                Insert(panel, "MSColumnChartControl");
                 Assert.Equal("LabelControl:Container:0", Tree(panel));
                 Assert.Equal(0, editor.History.Count);
             });
