@@ -759,6 +759,9 @@ namespace Visualization.Tests
             {
                 Open(document => AddControl(document, "ScoreBoardControl", "Scores", null));
                 DashboardEditor editor = OpenDashboard();
+                // Unlicensed, the panel is locked; the fill rule behind the lock is what this test runs.
+                Assert.True(editor.Panel.Locked);
+                editor.Panel.Locked = false;
                 editor.Show();
                 {
                     ScoreBoardControl board = editor.Panel.AllControls.OfType<ScoreBoardControl>().Single();
