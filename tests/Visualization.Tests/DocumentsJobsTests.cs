@@ -89,57 +89,6 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>
-        /// While alive, answers the modal dialogs the code opens as a user would: types <paramref name="file"/> into a file
-        /// dialog and clicks Open, clicks "Yes" (or the only button) of a message box and counts it in <see cref="Asked"/>.
-        /// A dialog still open after a few seconds is closed, so that a test cannot hang.
-        /// </summary>
-        private sealed class DialogAnswers : IDisposable
-        {
-            public int Asked;
-            private readonly Timer m_timer = new Timer();
-            private int m_ticks;
-
-            public DialogAnswers(string file)
-            {
-                m_timer.Interval = 100;
-                m_timer.Tick += (sender, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        List<System.Windows.Forms.Control> controls = Descendants(form).ToList();
-                        List<Button> buttons = controls.OfType<Button>().ToList();
-                        Button open = buttons.FirstOrDefault(b => b.Text == "Open");
-                        if (++m_ticks > 50)
-                        {
-                            form.Close();
-                        }
-                        else if (open != null)
-                        {
-                            controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                            open.PerformClick();
-                        }
-                        else
-                        {
-                            Asked++;
-                            (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons.First()).PerformClick();
-                        }
-                    }
-                };
-                m_timer.Start();
-            }
-
-            public void Dispose()
-            {
-                m_timer.Dispose();
-            }
-
-            private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control parent)
-            {
-                return parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-            }
-        }
-
         private static CDataAccessServiceProvider Data
         {
             get { return CDataAccessServiceProvider.Instance; }
@@ -360,11 +309,19 @@ namespace Visualization.Tests
                 foreach (string file in new[] { "plan.v2.opt", "plan", "line.pan", "line.pan" })
                 {
                     File.WriteAllText(session.PathOf(file), string.Empty);
-                    using (DialogAnswers answers = new DialogAnswers(session.PathOf(file)))
+                    // The file dialog gets the file; a message box is counted and answered Yes (or its only button).
+                    int boxes = 0;
+                    ModalAnswers.Run(dialog =>
                     {
-                        Click(explorer, file.EndsWith(".pan") ? "Import Pa&n File..." : "&Import Optimization File...");
-                        asked.Add(answers.Asked);
-                    }
+                        if (!ModalAnswers.OpenFile(dialog, session.PathOf(file)))
+                        {
+                            boxes++;
+                            List<Button> buttons = ModalAnswers.Descendants(dialog).OfType<Button>().ToList();
+                            (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons.First()).PerformClick();
+                        }
+                        return DialogResult.None;
+                    }, () => Click(explorer, file.EndsWith(".pan") ? "Import Pa&n File..." : "&Import Optimization File..."));
+                    asked.Add(boxes);
                 }
                 Assert.Equal(new[] { 0, 0, 0, 1 }, asked);
                 Assert.Equal(new[] { "plan", "plan.v2" }, Children(explorer, new VDCOptimizations(session.Root.Data).Name));

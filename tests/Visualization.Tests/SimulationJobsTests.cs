@@ -150,7 +150,7 @@ namespace Visualization.Tests
         {
             ToolStripItem item = ((ToolStripMenuItem)m_shell.MainMenuStrip.Items["Run"]).DropDownItems[path];
             bool enabled = MenuServiceProvider.Instance.MenuItems.Single(i => i.Path == path).IsEnabled;
-            AnswerDialogs(answer ?? (dialog => { m_boxes.Add(dialog.Text); return DialogResult.OK; }), () => item.PerformClick());
+            ModalAnswers.Run(answer ?? (dialog => { m_boxes.Add(dialog.Text); return DialogResult.OK; }), () => item.PerformClick());
             return enabled;
         }
 
@@ -175,42 +175,6 @@ namespace Visualization.Tests
                 Thread.Sleep(5);
             }
             Assert.True(condition());
-        }
-
-        /// <summary>
-        /// Runs <paramref name="act"/> while a timer answers, as a user would, every modal dialog or message box that the
-        /// program shows itself (it calls ShowDialog or MessageBox.Show directly): <paramref name="answer"/> gets the
-        /// dialog, may work its controls, and gives the button pressed; if it fails, the dialog is cancelled and the
-        /// failure thrown after <paramref name="act"/>.
-        /// </summary>
-        private static void AnswerDialogs(Func<Form, DialogResult> answer, Action act)
-        {
-            Exception failure = null;
-            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
-            {
-                timer.Interval = 50;
-                timer.Tick += (sender, e) =>
-                {
-                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                    {
-                        try
-                        {
-                            dialog.DialogResult = answer(dialog);
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = failure ?? ex;
-                            dialog.DialogResult = DialogResult.Cancel;
-                        }
-                    }
-                };
-                timer.Start();
-                act();
-            }
-            if (failure != null)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
-            }
         }
 
         /// <summary>
@@ -495,7 +459,7 @@ namespace Visualization.Tests
                 UITypeEditor editor = (UITypeEditor)projectFile.GetEditor(typeof(UITypeEditor));
 
                 object value = null;
-                AnswerDialogs(CreateNewProject, () => value = editor.EditValue(null, null, projectFile.GetValue(properties)));
+                ModalAnswers.Run(CreateNewProject, () => value = editor.EditValue(null, null, projectFile.GetValue(properties)));
                 projectFile.SetValue(properties, value);
 
                 Assert.Equal("View1.doe", root.Data.ProjectFile);
@@ -629,7 +593,7 @@ namespace Visualization.Tests
             {
                 Open(null, true);
                 object value = null;
-                AnswerDialogs(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
+                ModalAnswers.Run(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
                 Assert.Equal("1", value);
                 Assert.Equal(new[] { "The operation failed: no simulation model is open." }, m_reports);
             });
