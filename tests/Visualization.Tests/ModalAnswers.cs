@@ -17,6 +17,13 @@ namespace Visualization.Tests
     {
         public static void Run(Func<Form, DialogResult> answer, Action act)
         {
+            // Mono's file dialog opens in the folder it was last closed in and makes thumbnails of the pictures there on a
+            // thread that closing the dialog can deadlock or crash: the tests' dialogs open in the tests' folder, which has none.
+            Type config = typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig");
+            if (config != null)
+            {
+                config.GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", AppDomain.CurrentDomain.BaseDirectory });
+            }
             Exception failure = null;
             int ticks = 0;
             using (Timer timer = new Timer())

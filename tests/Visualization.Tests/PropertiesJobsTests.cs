@@ -3,7 +3,8 @@
 // opened in its editor as the Document Explorer opens it, in edit mode, and the control is selected as a click selects
 // it, so the shell's property window shows its settings. The licence check stays in force: the panel is locked and
 // the grid read-only, so the settings are set through the grid items' own SetValue (the code the lock guards), and
-// undo goes through the editor's history.
+// undo goes through the editor's history. The dialogs the program opens itself (font, file, library) are answered
+// by ModalAnswers.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -263,6 +264,17 @@ namespace Visualization.Tests
         {
             ((ListView)dialog.Controls.Find("lstTupples", true).Single()).Items[index].Selected = true;
             return ((PropertyGrid)dialog.Controls.Find("pGrid", true).Single()).SelectedObject;
+        }
+
+        /// <summary>A small PNG file of that name beside the open document, in its temp folder.</summary>
+        private static string Png(string name)
+        {
+            string path = Path.Combine(Path.GetDirectoryName(CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName), name);
+            using (Bitmap bitmap = new Bitmap(4, 4))
+            {
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
         }
 
         private static Series First(MSChartControl control)
@@ -619,12 +631,7 @@ namespace Visualization.Tests
             Open<PictureControl>((editor, control, grid) =>
             {
                 string name = "logo.png";
-                using (Bitmap bitmap = new Bitmap(4, 4))
-                {
-                    MemoryStream png = new MemoryStream();
-                    bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-                    control.SaveFileToProjectResources(png, ref name);
-                }
+                control.SaveFileToProjectResources(new MemoryStream(File.ReadAllBytes(Png(name))), ref name);
                 Assert.Equal(new[] { name, "<Browse folders...>", "<Browse library...>" }, Offered(grid, "ImageResource"));
                 Edit(editor, grid, "ImageResource", name, () => control.pictureBox1.Image != null);
                 editor.History.Undo();
@@ -635,6 +642,44 @@ namespace Visualization.Tests
                 PictureControl saved = (PictureControl)Reopen().Panel.AllControls.Single();
                 Assert.Equal(name, ((PictureControlProperties)saved.Properties).ImageResource);
                 Assert.NotNull(saved.pictureBox1.Image);
+            });
+        }
+
+        [Fact]
+        public void PictureFromAFile_BecomesAGraphicFileOfTheDocumentAndIsShown()
+        {
+            Open<PictureControl>((editor, control, grid) =>
+            {
+                string file = Png("photo.png");
+                ModalAnswers.Run(dialog => ModalAnswers.OpenFile(dialog, file) ? DialogResult.None : DialogResult.Cancel,
+                    () => Set(grid, "ImageResource", "<Browse folders...>"));
+                Assert.Equal("photo.png", Get(grid, "ImageResource"));
+                Assert.Equal(File.ReadAllBytes(file).Length, control.GetResourceFile("photo.png").ResourceStream.Length);
+                Assert.NotNull(control.pictureBox1.Image);
+            });
+        }
+
+        [Fact]
+        public void PictureFromTheLibrary_IsCopiedIntoTheDocumentAndShown()
+        {
+            Open<PictureControl>((editor, control, grid) =>
+            {
+                string file = Png("library.png");
+                ModalAnswers.Run(dialog =>
+                {
+                    // The user types the library folder and presses Return, then picks its image and presses OK.
+                    TextBox folder = ModalAnswers.Descendants(dialog).OfType<TextBox>().Single();
+                    folder.Text = Path.GetDirectoryName(file);
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(folder, new object[] { new KeyEventArgs(Keys.Return) });
+                    ListView files = ModalAnswers.Descendants(dialog).OfType<ListView>().Single();
+                    Assert.Equal("library.png", files.Items.Cast<ListViewItem>().Single().Text);
+                    files.Items[0].Selected = true;
+                    Click(dialog, "OK");
+                    return DialogResult.None;
+                }, () => Set(grid, "ImageResource", "<Browse library...>"));
+                Assert.Equal("library.png", Get(grid, "ImageResource"));
+                Assert.Equal(File.ReadAllBytes(file).Length, control.GetResourceFile("library.png").ResourceStream.Length);
+                Assert.NotNull(control.pictureBox1.Image);
             });
         }
 
@@ -698,6 +743,32 @@ namespace Visualization.Tests
                 Edit(editor, grid, "TitleDashboardFont.Size", 12f, () => title.Font.Size);
                 Assert.Equal(title.Font.Name + ", 12pt, style=Bold", At(grid, "TitleDashboardFont").Converter.ConvertToString(Get(grid, "TitleDashboardFont")));
                 Edit(editor, grid, "LegendDashboardFont.Italic", true, () => control.chart1.Legends[0].Font.Italic);
+            });
+        }
+
+        [Fact]
+        public void FontDialog_SetsThePickedFontAsOneUndoStep()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                Title title = control.chart1.Titles[0];
+                string before = title.Font.ToString();
+                int steps = editor.History.Count;
+                ModalAnswers.Run(dialog =>
+                {
+                    foreach (string item in new[] { "Bold", "14" })
+                    {
+                        ListBox list = ModalAnswers.Descendants(dialog).OfType<ListBox>().First(l => l.FindStringExact(item) >= 0);
+                        list.SelectedIndex = list.FindStringExact(item);
+                    }
+                    Click(dialog, "OK");
+                    return DialogResult.None;
+                }, () => EditWith(grid, "TitleDashboardFont", null));
+                Assert.Equal(14f, title.Font.Size);
+                Assert.True(title.Font.Bold);
+                Assert.Equal(steps + 1, editor.History.Count);
+                editor.History.Undo();
+                Assert.Equal(before, title.Font.ToString());
             });
         }
 
