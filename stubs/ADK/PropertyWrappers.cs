@@ -451,11 +451,12 @@ namespace ELDENIA.ADK.UI.ToolWindows
 
     /// <summary>Shows a wrapper's properties as the sub-properties of one grid item.</summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class PGWStruct : ICustomTypeDescriptor
+    public class PGWStruct : CustomTypeDescriptor
     {
         private readonly PGWBase m_instance;
 
         public PGWStruct(PGWBase instance)
+            : base(TypeDescriptor.GetProvider(typeof(PGWStruct)).GetTypeDescriptor(typeof(PGWStruct)))
         {
             m_instance = instance;
         }
@@ -471,68 +472,19 @@ namespace ELDENIA.ADK.UI.ToolWindows
             return m_instance.ToString();
         }
 
-        #region ICustomTypeDescriptor
-
-        AttributeCollection ICustomTypeDescriptor.GetAttributes()
-        {
-            return TypeDescriptor.GetAttributes(this, true);
-        }
-
-        string ICustomTypeDescriptor.GetClassName()
-        {
-            return TypeDescriptor.GetClassName(this, true);
-        }
-
-        string ICustomTypeDescriptor.GetComponentName()
-        {
-            return null;
-        }
-
-        TypeConverter ICustomTypeDescriptor.GetConverter()
-        {
-            return TypeDescriptor.GetConverter(this, true);
-        }
-
-        EventDescriptor ICustomTypeDescriptor.GetDefaultEvent()
-        {
-            return null;
-        }
-
-        PropertyDescriptor ICustomTypeDescriptor.GetDefaultProperty()
-        {
-            return null;
-        }
-
-        object ICustomTypeDescriptor.GetEditor(Type editorBaseType)
-        {
-            return TypeDescriptor.GetEditor(this, editorBaseType, true);
-        }
-
-        EventDescriptorCollection ICustomTypeDescriptor.GetEvents()
-        {
-            return new EventDescriptorCollection(null);
-        }
-
-        EventDescriptorCollection ICustomTypeDescriptor.GetEvents(Attribute[] attributes)
-        {
-            return new EventDescriptorCollection(null);
-        }
-
-        PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties()
+        public override PropertyDescriptorCollection GetProperties()
         {
             return m_instance.GetProperties(null);
         }
 
-        PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[] attributes)
+        public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             return m_instance.GetProperties(attributes);
         }
 
-        object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd)
+        public override object GetPropertyOwner(PropertyDescriptor pd)
         {
             return m_instance;
         }
-
-        #endregion
     }
 }
