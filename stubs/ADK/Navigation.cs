@@ -13,7 +13,6 @@ namespace ELDENIA.ADK.UI.Navigation
         InnerListIndex,
         PropertyID,
         Area,
-        IdBuilder,
         PropertyGridMemberName
     }
 

@@ -152,18 +152,23 @@ namespace Visualization.Tests
 
         #region A1, A2: open, apply, reopen
 
-        /// <summary>Issue 9 and A1/A2: a split with two controls is stored in the document and comes back in a new editor.</summary>
+        /// <summary>Issue 9 and A1/A2: splits with three controls, an empty rich text box among them, are stored in the document and come back in a new editor.</summary>
         [Fact]
-        public void StoredLayoutWithASplitAndTwoControls_LoadsBackIntoANewEditorPanel()
+        public void StoredLayoutWithSplitsAndThreeControls_LoadsBackIntoANewEditorPanel()
         {
             Run(editor =>
             {
                 Assert.Equal("LabelControl:Container:0", Tree(editor.Panel));
                 Menu(Unlock(editor).Control, "General.SplitVertically");
                 Insert(editor.Panel.Panels[0], "MSColumnChartControl");
-                Insert(editor.Panel.Panels[1], "ScoreBoardControl");
+                Insert(editor.Panel.Panels[1], "SplitHorizontally");
+                Insert(editor.Panel.Panels[1].Panels[0], "ScoreBoardControl");
+                Insert(editor.Panel.Panels[1].Panels[1], "RichTextBoxControl");
                 string tree = Tree(editor.Panel);
-                Assert.Equal("(V MSColumnChartControl:Column 1:0 ScoreBoardControl:Scoreboard 1:1)", tree);
+                Assert.Equal("(V MSColumnChartControl:Column 1:0 (H ScoreBoardControl:Scoreboard 1:1 RichTextBoxControl:Rich text box 1:2))", tree);
+                ScoreBoardControl scoreboard = (ScoreBoardControl)editor.Panel.Panels[1].Panels[0].Control;
+                scoreboard.dataGridView1.CurrentCell = scoreboard.dataGridView1.Rows[0].Cells[0];
+                ((ScoreBoardControlProperties)scoreboard.Properties).CellBackColor = Color.Yellow;
 
                 Click("File/Save");
                 Assert.False(editor.Dirty);
@@ -177,6 +182,7 @@ namespace Visualization.Tests
                 Assert.Equal(tree, Tree(reopened.Panel));
                 Assert.Equal(stored.ID, reopened.Panel.ID);
                 Assert.Equal(5, ((MSColumnChartControl)reopened.Panel.Panels[0].Control).chart1.Series[0].Points.Count);
+                Assert.Equal(Color.Yellow, ((ScoreBoardControl)reopened.Panel.Panels[1].Panels[0].Control).dataGridView1.Rows[0].Cells[0].Style.BackColor);
                 Assert.False(reopened.Dirty);
             });
         }
@@ -438,14 +444,22 @@ namespace Visualization.Tests
                 LayoutPanel panel = Unlock(editor);
                 Menu(panel.Control, "General.SplitVertically");
                 Insert(panel.Panels[0], "RichTextBoxControl");
+                Insert(panel.Panels[1], "ScoreBoardControl");
+                ScoreBoardGrid grid = ((ScoreBoardControl)panel.Panels[1].Control).dataGridView1;
+                grid.Rows[1].Cells[2].Value = "=QueueLength(Queue 1";
                 Click("File/Save");
                 List<TaskListItemBase> items = new List<TaskListItemBase>();
                 BCDashboard dashboard = (BCDashboard)editor.DataObject;
-                dashboard.ValidateDesign(ProjectValidationScope.All, ref items);
-                TaskListItemBase placeholder = items.Single(item => item.Description.Contains("'Container'"));
-                Assert.True(panel.Panels[0].Control.Selected);
-                Assert.True(NavigationServiceProvider.Instance.NavigateObject(placeholder.NavigationInfo));
+                // The checker asks for a model; the user cancels the project dialog.
+                ModalAnswers.Run(dialog => DialogResult.Cancel, () => dashboard.ValidateDesign(ProjectValidationScope.All, ref items));
+                panel.Locked = true; // as the licence check leaves it: no expression editor opens on the cell
+                int reports = Booted.Reports.Count;
+                Assert.True(NavigationServiceProvider.Instance.NavigateObject(items.Single(item => item is ValidationErrorItem).NavigationInfo));
                 Assert.True(panel.Panels[1].Control.Selected);
+                Assert.Same(grid.Rows[1].Cells[2], grid.SelectedCells.Cast<DataGridViewCell>().Single());
+                Assert.True(NavigationServiceProvider.Instance.NavigateObject(items.Single(item => item.Description.Contains("text is empty")).NavigationInfo));
+                Assert.True(panel.Panels[0].Control.Selected);
+                Assert.Equal(reports, Booted.Reports.Count);
 
                 Assert.Equal("Dashboard_Controls_-_Text_Box.htm", panel.Panels[0].Control.Properties.HelpTopic);
                 string folder = Path.Combine(m_dir, "help");
@@ -457,7 +471,6 @@ namespace Visualization.Tests
                 Assert.False(help.Handled);
                 CHelpServiceProvider.Instance.HelpFolder = null;
 
-                int reports = Booted.Reports.Count;
                 Menu(panel.Panels[0].Control, "General.CopyControlClipboard");
                 Menu(panel.Panels[0].Control, "General.CopyDashboardClipboard");
                 Assert.Equal(reports, Booted.Reports.Count);

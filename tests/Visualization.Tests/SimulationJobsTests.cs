@@ -733,6 +733,14 @@ namespace Visualization.Tests
                     ((ScoreBoardControlProperties)board.Properties).Rows = 3;
                     ScoreBoardGrid grid = board.dataGridView1;
                     grid.CurrentCell = grid.Rows[0].Cells[0];
+                    // One typed cell is one undo step.
+                    int steps = editor.History.Count;
+                    Assert.True(grid.BeginEdit(true));
+                    grid.EditingControl.Text = "probe";
+                    Assert.True(grid.EndEdit());
+                    Assert.Equal(steps + 1, editor.History.Count);
+                    editor.History.Undo();
+                    Assert.Equal("", grid.Rows[0].Cells[0].Value ?? "");
                     for (int row = 0; row < 3; row++)
                     {
                         grid.Rows[row].Cells[0].Selected = grid.Rows[row].Cells[1].Selected = true;

@@ -584,6 +584,8 @@ namespace ELDENIA.Arena.UI.Visualization
 				{
 					richTextBox1.RichTextBox.Rtf = DefaultRTF;
 				}
+				// Mono places no caret after Rtf is set, and reading the selection's alignment would throw.
+				richTextBox1.RichTextBox.Select(0, 0);
 			}
 		}
 

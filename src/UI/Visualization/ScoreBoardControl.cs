@@ -507,7 +507,7 @@ namespace ELDENIA.Arena.UI.Visualization
             bool result = false;
             try
             {
-                NavigationAttribute attribute = navigationInfo.NavigationPath.NavigationAttributes[NavigationAttributeType.IdBuilder];
+                NavigationAttribute attribute = navigationInfo.NavigationPath.NavigationAttributes[NavigationAttributeType.InnerListIndex];
 
                 if (attribute != null && !string.IsNullOrEmpty(attribute.Value))
                 {
@@ -538,6 +538,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     dataGridView1.CurrentCell.Selected = true;
                     // The expression editor opens on the cell that was navigated to.
                     OnItemClick();
+                    result = true;
                 }
 
             }
@@ -545,7 +546,6 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 CReports.ReportError(exc);
             }
-            // Always false, even when a cell was selected.
             return result;
         }
 

@@ -474,7 +474,11 @@ namespace ELDENIA.Arena.UI.Visualization
                                 values.GetFirst(Formula.Cmd.COL);
                                 for (int x = 0; x < c2; x++)
                                 {
-                                    Rows[r1 + y].Cells[c1 + x].Value = values.ToString();
+                                    // A cell that holds the text already is left alone, so the edited cell records no second step.
+                                    if (!Equals(Rows[r1 + y].Cells[c1 + x].Value, values.ToString()))
+                                    {
+                                        Rows[r1 + y].Cells[c1 + x].Value = values.ToString();
+                                    }
                                     values.GetNext(Formula.Cmd.COL);
                                 }
                                 values.GetNext(Formula.Cmd.ROW);
