@@ -608,6 +608,24 @@ namespace Visualization.Tests
             });
         }
 
+        /// <summary>
+        /// The chart's Title category shows in the property window, also after switching to Alphabetical with a title item
+        /// selected and back (Mono's grid confuses a category and an item of the same text, and crashed on the way back).
+        /// </summary>
+        [Fact]
+        public void ChartTitle_HasItsCategoryInThePropertyWindow()
+        {
+            Open<MSColumnChartControl>((editor, control, grid) =>
+            {
+                PropertyGrid window = PropertyToolWindow.Instance.Controls.OfType<PropertyGrid>().Single();
+                window.PropertySort = PropertySort.Alphabetical;
+                window.SelectedGridItem = window.SelectedGridItem.Parent.GridItems["Title text"];
+                window.PropertySort = PropertySort.CategorizedAlphabetical;
+                Assert.Equal(new[] { "Title back color", "Title color", "Title font", "Title position", "Title text" },
+                    window.SelectedGridItem.Parent.Parent.GridItems["Title"].GridItems.Cast<GridItem>().Select(item => item.Label));
+            });
+        }
+
         [Fact]
         public void TextboxSettings_AreUndoableAndSaved()
         {
