@@ -14,11 +14,6 @@ namespace ELDENIA.Arena.Logic
     public class BCOptimization : BCExplorerBase, IDataSourceItem
     {
         #region Construction
-        public BCOptimization(Optimization obj)
-            : this(new DataMemberInfo(obj))
-        {
-        }
-
         public BCOptimization(DataMemberInfo data)
             : base(data)
         {

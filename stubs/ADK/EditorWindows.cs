@@ -95,12 +95,6 @@ namespace ELDENIA.ADK.UI.Editors
             yield break;
         }
 
-        /// <summary>The controls of <see cref="ProvideActiveControlSet"/>.</summary>
-        public IEnumerable<Control> ActiveControlSet
-        {
-            get { return ProvideActiveControlSet(); }
-        }
-
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);

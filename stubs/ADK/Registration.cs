@@ -61,20 +61,14 @@ namespace ELDENIA.ADK.UI.Registration
     {
         public EditorWndAttribute(string editorId, string dataObjectTypeName, string enableCondition, bool multipleInstances)
         {
-            EditorId = editorId;
             DataObjectTypeName = dataObjectTypeName;
             EnableCondition = enableCondition;
-            MultipleInstances = multipleInstances;
         }
-
-        public string EditorId { get; private set; }
 
         public string DataObjectTypeName { get; private set; }
 
         /// <summary>Menu-style condition ("service.Class.Method") that must hold to open the editor.</summary>
         public string EnableCondition { get; private set; }
-
-        public bool MultipleInstances { get; private set; }
     }
 
     /// <summary>Marks a tool window of the plug-in.</summary>
@@ -86,7 +80,6 @@ namespace ELDENIA.ADK.UI.Registration
             Id = id;
             HelpTopic = helpTopic;
             VisibleOnStart = visibleOnStart;
-            Floating = floating;
             Shortcut = shortcut;
             MenuName = menuName;
         }
@@ -96,8 +89,6 @@ namespace ELDENIA.ADK.UI.Registration
         public string HelpTopic { get; private set; }
 
         public bool VisibleOnStart { get; private set; }
-
-        public bool Floating { get; private set; }
 
         public Shortcut Shortcut { get; private set; }
 

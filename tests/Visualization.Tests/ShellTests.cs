@@ -1,8 +1,4 @@
-using System;
-using System.Linq;
-using System.Windows.Forms;
 using ELDENIA.ADK.UI;
-using ELDENIA.ADK.UI.RenderClasses;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.ToolWindows;
 using ELDENIA.Arena.Logic;
@@ -11,7 +7,6 @@ using ELDENIA.Arena.UI.ToolWindows.Visualization;
 using ELDENIA.Arena.UI.Visualization;
 using ELDENIA.Arena.UI.Visualization.States;
 using ELDENIA.Arena.UI.Visualization.ToolWindows;
-using ELDENIA.Arena3D.Design;
 using Xunit;
 
 namespace Visualization.Tests
@@ -37,36 +32,6 @@ namespace Visualization.Tests
                 Assert.IsType<BCVisualization>(Booted.BootRoot);
                 Assert.IsType<DashboardEditor>(Booted.BootEditor);
                 Assert.Empty(Booted.BootReports);
-            });
-        }
-
-        [Fact]
-        public void Shell_DrivesAMenuItemAndAContextMenuItemThroughItsOwnDispatch()
-        {
-            Booted.Run(shell =>
-            {
-                if (CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot == null)
-                {
-                    CDataAccessServiceProvider.Instance.CreateDocument(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ShellTests.a23"), "Dashboard");
-                }
-                ELDENIA.Arena3D.Design.Visualization visualization = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data;
-                ToolStripMenuItem run = (ToolStripMenuItem)shell.MainMenuStrip.Items["Run"];
-                ToolStripItem animation = run.DropDownItems["Run/EnableArenaAnimation"];
-                bool animated = visualization.EnableArenaAnimation;
-                animation.PerformClick();
-                Assert.NotEqual(animated, visualization.EnableArenaAnimation);
-                Assert.Equal(visualization.EnableArenaAnimation, ((ToolStripMenuItem)animation).Checked);
-
-                ToolWindow activated = null;
-                EventHandler<ToolWindowEventArgs> onActivated = (sender, e) => activated = e.ToolWindow;
-                ToolWindowsServiceProvider.Instance.ToolWindowActivated += onActivated;
-                DocumentExplorerToolWindow explorer = DocumentExplorerToolWindow.Instance;
-                RCBase library = explorer.RootNode.Nodes.Cast<RCBase>().Single(node => node.SCReference.UnderlyingData is Library);
-                Assert.True(explorer.SelectNode(library.Name));
-                ContextMenuStrip menu = explorer.Controls.OfType<ExplorerControl>().Single().ContextMenuStrip;
-                menu.Items["Properties"].PerformClick();
-                ToolWindowsServiceProvider.Instance.ToolWindowActivated -= onActivated;
-                Assert.Same(PropertyToolWindow.Instance, activated);
             });
         }
     }

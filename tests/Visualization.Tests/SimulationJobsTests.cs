@@ -177,46 +177,6 @@ namespace Visualization.Tests
             Assert.True(condition());
         }
 
-        /// <summary>
-        /// The editor service a property grid gives a UITypeEditor, the seam through which the program's type editors
-        /// (HistorySnapshotUITypeEditor) show their dialogs: its ShowDialog shows the dialog modeless and lets
-        /// <see cref="Answer"/> work the dialog's own controls in place of the user.
-        /// </summary>
-        private sealed class EditorService : IWindowsFormsEditorService, ITypeDescriptorContext
-        {
-            public Func<Form, DialogResult> Answer;
-
-            public EditorService(object instance, PropertyDescriptor property = null)
-            {
-                Instance = instance;
-                PropertyDescriptor = property;
-            }
-
-            public object Instance { get; private set; }
-            public PropertyDescriptor PropertyDescriptor { get; private set; }
-            public IContainer Container { get { return null; } }
-
-            /// <summary>Shows the dialog modeless, lets Answer work it, and closes it with the button Answer pressed.</summary>
-            public DialogResult ShowDialog(Form dialog)
-            {
-                dialog.Show();
-                dialog.DialogResult = Answer(dialog);
-                DialogResult result = dialog.DialogResult;
-                dialog.Close();
-                return result;
-            }
-
-            public object GetService(Type serviceType)
-            {
-                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
-            }
-
-            public void CloseDropDown() { }
-            public void DropDownControl(Control control) { }
-            public void OnComponentChanged() { }
-            public bool OnComponentChanging() { return true; }
-        }
-
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
@@ -563,8 +523,8 @@ namespace Visualization.Tests
             Run(() =>
             {
                 Open();
-                EditorService service = new EditorService(null);
-                service.Answer = dialog =>
+                Grid service = new Grid(null, null);
+                service.Dialog = dialog =>
                 {
                     TreeView tree = Find<TreeView>(dialog, "symbolTree");
                     tree.SelectedNode = tree.Nodes.Find(@"Elements\Queues\Queue length", true).Single();
@@ -593,7 +553,7 @@ namespace Visualization.Tests
             {
                 Open(null, true);
                 object value = null;
-                ModalAnswers.Run(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new EditorService(null), new EditorService(null), "1"));
+                ModalAnswers.Run(dialog => DialogResult.Cancel, () => value = new ExpressionEditor().EditValue(new Grid(null, null), new Grid(null, null), "1"));
                 Assert.Equal("1", value);
                 Assert.Equal(new[] { "The operation failed: no simulation model is open." }, m_reports);
             });
@@ -630,9 +590,9 @@ namespace Visualization.Tests
             {
                 ChartProperties properties = ColumnChart();
                 PropertyDescriptor assistant = TypeDescriptor.GetProperties(properties)["ExpressionAssistant"];
-                EditorService service = new EditorService(properties, assistant);
+                Grid service = new Grid(properties, assistant);
                 UITypeEditor editor = (UITypeEditor)assistant.GetEditor(typeof(UITypeEditor));
-                service.Answer = dialog =>
+                service.Dialog = dialog =>
                 {
                     ExpressionGridControl grid = Find<ExpressionGridControl>(dialog, "expressionGrid");
                     Assert.Equal(2, grid.ExpressionRows);
@@ -656,7 +616,7 @@ namespace Visualization.Tests
             {
                 ChartProperties properties = ColumnChart();
                 PropertyDescriptor format = TypeDescriptor.GetProperties(properties)["DataLabelsFormat"];
-                EditorService context = new EditorService(properties, format);
+                Grid context = new Grid(properties, format);
                 object value = format.GetValue(properties);
                 Assert.True(format.Converter.GetPropertiesSupported(context));
                 format.Converter.GetProperties(context, value)["Format"].SetValue(value, FormatEnum.DateTime);

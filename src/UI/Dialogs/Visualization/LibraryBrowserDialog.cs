@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using ELDENIA.Arena3D.Design;
-using ELDENIA.Arena.UI.Visualization;
 
 namespace ELDENIA.Arena.UI.Dialogs.Visualization
 {
@@ -24,7 +23,7 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
     }
 
     /// <summary>
-    /// Lets the user pick an image of a library folder, with a preview; on OK the chosen file's
+    /// Lets the user pick an image of a library folder; on OK the chosen file's
     /// content is read into a LibraryResource of the type given. The folder last browsed is offered
     /// again the next time.
     /// </summary>
@@ -37,7 +36,6 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
         private TextBox txtFolder;
         private Button btBrowse;
         private ListView lstFiles;
-        private PictureBox picPreview;
         private Button btOK;
         private Button btCancel;
 
@@ -79,35 +77,12 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
                 }
             }
             lstFiles.EndUpdate();
-            ShowPreview();
+            EnableOK();
         }
 
-        private void ShowPreview()
+        private void EnableOK()
         {
-            Image old = picPreview.Image;
-            picPreview.Image = null;
-            if (old != null)
-            {
-                old.Dispose();
-            }
-            string file = SelectedFile;
-            if (file != null)
-            {
-                try
-                {
-                    using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    {
-                        picPreview.Image = ImageHelper.FromStreamSafe(stream);
-                    }
-                }
-                catch (IOException)
-                {
-                }
-                catch (UnauthorizedAccessException)
-                {
-                }
-            }
-            btOK.Enabled = picPreview.Image != null;
+            btOK.Enabled = SelectedFile != null;
         }
 
         private void btBrowse_Click(object sender, EventArgs e)
@@ -144,22 +119,11 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
             DialogResult = DialogResult.OK;
         }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && picPreview.Image != null)
-            {
-                picPreview.Image.Dispose();
-                picPreview.Image = null;
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent()
         {
             this.txtFolder = new TextBox();
             this.btBrowse = new Button();
             this.lstFiles = new ListView();
-            this.picPreview = new PictureBox();
             this.btOK = new Button();
             this.btCancel = new Button();
             // 
@@ -180,22 +144,14 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
             // 
             // lstFiles
             // 
-            this.lstFiles.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
+            this.lstFiles.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.lstFiles.HideSelection = false;
             this.lstFiles.Location = new Point(8, 36);
             this.lstFiles.MultiSelect = false;
-            this.lstFiles.Size = new Size(200, 260);
+            this.lstFiles.Size = new Size(464, 260);
             this.lstFiles.View = View.List;
-            this.lstFiles.SelectedIndexChanged += delegate { ShowPreview(); };
+            this.lstFiles.SelectedIndexChanged += delegate { EnableOK(); };
             this.lstFiles.ItemActivate += new EventHandler(this.btOK_Click);
-            // 
-            // picPreview
-            // 
-            this.picPreview.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.picPreview.BorderStyle = BorderStyle.FixedSingle;
-            this.picPreview.Location = new Point(216, 36);
-            this.picPreview.Size = new Size(256, 260);
-            this.picPreview.SizeMode = PictureBoxSizeMode.Zoom;
             // 
             // btOK
             // 
@@ -217,7 +173,7 @@ namespace ELDENIA.Arena.UI.Dialogs.Visualization
             // 
             this.CancelButton = this.btCancel;
             this.ClientSize = new Size(480, 335);
-            this.Controls.AddRange(new System.Windows.Forms.Control[] { this.txtFolder, this.btBrowse, this.lstFiles, this.picPreview, this.btOK, this.btCancel });
+            this.Controls.AddRange(new System.Windows.Forms.Control[] { this.txtFolder, this.btBrowse, this.lstFiles, this.btOK, this.btCancel });
             this.FormBorderStyle = FormBorderStyle.Sizable;
             this.MinimizeBox = false;
             this.MaximizeBox = false;
