@@ -1,5 +1,5 @@
-// Jobs of the control settings, their editors and dialogs (issue 15), and the chart series values set through
-// ChartProperties (issue 7). Each test runs in the shell booted by the start: a saved dashboard holding the control is
+// Jobs of the control settings, their editors and dialogs, and the chart series values set through ChartProperties.
+// Each test runs in the shell booted by the start: a saved dashboard holding the control is
 // opened in its editor as the Document Explorer opens it, in edit mode, and the control is selected as a click selects
 // it, so the shell's property window shows its settings. The licence check stays in force: the panel is locked and
 // the grid read-only, so the settings are set through the grid items' own SetValue (the code the lock guards), and

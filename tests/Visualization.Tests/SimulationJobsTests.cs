@@ -1,7 +1,7 @@
-// Tests of the runs, checks and expressions (issue 16: jobs J1-J23 of shared/gaps/simulation-expressions.md), and the
-// tests that issues 6 (a run of a model file), 10 (the Expression Builder) and 11 (validation texts) ask for. Each test
-// runs in the shell booted by the start, on a document of its own linked to a model file of the engine stand-in, in a
-// temp folder; it clicks the shell's Run menu, and answers the dialogs and message boxes the program shows as a user would.
+// Tests of the runs, checks and expressions: a run of a model file, the checks and their texts, binding a model, the
+// symbol table, the Expression Builder and the other expression editors, and scoreboard formulas. Each test runs in the
+// shell booted by the start, on a document of its own linked to a model file of the engine stand-in, in a temp folder;
+// it clicks the shell's Run menu, and answers the dialogs and message boxes the program shows as a user would.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -184,9 +184,9 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J1-J3, J11, J16, J22 run control
+        #region Run control
 
-        /// <summary>Issue 6: a registered status expression follows the model file while Step advances the run.</summary>
+        /// <summary>A registered status expression follows the model file while Step advances the run.</summary>
         [Fact]
         public void Step_DashboardExpressionTakesTheModelFileValues()
         {
@@ -264,9 +264,9 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J4, J15 checks
+        #region Checks
 
-        /// <summary>Issue 11: the check lists the formatted warning of a dashboard's empty text box; the item navigates to it.</summary>
+        /// <summary>The check lists the formatted warning of a dashboard's empty text box; the item navigates to it.</summary>
         [Fact]
         public void CheckVisualization_ListsTheEmptyTextBoxWarning()
         {
@@ -286,7 +286,7 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J5-J8 animation, run speed, closing, engine failure
+        #region Animation, run speed, closing, engine failure
 
         [Fact]
         public void EnableAnimation_TogglesTheDocumentAndTheLiveEngine()
@@ -365,7 +365,7 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J9, J10, J12 binding the model
+        #region Binding the model
 
         /// <summary>Selects "[Create new project]" in the project dialog and presses OK.</summary>
         private static DialogResult CreateNewProject(Form dialog)
@@ -476,7 +476,7 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J13, J14 symbol table and checker
+        #region Symbol table and checker
 
         [Fact]
         public void SymbolTable_HoldsTheModelElementsAndFollowsTheModelFile()
@@ -514,9 +514,9 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J17, J18, J21, J23 editors and converters
+        #region Editors and converters
 
-        /// <summary>Issue 10: the Expression Builder, opened through ExpressionEditor, gives the edited expression back.</summary>
+        /// <summary>The Expression Builder, opened through ExpressionEditor, gives the edited expression back.</summary>
         [Fact]
         public void ExpressionBuilder_GivesTheBuiltExpressionBack()
         {
@@ -635,7 +635,7 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region J19, J20 scoreboard cells
+        #region Scoreboard cells
 
         /// <summary>Types the text, opens the completion list from the context menu and presses Enter.</summary>
         private static void Complete(IntellisenseHelper helper, TextBox box, string text)
@@ -648,7 +648,7 @@ namespace Visualization.Tests
         }
 
         /// <summary>
-        /// Mono puts its own text box into a cell being edited (shared/gaps/simulation-expressions.md section 7), so the
+        /// Mono puts its own text box into a cell being edited (its DataGridView ignores a cell's EditType), so the
         /// completion that the scoreboard's editing control sets up on itself is set up on a text box here, the same way.
         /// </summary>
         [Fact]
