@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Registration;
@@ -6,10 +7,11 @@ using ELDENIA.Arena3D.Design;
 namespace ELDENIA.Arena.Logic
 {
     /// <summary>
-    /// Explorer node for a macro of the visualization; it has no children.
+    /// Explorer node for a macro of the visualization; it has no children and can be dragged
+    /// or copied onto the macros folder (BCMacros).
     /// </summary>
     [BusinessClassAttribute("ELDENIA.Arena3D.Design.Macro")]
-    public class BCMacro : BCExplorerBase
+    public class BCMacro : BCExplorerBase, IDataSourceItem
     {
         #region Construction
         public BCMacro(Macro obj)
@@ -41,5 +43,28 @@ namespace ELDENIA.Arena.Logic
                 return "DocumentExplorerToolWindow";
             }
         }
+
+        #region IDataSourceItem Members
+
+        /// <summary>
+        /// The dragged or copied item: this node's ID and the macro's transfer string, which
+        /// BCMacros.TransferData pastes.
+        /// </summary>
+        public DataItem CreateDataItem()
+        {
+            DataItem item = DtoHelper.CreateDataItem(this);
+            item.Data = Data.CreateXferString();
+            return item;
+        }
+
+        /// <summary>
+        /// A copy, as for an optimization; the macros folder decides whether it takes it.
+        /// </summary>
+        public DragDropEffects GetSourceEffects()
+        {
+            return DragDropEffects.Copy;
+        }
+
+        #endregion
     }
 }

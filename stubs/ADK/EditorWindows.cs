@@ -26,6 +26,7 @@ namespace ELDENIA.ADK.UI.Editors
     public class EditorWindow : EditorWindowBase
     {
         private readonly BCExplorerBase m_dataObject;
+        private bool m_dirty;
         protected bool m_closePrompt = true;
         protected EditorWindowsServiceProvider m_serviceprovider;
 
@@ -42,7 +43,24 @@ namespace ELDENIA.ADK.UI.Editors
         }
 
         /// <summary>True while the editor holds changes not yet applied to the document.</summary>
-        public bool Dirty { get; set; }
+        public bool Dirty
+        {
+            get { return m_dirty; }
+            set
+            {
+                if (m_dirty != value)
+                {
+                    m_dirty = value;
+                    if (DirtyChanged != null)
+                    {
+                        DirtyChanged(this, EventArgs.Empty);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Raised when <see cref="Dirty"/> changed.</summary>
+        public event EventHandler DirtyChanged;
 
         /// <summary>Apply changes without asking.</summary>
         public bool AutoApply { get; set; }

@@ -227,7 +227,12 @@ namespace ELDENIA.ADK.UI.Services
         /// <summary>Pastes the clipboard into <paramref name="target"/>; returns the transfer, or null when nothing was pasted.</summary>
         public TransferDataDTArgs Paste(IDataTargetItem target)
         {
-            IDataObject data = Clipboard.GetDataObject();
+            return Transfer(target, Clipboard.GetDataObject());
+        }
+
+        /// <summary>Drops or pastes <paramref name="data"/> on <paramref name="target"/>; returns the transfer, or null when nothing was transferred.</summary>
+        public TransferDataDTArgs Transfer(IDataTargetItem target, IDataObject data)
+        {
             if (data == null || target == null)
             {
                 return null;

@@ -419,8 +419,13 @@ namespace ELDENIA.ADK.UI
         {
             BCBase bc = CurrentObject;
             IDataSourceControl control = bc as IDataSourceControl;
-            MenuServiceProvider.ToClipboard(control != null ? control.CreateDataObject(effect)
-                : DtoHelper.CreateDataObject(new[] { ((IDataSourceItem)bc).CreateDataItem() }), effect);
+            MenuServiceProvider.ToClipboard(control != null ? control.CreateDataObject(effect) : ItemData((IDataSourceItem)bc), effect);
+        }
+
+        /// <summary>The data object of a copied or dragged item.</summary>
+        private static DataObject ItemData(IDataSourceItem source)
+        {
+            return DtoHelper.CreateDataObject(new[] { source.CreateDataItem() });
         }
 
         private static bool CanPaste()
@@ -430,11 +435,16 @@ namespace ELDENIA.ADK.UI
             return data != null && target.GetTargetEffects(data) != DragDropEffects.None;
         }
 
-        /// <summary>Pastes into the current object and announces the objects the paste changed.</summary>
+        /// <summary>Pastes the clipboard into the current object.</summary>
         private static void Paste()
         {
-            BCBase target = CurrentObject;
-            TransferDataDTArgs args = MenuServiceProvider.Instance.Paste((IDataTargetItem)target);
+            Transfer(CurrentObject as IDataTargetItem, Clipboard.GetDataObject());
+        }
+
+        /// <summary>Pastes or drops into the target and announces the objects the transfer changed.</summary>
+        private static void Transfer(IDataTargetItem target, IDataObject data)
+        {
+            TransferDataDTArgs args = MenuServiceProvider.Instance.Transfer(target, data);
             if (args == null)
             {
                 return;

@@ -4,6 +4,7 @@
 // The menus are in Shell.Menus.cs.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -143,13 +144,13 @@ namespace ELDENIA.ADK.UI
             }
         }
 
-        /// <summary>Puts a tool window into its pane (once): document explorer, property window, task list, or the tool pane.</summary>
+        /// <summary>Puts a tool window into its pane (once): document explorer (and thumbnails), property window, task list, or the tool pane.</summary>
         private void ShowPane(ToolWindow window, bool select)
         {
             TabPage page = window.Parent as TabPage;
             if (page == null)
             {
-                TabControl pane = window is DocumentExplorerToolWindow ? m_explorerPane
+                TabControl pane = window is DocumentExplorerToolWindow || window is ThumbnailsToolWindow ? m_explorerPane
                     : window is PropertyToolWindow ? m_propertyPane
                     : window is TaskListControl ? m_taskPane : m_toolPane;
                 page = AddPage(pane, window.Text, window);
@@ -174,10 +175,21 @@ namespace ELDENIA.ADK.UI
 
         #region Explorer trees
 
-        /// <summary>Gives an explorer tree its context menu and label editing (rename).</summary>
+        /// <summary>When set (by a test only), takes the data of a drag started in an explorer instead of the modal drag loop.</summary>
+        public static Action<DataObject> TestDrag { get; set; }
+
+        /// <summary>Gives an explorer tree its context menu, label editing (rename), dragging and drops.</summary>
         private void HookExplorer(ExplorerControl tree)
         {
             tree.LabelEdit = true;
+            tree.AllowDrop = true;
+            tree.ItemDrag += OnExplorerItemDrag;
+            tree.DragOver += (sender, e) =>
+            {
+                IDataTargetItem target = DropTarget(tree, e);
+                e.Effect = target == null ? DragDropEffects.None : target.GetTargetEffects(e.Data) & e.AllowedEffect;
+            };
+            tree.DragDrop += (sender, e) => Transfer(DropTarget(tree, e), e.Data);
             tree.ContextMenuStrip = new ContextMenuStrip();
             tree.ContextMenuStrip.Opening += (sender, e) => e.Cancel = !RefreshCommands(tree.ContextMenuStrip.Items);
             tree.CurrentNodeChanged += (sender, e) => FillContextMenu(tree);
@@ -228,6 +240,32 @@ namespace ELDENIA.ADK.UI
             items.Add(CreateItem(null, "Rena&me", Keys.F2, () => bc.IsRenameEnabled, (sender, e) => RenameCurrentObject()));
             items.Add(CreateItem(null, "&Delete", Keys.Delete, () => bc.IsDeleteEnabled, (sender, e) => DeleteCurrentObject()));
             RefreshCommands(items);
+        }
+
+        /// <summary>Drags the node's item (as Edit &gt; Copy copies it) when its business class lets it go.</summary>
+        private static void OnExplorerItemDrag(object sender, ItemDragEventArgs e)
+        {
+            IDataSourceItem source = GetBusinessClass((TreeNode)e.Item) as IDataSourceItem;
+            DragDropEffects effects = source == null ? DragDropEffects.None : source.GetSourceEffects();
+            if (effects == DragDropEffects.None)
+            {
+                return;
+            }
+            DataObject data = ItemData(source);
+            if (TestDrag != null)
+            {
+                TestDrag(data);
+            }
+            else
+            {
+                ((TreeView)sender).DoDragDrop(data, effects);
+            }
+        }
+
+        /// <summary>The business class of the node under the mouse, when it takes drops.</summary>
+        private static IDataTargetItem DropTarget(TreeView tree, DragEventArgs e)
+        {
+            return GetBusinessClass(tree.GetNodeAt(tree.PointToClient(new Point(e.X, e.Y)))) as IDataTargetItem;
         }
 
         private static BCExplorerBase GetBusinessClass(TreeNode node)
@@ -343,15 +381,17 @@ namespace ELDENIA.ADK.UI
             editor.FormBorderStyle = FormBorderStyle.None;
             TabPage page = AddPage(m_editors, EditorTitle(editor), editor);
             page.Tag = editor;
+            editor.DirtyChanged += (s, a) => page.Text = EditorTitle(editor);
             editor.FormClosed += (s, a) => editor.Dispose();
             editor.Disposed += (s, a) => page.Dispose();
             editor.Show();
             m_editors.SelectedTab = page;
         }
 
+        /// <summary>The editor's name, with "*" while it holds changes.</summary>
         private static string EditorTitle(EditorWindow editor)
         {
-            return editor.DataObject == null ? editor.Text : editor.DataObject.Name;
+            return (editor.DataObject == null ? editor.Text : editor.DataObject.Name) + (editor.Dirty ? "*" : "");
         }
 
         private EditorWindow ActiveEditor

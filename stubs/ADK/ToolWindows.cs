@@ -1,6 +1,7 @@
 // Stand-in for the host framework's tool windows (ELDENIA.ADK.UI.ToolWindows and
 // ELDENIA.ADK.UI.Services.ToolWindowsServiceProvider) as plain WinForms controls: the registry of [ToolWnd]
-// windows, the property window, the explorer base with its tree, the document explorer and the task list.
+// windows, the property window, the explorer base with its tree, the document explorer, the task list and a blank
+// thumbnails window.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -67,6 +68,7 @@ namespace ELDENIA.ADK.UI.Services
             RegisterToolWindow(typeof(DocumentExplorerToolWindow), typeof(DocumentExplorerToolWindow).Name);
             RegisterToolWindow(typeof(PropertyToolWindow), typeof(PropertyToolWindow).Name);
             RegisterToolWindow(typeof(TaskListControl), typeof(TaskListControl).Name);
+            RegisterToolWindow(typeof(ThumbnailsToolWindow), "ThumbnailsTW");
         }
 
         public static ToolWindowsServiceProvider Instance
@@ -773,6 +775,16 @@ namespace ELDENIA.ADK.UI.ToolWindows
             {
                 NavigationServiceProvider.Instance.NavigateObject(task.NavigationInfo);
             }
+        }
+    }
+
+    /// <summary>The thumbnails window, holding its control "teThumbnailsCtrl" blank (the stand-in draws no thumbnails).</summary>
+    public class ThumbnailsToolWindow : ToolWindow
+    {
+        public ThumbnailsToolWindow(ToolWindowsServiceProvider serviceProvider)
+        {
+            Controls.Add(new Control { Name = "teThumbnailsCtrl", Dock = DockStyle.Fill });
+            Text = "Thumbnails";
         }
     }
 

@@ -25,6 +25,7 @@ using ELDENIA.Arena.UI.Visualization.ToolWindows;
 using ELDENIA.Arena3D.Design;
 using ELDENIA.Arena3D.Design.Layout;
 using Xunit;
+using static Visualization.Tests.Drags;
 using Container = ELDENIA.Arena3D.Design.Container;
 using Control = ELDENIA.Arena3D.Design.Control;
 using IContainer = ELDENIA.Arena3D.Design.Layout.IContainer;
@@ -340,8 +341,10 @@ namespace Visualization.Tests
                 BCDashboards folder = (BCDashboards)Node(explorer, "Dashboards").SCReference;
                 IDataObject drag = DtoHelper.CreateDataObject(new[] { dashboard.CreateDataItem() });
                 Assert.False(dashboard.IsRenameEnabled || dashboard.IsDeleteEnabled);
-                Assert.Equal(new[] { DragDropEffects.None, DragDropEffects.None, DragDropEffects.None },
-                    new[] { dashboard.GetSourceEffects(), folder.GetTargetEffects(drag), session.Root.GetTargetEffects(drag) });
+                // Dragged from the explorer it starts no drag; dropped on the folder or the document it adds nothing.
+                Assert.Null(DragFrom(Node(explorer, "Dashboards", "Dashboard 1")));
+                Assert.Equal(DragDropEffects.None, Drop(Node(explorer, "Dashboards"), drag) | Drop(Node(explorer), drag));
+                Assert.Equal(1, session.Root.Data.Dashboards.Count);
 
                 // Behind the check: a drop on the folder or on the document adds a copy under a free name.
                 folder.TransferData(new TransferDataDTArgs(drag, DragDropEffects.Copy));
@@ -367,15 +370,16 @@ namespace Visualization.Tests
             {
                 Vis vis = session.Root.Data;
                 BCOptimization optimization = (BCOptimization)BCOptimizations.AddOptimization(vis);
-                BCMacro macro = (BCMacro)BCMacros.AddMacro(vis);
+                BCMacros.AddMacro(vis);
                 Modified(session.Root);
-                BCOptimizations optimizations = (BCOptimizations)Node(DocumentExplorerToolWindow.Instance, new VDCOptimizations(vis).Name).SCReference;
-                BCMacros macros = (BCMacros)Node(DocumentExplorerToolWindow.Instance, "Macros").SCReference;
-                DataItem macroItem = DtoHelper.CreateDataItem(macro);
-                macroItem.Data = macro.Data.CreateXferString();
-                IDataObject optimizationDrag = DtoHelper.CreateDataObject(new[] { optimization.CreateDataItem() });
-                IDataObject macroDrag = DtoHelper.CreateDataObject(new[] { macroItem });
-                Assert.Equal(DragDropEffects.None, optimizations.GetTargetEffects(optimizationDrag) | macros.GetTargetEffects(macroDrag));
+                DocumentExplorerToolWindow explorer = DocumentExplorerToolWindow.Instance;
+                string folder = new VDCOptimizations(vis).Name;
+                BCOptimizations optimizations = (BCOptimizations)Node(explorer, folder).SCReference;
+                BCMacros macros = (BCMacros)Node(explorer, "Macros").SCReference;
+                // Both are dragged from the explorer; dropped on their folders they are refused.
+                IDataObject optimizationDrag = DragFrom(Node(explorer, folder, "Optimization 1"));
+                IDataObject macroDrag = DragFrom(Node(explorer, "Macros", "Macro 1"));
+                Assert.Equal(DragDropEffects.None, Drop(Node(explorer, folder), optimizationDrag) | Drop(Node(explorer, "Macros"), macroDrag));
 
                 // Behind the check: the copy's business class joins the editor service's list, the copy state names both.
                 optimizations.TransferData(new TransferDataDTArgs(optimizationDrag, DragDropEffects.Copy));

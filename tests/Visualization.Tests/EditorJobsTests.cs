@@ -8,6 +8,7 @@ using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Logging;
 using ELDENIA.ADK.UI.Navigation;
 using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.States;
 using ELDENIA.ADK.UI.ToolWindows;
 using ELDENIA.Arena.Logic;
 using ELDENIA.Arena.UI.Services.Visualization;
@@ -15,6 +16,7 @@ using ELDENIA.Arena.UI.Visualization;
 using ELDENIA.Arena.UI.Visualization.ToolWindows;
 using ELDENIA.Arena3D.Design;
 using Xunit;
+using static Visualization.Tests.Drags;
 using WinControl = System.Windows.Forms.Control;
 
 namespace Visualization.Tests
@@ -104,16 +106,6 @@ namespace Visualization.Tests
             control.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(item => item.Text == text).PerformClick();
         }
 
-        /// <summary>Drags <paramref name="data"/> over <paramref name="target"/> and drops it; returns the effect shown.</summary>
-        private static DragDropEffects Drop(WinControl target, object data, int keys = 0)
-        {
-            DragEventArgs e = new DragEventArgs(data as IDataObject ?? new DataObject(data), keys, 0, 0,
-                DragDropEffects.Copy | DragDropEffects.Move, DragDropEffects.Copy);
-            ((IDropTarget)target).OnDragOver(e);
-            ((IDropTarget)target).OnDragDrop(e);
-            return e.Effect;
-        }
-
         private static void Insert(LayoutPanel panel, string type)
         {
             Drop(panel, new ToolboxType(type));
@@ -189,14 +181,18 @@ namespace Visualization.Tests
 
         /// <summary>A2: the dirty mark follows the undo position and returns to clean where the last apply was.</summary>
         [Fact]
-        public void Dirty_FollowsTheUndoPositionAroundTheLastApply()
+        public void Dirty_FollowsTheUndoPositionAroundTheLastApply_TheTabShowsIt()
         {
             Run(editor =>
             {
+                TabPage tab = (TabPage)editor.Parent;
+                Assert.Equal("Dashboard 1", tab.Text);
                 Unlock(editor).ActionSplitPanel(Orientation.Horizontal);
                 Assert.True(editor.Dirty);
+                Assert.Equal("Dashboard 1*", tab.Text);
                 Click("Edit/Undo");
                 Assert.False(editor.Dirty);
+                Assert.Equal("Dashboard 1", tab.Text);
                 Click("Edit/Redo");
                 Assert.True(editor.Dirty);
                 Click("File/Save");
@@ -379,12 +375,14 @@ namespace Visualization.Tests
             Run(editor =>
             {
                 LayoutPanel panel = Unlock(editor);
-                ResourceFile image = ((BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data
-                    .Library.GraphicResources.Add("Dot.png", ResourceType.Images);
+                BCVisualization root = (BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot;
+                ResourceFile image = root.Data.Library.GraphicResources.Add("Dot.png", ResourceType.Images);
                 MemoryStream png = new MemoryStream();
                 new Bitmap(4, 4).Save(png, System.Drawing.Imaging.ImageFormat.Png);
                 image.ResourceStream = png;
-                Assert.Equal(DragDropEffects.Copy, Drop(panel, DtoHelper.CreateDataObject(new[] { new BCResourceFile(image).CreateDataItem() })));
+                CStateServiceProvider.Instance.SetState(new DataAccess_ObjectModified(root, ModificationType.Modify));
+                TreeNode node = ExplorerControl.FindNode(DocumentExplorerToolWindow.Instance.RootNode.Nodes, new BCResourceFile(image).ID);
+                Assert.Equal(DragDropEffects.Copy, Drop(panel, DragFrom(node)));
                 PictureControl picture = (PictureControl)panel.Control;
                 Assert.Equal("Dot.png", ((PictureControlProperties)picture.Properties).ImageResource);
                 Assert.Equal(new Size(4, 4), picture.pictureBox1.Image.Size);

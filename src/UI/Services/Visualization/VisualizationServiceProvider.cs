@@ -219,12 +219,11 @@ namespace ELDENIA.Arena.UI.Services.Visualization
 
                             // need to repaint the thumbnails tool window or the recently removed graphics will still show in the list.
                             ToolWindowsServiceProvider tws = ToolWindowsServiceProvider.Instance;
-                            // Looks the thumbnails control up by name; a host without that tool
-                            // window or control has nothing to repaint.
-                            System.Windows.Forms.Control thumbnails = (System.Windows.Forms.Control)tws.ToolWindows["ThumbnailsTW"];
-                            System.Windows.Forms.Control ctrl = thumbnails == null ? null : thumbnails.Controls["teThumbnailsCtrl"];
-                            if (ctrl != null)
-                                ctrl.Invalidate();
+                            // Looks the thumbnails control up by name; if the tool window or
+                            // control is missing, an exception is raised here and reported by the
+                            // outer catch.
+                            System.Windows.Forms.Control ctrl = ((System.Windows.Forms.Control)tws.ToolWindows["ThumbnailsTW"]).Controls["teThumbnailsCtrl"];
+                            ctrl.Invalidate();
 
                             // Mark the doc as dirty and provide it's business class
                             CDataAccessServiceProvider.Instance.DocumentPort.SetDocumentDirty();
