@@ -350,7 +350,7 @@ namespace Visualization.Tests
             Open<LevelChartControl>((editor, control, grid) =>
             {
                 Assert.Equal(2, Offered(grid, "ChartType").Length);
-                Edit(editor, grid, "PreviewValue", 40.0, () => control.LevelPoint.YValues[0]);
+                Edit(editor, grid, "PreviewValue", 40.5, () => control.LevelPoint.YValues[0]);
                 Set(grid, "YAxis.Scale.Scale", AxisScale.Custom);
                 Edit(editor, grid, "YAxis.Scale.Maximum", 90.0, () => control.chart1.ChartAreas[0].AxisY.Interval);
                 Assert.Equal(45, control.chart1.ChartAreas[0].AxisY.Interval);
