@@ -14,11 +14,6 @@ namespace ELDENIA.Arena.Logic
     public class BCMacro : BCExplorerBase, IDataSourceItem
     {
         #region Construction
-        public BCMacro(Macro obj)
-            : this(new DataMemberInfo(obj))
-        {
-        }
-
         public BCMacro(DataMemberInfo data)
             : base(data)
         {

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Services;
+using ELDENIA.Arena.Logic;
 using ELDENIA.Arena.Start;
 
 namespace Visualization.Tests
@@ -43,6 +46,20 @@ namespace Visualization.Tests
         public static object BootRoot { get; private set; }
 
         public static object BootEditor { get; private set; }
+
+        /// <summary>Opens the document that was open before a test's own (the boot's) again with its first dashboard, as after the boot.</summary>
+        public static void OpenAgain(string previous)
+        {
+            CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+            if (previous != null && File.Exists(previous) && data.OpenDocument(previous))
+            {
+                ELDENIA.Arena3D.Design.Dashboard first = ((BCVisualization)data.DocumentPort.DocumentRoot).Data.Dashboards.FirstOrDefault();
+                if (first != null)
+                {
+                    EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(first));
+                }
+            }
+        }
 
         public static void Run(Action<ShellWindow> test)
         {

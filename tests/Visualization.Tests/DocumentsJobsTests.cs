@@ -1,7 +1,7 @@
-// Jobs of the documents, the Document Explorer, its property grids and the Editor Explorer (issue 13), and the
-// document's round trip through BCVisualization (issue 5). Each test runs in the shell booted by the start and makes its
-// document the way the shell's File > New does, in a temp folder; the licence check stays in force, so the guarded jobs
-// are shown refused and then done through the code that the check guards.
+// Jobs of the documents, the Document Explorer, its property grids and the Editor Explorer, and the document's round
+// trip through BCVisualization. Each test runs in the shell booted by the start and makes its document the way the
+// shell's File > New does, in a temp folder; the licence check stays in force, so the guarded jobs are shown refused
+// and then done through the code that the check guards.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -40,7 +40,7 @@ namespace Visualization.Tests
         #region Helpers
 
         /// <summary>A new document "v.a23" in a temp folder of the booted shell; reports get <see cref="Answer"/> and are kept.</summary>
-        private sealed class Session : IDisposable
+        private sealed class ShellWithDocument : IDisposable
         {
             public readonly string Folder = Path.Combine(Path.GetTempPath(), "docjobs-" + Guid.NewGuid().ToString("N"));
             public readonly List<string> Reports = new List<string>();
@@ -48,7 +48,7 @@ namespace Visualization.Tests
             private readonly Func<string, string, MessageBoxButtons, DialogResult> m_answers = CReports.TestAnswer;
             private readonly string m_previous = Data.DocumentPort.DocumentFullName;
 
-            public Session(string template)
+            public ShellWithDocument(string template)
             {
                 Directory.CreateDirectory(Folder);
                 CReports.TestAnswer = (caption, text, buttons) => { Reports.Add(text); return Answer; };
@@ -70,20 +70,17 @@ namespace Visualization.Tests
                 Data.CloseDocument();
                 CReports.TestAnswer = m_answers;
                 Directory.Delete(Folder, true);
-                // The shell is shared by all tests: the document open before (the boot's) opens again, as after the boot.
-                if (m_previous != null && File.Exists(m_previous) && Data.OpenDocument(m_previous) && Root.Data.Dashboards.Count > 0)
-                {
-                    EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(Root.Data.Dashboards.First()));
-                }
+                // The shell is shared by all tests.
+                Booted.OpenAgain(m_previous);
             }
         }
 
         /// <summary>Runs <paramref name="test"/> in the booted shell on a new document made as File &gt; New makes it.</summary>
-        private static void Run(string template, Action<Session> test)
+        private static void Run(string template, Action<ShellWithDocument> test)
         {
             Booted.Run(shell =>
             {
-                using (Session session = new Session(template))
+                using (ShellWithDocument session = new ShellWithDocument(template))
                 {
                     test(session);
                 }

@@ -22,7 +22,7 @@ using WinControl = System.Windows.Forms.Control;
 namespace Visualization.Tests
 {
     /// <summary>
-    /// Issue 14 (and the layout round trip of issue 9): the dashboard editor and its controls, driven in the shell that
+    /// The dashboard editor and its controls, and their layout's round trip through the document, driven in the shell that
     /// the start boots, through its menus, the controls' own menu items, drops and the Run menu. The licence check locks
     /// the panel (Red); behind it the tests unlock the panel as the editor's edit mode does for a licensed copy.
     /// </summary>
@@ -142,9 +142,12 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region A1, A2: open, apply, reopen
+        #region Open, apply, reopen
 
-        /// <summary>Issue 9 and A1/A2: splits with three controls, an empty rich text box among them, are stored in the document and come back in a new editor.</summary>
+        /// <summary>
+        /// Splits with three controls, an empty rich text box among them, are stored in the document and come back in a
+        /// new editor, with a scoreboard cell's colour.
+        /// </summary>
         [Fact]
         public void StoredLayoutWithSplitsAndThreeControls_LoadsBackIntoANewEditorPanel()
         {
@@ -179,7 +182,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>A2: the dirty mark follows the undo position and returns to clean where the last apply was.</summary>
+        /// <summary>The dirty mark follows the undo position and returns to clean where the last apply was.</summary>
         [Fact]
         public void Dirty_FollowsTheUndoPositionAroundTheLastApply_TheTabShowsIt()
         {
@@ -206,9 +209,9 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region B: layout editing
+        #region Layout editing
 
-        /// <summary>B11, licence: in edit mode the panel is locked; the toolbox is empty and edits and drops are refused.</summary>
+        /// <summary>Licence: in edit mode the panel is locked; the toolbox is empty and edits and drops are refused.</summary>
         [Fact]
         public void LicenceCheck_LocksThePanelAndEmptiesTheToolbox()
         {
@@ -224,7 +227,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>B1-B3, A8, A10: splits, a splitter move and each toolbox control, all undone and redone; the explorer follows.</summary>
+        /// <summary>Splits, a splitter move and each toolbox control, all undone and redone; the explorer follows.</summary>
         [Fact]
         public void SplitResizeAndInsertEachToolboxControl_UndoAndRedo()
         {
@@ -271,7 +274,7 @@ namespace Visualization.Tests
             return node.Nodes.Cast<TreeNode>().SelectMany(child => new[] { child.Text }.Concat(Nodes(child))).ToList();
         }
 
-        /// <summary>B5: a control dragged onto another panel moves (Shift) or copies (Ctrl); a copy gets a new index and name.</summary>
+        /// <summary>A control dragged onto another panel moves (Shift) or copies (Ctrl); a copy gets a new index and name.</summary>
         [Fact]
         public void DragOntoAnotherPanel_MovesOrCopiesTheControl()
         {
@@ -291,7 +294,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>B6: Edit/Cut and Edit/Paste move the selected control; Edit/Copy and Edit/Paste copy it; both undo.</summary>
+        /// <summary>Edit/Cut and Edit/Paste move the selected control; Edit/Copy and Edit/Paste copy it; both undo.</summary>
         [Fact]
         public void CutCopyAndPaste_ThroughTheEditMenu()
         {
@@ -315,7 +318,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>B7, B10: remove a control, delete its container, rename a control; each undoes.</summary>
+        /// <summary>Remove a control, delete its container, rename a control; each undoes.</summary>
         [Fact]
         public void RemoveDeleteContainerAndRename_Undo()
         {
@@ -343,9 +346,9 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region C: controls
+        #region Controls
 
-        /// <summary>C9, slip: undoing a text change reaches the control that stands in the panel now, not a rebuilt-away one.</summary>
+        /// <summary>Undoing a text change reaches the control that stands in the panel now, not a rebuilt-away one.</summary>
         [Fact]
         public void RichTextBox_UndoOfTextAfterTheControlWasRebuilt()
         {
@@ -368,7 +371,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>C8: an image resource dropped from the explorer onto a panel becomes a picture control showing it.</summary>
+        /// <summary>An image resource dropped from the explorer onto a panel becomes a picture control showing it.</summary>
         [Fact]
         public void ImageResourceDroppedOnAPanel_BecomesAPictureControl()
         {
@@ -390,7 +393,7 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>C11: "=expression" cells, a colour and a border, copied in the spreadsheet format and pasted; undo.</summary>
+        /// <summary>"=expression" cells, a colour and a border, copied in the spreadsheet format and pasted; undo.</summary>
         [Fact]
         public void Scoreboard_CellsStylesAndBordersCopyAndPasteThroughTheClipboard()
         {
@@ -433,7 +436,10 @@ namespace Visualization.Tests
             });
         }
 
-        /// <summary>A7, A6, B8: a validation message leads to its control; F1 asks for its topic; pictures go to the clipboard.</summary>
+        /// <summary>
+        /// A validation message leads to its control (a scoreboard error to its cell); F1 asks for its topic; pictures go
+        /// to the clipboard.
+        /// </summary>
         [Fact]
         public void ValidationMessageNavigatesToTheControl_HelpAndPictures()
         {
@@ -482,10 +488,10 @@ namespace Visualization.Tests
 
         #endregion
 
-        #region A4, A9, job 5: live values
+        #region Live values
 
         /// <summary>
-        /// A4, A9, C1-C7, C10, C11: a stored dashboard opened with a model file; each control is bound to the same
+        /// A stored dashboard opened with a model file; each control is bound to the same
         /// expression, and Run/Step shows the model's values in each; Run/End brings back the design view.
         /// </summary>
         [Fact]
@@ -561,7 +567,7 @@ namespace Visualization.Tests
                 Assert.Equal("3", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
                 Assert.Equal(3, ((LevelGauge)controls[6]).slidingScale1.Value);
 
-                // A5: closing the editor during the run asks to end it; No keeps both, Yes ends the run and closes.
+                // Closing the editor during the run asks to end it; No keeps both, Yes ends the run and closes.
                 Func<string, string, MessageBoxButtons, DialogResult> answer = CReports.TestAnswer;
                 List<string> asked = new List<string>();
                 try

@@ -93,10 +93,7 @@ namespace Visualization.Tests
                     Data.CloseDocument();
                     CReports.TestAnswer = answers;
                     Directory.Delete(m_dir, true);
-                    if (previous != null && File.Exists(previous) && Data.OpenDocument(previous) && Root.Data.Dashboards.Count > 0)
-                    {
-                        EditorWindowsServiceProvider.Instance.OpenEditor(new BCDashboard(Root.Data.Dashboards.First()));
-                    }
+                    Booted.OpenAgain(previous);
                 }
             });
         }
