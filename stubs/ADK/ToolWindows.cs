@@ -558,11 +558,19 @@ namespace ELDENIA.ADK.UI.ToolWindows
         {
         }
 
-        /// <summary>Selects the node of the object another window made current.</summary>
+        /// <summary>
+        /// Selects the node of the object another window made current. A node of the same type that stands for another
+        /// object under that ID (one the current object replaced, as a dropped control replaces another) is rebuilt first.
+        /// </summary>
         protected void OnCurrentObjectChangedHandler(StateBase state)
         {
             BCBase current = ((Application_CurrentObject)state).Value;
-            if (current != null && ExplorerControl.FindNode(_ExplorerCtrl.Nodes, current.ID) != null)
+            RCBase node = current == null ? null : ExplorerControl.FindNode(_ExplorerCtrl.Nodes, current.ID) as RCBase;
+            if (node != null && node.SCReference != current && node.SCReference.GetType() == current.GetType())
+            {
+                RefreshTree();
+            }
+            if (node != null)
             {
                 m_selecting = true;
                 try

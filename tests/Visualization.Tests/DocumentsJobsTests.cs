@@ -143,12 +143,12 @@ namespace Visualization.Tests
             split.DistanceRatio = 0.5;
             IControl logo = split.SetPanel1Panel().SetComponentControl();
             logo.Type = "PictureControl";
-            logo.Index = 1;
+            logo.Index = 0;
             logo.Name = "Logo";
             logo.PropertyBag = "<PictureBox><BackColor>#FFFFFF</BackColor><SizeMode>Zoom</SizeMode><FileName>" + image + "</FileName></PictureBox>";
             IControl table = split.SetPanel2Panel().SetComponentControl();
             table.Type = "ScoreBoardControl";
-            table.Index = 2;
+            table.Index = 1;
             table.Name = "Table";
             return dashboard;
         }
@@ -532,14 +532,23 @@ namespace Visualization.Tests
                 Assert.Null(((BCExplorerRootBase)Node(explorer).SCReference).GetToolboxGroups());
                 explorer.InsertObject(new MenuItemEx { ActionParameter = Design + "Dashboard" }, EventArgs.Empty);
                 Assert.Equal(2, session.Root.Data.Dashboards.Count);
+
+                // The selected control, renamed through its node (panel unlocked here), takes a toolbox drop without an
+                // error; the new control takes its index (so its ID) and is selected.
+                panel.Locked = false;
                 Assert.True(table.Rename(new RenameInfo("Totals")));
-                Select(explorer, "Totals");
+                Application.DoEvents();
+                Assert.Equal(new[] { "Logo", "Totals" }, Children(explorer));
+                Drop(panel.Panels[1], new ToolboxType("MSPieChartControl"));
+                Assert.Empty(session.Reports);
+                Assert.Equal("Pie 1", panel.SelectedControl.Properties.Name);
+                Assert.Equal(new[] { "Logo", "Pie 1" }, Children(explorer));
 
                 // Each dashboard's tree comes back with its selection; without editors the window shows its label.
                 EditorWindowsServiceProvider.Instance.ActivateEditor(first);
                 Assert.Equal("Dashboard 1", Node(explorer).Text);
                 EditorWindowsServiceProvider.Instance.ActivateEditor(editor);
-                Assert.Equal("Totals", Tree(explorer).SelectedNode.Text);
+                Assert.Equal("Pie 1", Tree(explorer).SelectedNode.Text);
                 EditorWindowsServiceProvider.Instance.CloseAll();
                 Assert.Empty(Tree(explorer).Nodes);
                 Assert.Equal("There is currently no data to display.", explorer.Controls.OfType<Label>().Single().Text);
