@@ -404,6 +404,7 @@ namespace ELDENIA.Arena.Logic
                 newFileName = string.Format("{0}({1}){2}", Path.GetFileNameWithoutExtension(libResFileName), i, Path.GetExtension(libResFileName));
               }
               libResFileName = newFileName;
+              resFile = library.GraphicResources.Add(libResFileName, libResource.Type);
             }
           }
           catch // @RC5.0: prevent from the projec crash : CAD file may not exisit in the project, resFile.Stream will be null
