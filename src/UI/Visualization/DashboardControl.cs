@@ -125,7 +125,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
         /// <summary>
         /// Must be given the same state passed to InitSimulation so the handlers detach.
-        /// RuntimeExpression links are kept, so a later InitSimulation does not rebind them.
+        /// RuntimeExpression links are cleared, so a later InitSimulation rebinds them.
         /// </summary>
         public virtual void FinishSimulation(ELDENIA.Arena.SimanDataProvider.RuntimeState state)
         {
@@ -138,6 +138,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     if (exp.RuntimeExpression != null)
                     {
                         exp.RuntimeExpression.ValueChanged -= DashboardControl_StatusExpressionValueChanged;
+                        exp.RuntimeExpression = null;
                     }
                 }
             }
