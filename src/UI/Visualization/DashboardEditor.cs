@@ -154,6 +154,7 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 // Controls get FinishSimulation only when an engine was attached; m_simeng is
                 // cleared so a second call does nothing.
+                m_simeng.RunReplicationChanged -= SimEng_RunReplicationChanged;
                 this.panel1.FinishSimulation(m_simeng.State);
                 m_simeng = null;
             }
