@@ -27,11 +27,17 @@ namespace ELDENIA.Arena.UI.Visualization
         }
 
         /// <summary>
-        /// A key or value already present in another pair leaves that old pair in the other
-        /// dictionary, so the two maps no longer mirror each other.
+        /// A key or value already present in another pair removes that old pair from both
+        /// dictionaries, so the two maps keep mirroring each other.
         /// </summary>
         public void SetByKey(TKey key, TValue value)
         {
+            TValue oldValue;
+            if (m_Dictionary.TryGetValue(key, out oldValue))
+                m_reverseDictionary.Remove(oldValue);
+            TKey oldKey;
+            if (m_reverseDictionary.TryGetValue(value, out oldKey))
+                m_Dictionary.Remove(oldKey);
             m_Dictionary[key] = value;
             m_reverseDictionary[value] = key;
         }
@@ -43,8 +49,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public void SetByKey2(TValue value, TKey key)
         {
-            m_reverseDictionary[value] = key;
-            m_Dictionary[key] = value;
+            SetByKey(key, value);
         }
 
         /// <summary>
