@@ -215,8 +215,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                 lst = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Name" });
             }
             
-            // The result of either provider call is iterated directly, so a null list throws here.
-            // GetUserDefinedElementList checks for null first.
+            // A null list from either provider call means the space is skipped, as in
+            // GetUserDefinedElementList.
+            if (lst == null) { return; }
             foreach (string[] sList in lst)
             {
                 if(sList != null)
