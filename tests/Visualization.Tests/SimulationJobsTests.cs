@@ -501,11 +501,12 @@ namespace Visualization.Tests
                 Open();
                 ExpressionChecker checker = new ExpressionChecker(Arena.GetExpressionSymbols());
                 string[] results = new[] { "QueueLength(Queue 1) * 2 + Queue_Wait", "Nope(Queue 1)", "Nope + 1", "Round(1, 2, 3)", "Abs()",
-                    "(1 + 2", "1 + * 2", "Length(2) + Text(1)", "1 + < 2", "1 + <= 2" }
+                    "(1 + 2", "1 + * 2", "Length(2) + Text(1)", "1 + < 2", "1 + <= 2", "SimTime(1)" }
                     .Select(e => checker.CheckExpression(e) + " " + checker.ErrorMessage + " " + checker.ErrorStartPos).ToArray();
                 Assert.Equal(new[] { "True No error. 0", "False Unknown function. 0", "False Unknown variable. 0", "False Too many arguments. 0",
                     "False Not enough arguments. 0", "False Right parenthesis missing. 0", "False Illegal use of operator. 4",
-                    "False Data type mismatch. 12", "False Illegal use of operator. 4", "False Illegal use of operator. 4" }, results);
+                    "False Data type mismatch. 12", "False Illegal use of operator. 4", "False Illegal use of operator. 4",
+                    "False Unknown function. 0" }, results);
             });
         }
 

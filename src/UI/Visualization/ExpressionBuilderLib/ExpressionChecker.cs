@@ -652,7 +652,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         SetErrorPosition(Token);
                         bTokenOK = false;
                     }
-                    else if ((Token.Token[0] == '-') && (LastToken[0] == '-'))
+                    else if ((Token.Token[0] == '-') && (LastToken.Length > 0) && (LastToken[0] == '-'))
                     {
                         // We have two negative signs in a row thats not
                         // valid.
@@ -891,7 +891,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             int ActualArgCount = 0;
 
             // The symbol lookup and the function lookup are separate, so a name can exist without
-            // function info. In that case false is returned without setting m_Error.
+            // function info. In that case UndefFunc is reported.
             if (!m_ExprnObj.SymbolExists(Token.Token))
             {
                 m_Error = ExprnError.UndefFunc;
@@ -900,11 +900,6 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             }
 
             ExprnBldrSymbol Func = m_ExprnObj.GetFunctionInfoByExprn(Token.Token);
-            if (Func == null)
-            {
-                return false;
-            }
-
             if ((Func == null) ||
                 ((Func.SymbolType != ExprnBldrSymbolType.ArenaFunction) &&
                  (Func.SymbolType != ExprnBldrSymbolType.UserArray)))
