@@ -347,7 +347,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
                 // Points are removed by the row's position in m_rowInfos, and the same index is
                 // removed from every series.
-                foreach (RowInfo info in m_rowInfos)
+                foreach (RowInfo info in m_rowInfos.AsEnumerable().Reverse())
                 {
                     if (info.Delete)
                     {
@@ -359,7 +359,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     }
                 }
 
-                foreach (ColumnInfo info in m_colInfos)
+                foreach (ColumnInfo info in m_colInfos.AsEnumerable().Reverse())
                 {
                     if (info.Delete)
                     {
