@@ -46,10 +46,18 @@ namespace ELDENIA.Arena.UI.Visualization
             if (olcp != null)
             {
                 SetExpression((HistogramChartControl)Parent, olcp.Expression);
-                // The bound setters check against the bound currently on this control. A copied
-                // Minimum at or above the current Maximum throws before Maximum is copied.
-                SetMinimum((HistogramChartControl)Parent, olcp.Minimum);
-                SetMaximum((HistogramChartControl)Parent, olcp.Maximum);
+                // The bound setters check against the bound currently on this control, so the
+                // copy order is chosen to let each copied bound pass its check.
+                if (olcp.Minimum >= ((HistogramChartControl)Parent).Maximum)
+                {
+                    SetMaximum((HistogramChartControl)Parent, olcp.Maximum);
+                    SetMinimum((HistogramChartControl)Parent, olcp.Minimum);
+                }
+                else
+                {
+                    SetMinimum((HistogramChartControl)Parent, olcp.Minimum);
+                    SetMaximum((HistogramChartControl)Parent, olcp.Maximum);
+                }
                 // Columns are sized using this control's current exterior setting. The next step
                 // then adds or removes the two outer columns on their own.
                 SetNumberOfColumns((HistogramChartControl)Parent, olcp.NumberOfColumns);
