@@ -1272,11 +1272,19 @@ namespace ELDENIA.Arena.UI.Visualization
 					{
 						LayoutPanel panel = GetPanelByRootPath(panelPath);
 						List<LayoutPanel> lp = panel.Panels;
-						// Undo removes every cell after the first, in list order.
+						TableLayoutPanel tlp = panel.GetControl<TableLayoutPanel>();
+						// Undo clears every cell after the first, then moves the first cell's
+						// content back into this panel and drops the table.
 						for (int i = 1; i < lp.Count; i++)
 						{
-							panel.RemovePanel(lp[i]);
+							lp[i].RemoveControl();
 						}
+						if (tlp != null)
+						{
+							lp[0].MovePanelControls(panel);
+							tlp.Dispose();
+						}
+						panel.OnLayoutChanged(LayoutChangeType.Remove);
 						return true;
 					}
 				);
