@@ -89,9 +89,9 @@ namespace ELDENIA.Arena.UI.Visualization
             base.OnExpressionValueChanged(args);
             if (args.Expression.Value is double)
             {
-                // The cast truncates toward zero, so 37.9 shows as 37 and -2.7 as -2. A value of
+                // The value keeps its fraction, so 37.9 shows as 37.9 and -2.7 as -2.7. A value of
                 // any other type, a boxed int included, leaves the scale unchanged.
-                SetValue((int)(double)args.Expression.Value);
+                SetValue((double)args.Expression.Value);
             }
         }
         protected virtual void OnItemClick()
@@ -105,7 +105,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 ((LevelGaugeProperties)Properties).Expression = (string)editor.EditValue(Properties, ((LevelGaugeProperties)Properties).Expression);
             }
         }
-        private	void SetValue(int value)
+        private	void SetValue(double value)
         {
             slidingScale1.Value = value;
         }
