@@ -160,6 +160,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         private string m_chartArea = string.Empty;
         private ChartValueType m_xValueType = ChartValueType.Auto;
         private ChartValueType m_yValueType = ChartValueType.Auto;
+        private int m_yValuesPerPoint = 1;
 
         public Series()
             : base(Color.Black, DefaultFont)
@@ -196,6 +197,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
         {
             get { return m_yValueType; }
             set { m_yValueType = value; Invalidate(); }
+        }
+
+        /// <summary>How many Y values each point holds (a bubble's second value is its size).</summary>
+        public int YValuesPerPoint
+        {
+            get { return m_yValuesPerPoint; }
+            set { m_yValuesPerPoint = value; }
         }
 
         public DataPointCollection Points

@@ -610,6 +610,9 @@ namespace ELDENIA.Arena.UI.Visualization
                 foreach( Series series in ch.Series )
                 {
                     series.ChartType = SeriesChartType.Bubble;
+                    series.YValuesPerPoint = 2;
+                    foreach( DataPoint point in series.Points )
+                        point.YValues = new double[] { point.YValues[0], point.YValues[0] };
                 }
 
                 ch.ChartAreas[0].Area3DStyle.Enable3D = false;
@@ -621,6 +624,9 @@ namespace ELDENIA.Arena.UI.Visualization
                 foreach( Series series in ch.Series )
                 {
                     series.ChartType = SeriesChartType.Bubble;
+                    series.YValuesPerPoint = 2;
+                    foreach( DataPoint point in series.Points )
+                        point.YValues = new double[] { point.YValues[0], point.YValues[0] };
                 }
 
                 ch.ChartAreas[0].Area3DStyle.Enable3D = true;
