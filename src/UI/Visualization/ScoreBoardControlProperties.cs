@@ -200,6 +200,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     }
 
                     reader.ReadStartElement();
+                    reader.ReadStartElement("columns");
                     foreach (DataGridViewColumn column in m_control.Columns)
                     {
                         column.Width = int.Parse(reader.ReadElementString());
