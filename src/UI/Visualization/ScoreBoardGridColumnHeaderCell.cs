@@ -144,8 +144,9 @@ namespace ELDENIA.Arena.UI.Visualization
 					}
 
 					// Paint the header cell in bitmap
-					ScoreBoardGridColumnHeaderCellRenderer.DrawHeader(Graphics.FromImage(bitmap),
-							new Rectangle(0, 0, cellBounds.Width, cellBounds.Height), state);
+					using (Graphics bitmapGraphics = Graphics.FromImage(bitmap))
+						ScoreBoardGridColumnHeaderCellRenderer.DrawHeader(bitmapGraphics,
+								new Rectangle(0, 0, cellBounds.Width, cellBounds.Height), state);
 
 					// Flip
 					bitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
@@ -154,6 +155,7 @@ namespace ELDENIA.Arena.UI.Visualization
 					graphics.DrawImage(bitmap, cellBounds,
 							 new Rectangle(bitmap.Width - cellBounds.Width, 0, cellBounds.Width, cellBounds.Height),
 							 GraphicsUnit.Pixel);
+					bitmap.Dispose();
 				}
 				else
 				{
