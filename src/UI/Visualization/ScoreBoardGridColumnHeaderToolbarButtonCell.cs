@@ -60,13 +60,15 @@ namespace ELDENIA.Arena.UI.Visualization
 		#region Overrides
 
 		/// <summary>
-		/// The clone shares the Click handlers; the menu items are added to the clone's own menu.
+		/// The clone shares the Click handlers; copies of the menu items are added to the clone's own
+		/// menu and forward their clicks to the original items.
 		/// </summary>
 		public override object Clone()
 		{
 			object clone = base.Clone();
 			((ScoreBoardGridColumnHeaderToolbarButtonCell)clone).Click = Click;
-			((ScoreBoardGridColumnHeaderToolbarButtonCell)clone).ContextMenuItems.AddRange(ContextMenuItems);
+			foreach (ToolStripItem item in ContextMenuItems)
+				((ScoreBoardGridColumnHeaderToolbarButtonCell)clone).ContextMenuItems.Add(CopyMenuItem(item));
 
 			return clone;
 		}
@@ -239,6 +241,18 @@ namespace ELDENIA.Arena.UI.Visualization
 			// The cursor position is stored in grid client coordinates for the hit tests in
 			// OnClick.
 			m_mousePoint = DataGridView.PointToClient(Cursor.Position);
+		}
+
+		private static ToolStripItem CopyMenuItem(ToolStripItem item)
+		{
+			if (item is ToolStripSeparator)
+				return new ToolStripSeparator();
+
+			ToolStripMenuItem copy = new ToolStripMenuItem(item.Text, item.Image, (s, e) => item.PerformClick());
+			copy.Name = item.Name;
+			copy.Tag = item.Tag;
+			copy.Enabled = item.Enabled;
+			return copy;
 		}
 
 		private void SetRenderer(VisualStyleElement element, ToolBarState state)
