@@ -82,13 +82,18 @@ namespace ELDENIA.Arena.UI.Visualization
             return GetRectangleSelectionBounds(col as IEnumerable, out firstRow, out firstCol, out rows, out cols);
         }
         /// <summary>
-        /// The out values are always set, even when the result is false. Min and Max throw on an
-        /// empty sequence, so callers must not pass an empty selection.
+        /// The out values are always set, even when the result is false. An empty selection sets
+        /// them all to zero and gives false.
         /// </summary>
         private static bool GetRectangleSelectionBounds(this IEnumerable col, out int firstRow, out int firstCol, out int rows, out int cols)
         {
             List<int> tmpCols = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
             List<int> tmpRows = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
+            if (tmpRows.Count == 0)
+            {
+                firstRow = firstCol = rows = cols = 0;
+                return false;
+            }
             firstRow = tmpRows.Min();
             firstCol = tmpCols.Min();
             // The extents count cells inclusively. For example, rows 3 through 5 give 5 - 3 + 1 =
