@@ -281,12 +281,14 @@ namespace ELDENIA.Arena.UI.Visualization
 
 		protected virtual void OnCultureChanged()
 		{
-			DataGridView.InvalidateCell(this);
+			if (DataGridView != null)
+				DataGridView.InvalidateCell(this);
 		}
 
 		protected virtual void OnDateTimeOffsetChanged()
 		{
-			DataGridView.InvalidateCell(this);
+			if (DataGridView != null)
+				DataGridView.InvalidateCell(this);
 		}
 
 		protected virtual void OnTypeCodeChanged()
