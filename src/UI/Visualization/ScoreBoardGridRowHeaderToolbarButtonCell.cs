@@ -105,14 +105,15 @@ namespace ELDENIA.Arena.UI.Visualization
         #region Overrides
 
         /// <summary>
-        /// The clone shares this cell's Click subscribers and gets the same menu items.
+        /// The clone shares this cell's Click subscribers and gets copies of the menu items.
         /// </summary>
         public override object Clone()
         {
             object ocell = base.Clone();
 
             (ocell as ScoreBoardGridRowHeaderToolbarButtonCell).Click = Click;
-            (ocell as ScoreBoardGridRowHeaderToolbarButtonCell).ContextMenuItems.AddRange(ContextMenuItems);
+            foreach (ToolStripItem item in ContextMenuItems)
+                (ocell as ScoreBoardGridRowHeaderToolbarButtonCell).ContextMenuItems.Add(CopyMenuItem(item));
 
             return ocell;
         }
@@ -299,6 +300,18 @@ namespace ELDENIA.Arena.UI.Visualization
             // The cursor is converted to grid client coordinates, the same space as cellBounds
             // from the display rectangle.
             m_mousePoint = DataGridView.PointToClient(Cursor.Position);
+        }
+
+        private static ToolStripItem CopyMenuItem(ToolStripItem item)
+        {
+            if (item is ToolStripSeparator)
+                return new ToolStripSeparator();
+
+            ToolStripMenuItem copy = new ToolStripMenuItem(item.Text, item.Image, delegate(object sender, EventArgs e) { item.PerformClick(); });
+            copy.Name = item.Name;
+            copy.Tag = item.Tag;
+            copy.Enabled = item.Enabled;
+            return copy;
         }
 
         private void SetRenderer(VisualStyleElement element, ToolBarState state)
