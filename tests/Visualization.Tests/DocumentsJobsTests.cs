@@ -186,6 +186,10 @@ namespace Visualization.Tests
 
                 Assert.Null(management.CreateDocument(session.PathOf("x.txt"), null, new object[0]));
                 Assert.Equal("The file type is not supported: 'TXT'.", session.Reports.Single());
+
+                // A document that can't be saved where asked is reported, and none is handed back.
+                Assert.Null(management.CreateDocument(session.PathOf(Path.Combine("missing", "y.a23")), null, new object[0]));
+                Assert.Equal(2, session.Reports.Count);
             });
         }
 

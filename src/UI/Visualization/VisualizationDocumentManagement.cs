@@ -222,6 +222,7 @@ namespace ELDENIA.Arena.UI.Visualization
                         CReports.ReportError(ex);
                         if (visData != null)
                             ((IDisposable)visData.Data).Dispose();
+                        visData = null;
                     }
                     break;
                 case DocumentExtensionCategory.FolderDocumentCategory:
