@@ -334,7 +334,7 @@ namespace ELDENIA.Arena.UI.Visualization
             if (this.SelectedIndex > 0) {
                 this.FocusAndSelectItem(this.SelectedIndex - 1);
             }
-            else if (FocusedIndex > -1) {
+            else if (FocusedIndex > -1 && FocusedIndex < this.Items.Count) {
                 this.FocusAndSelectItem(FocusedIndex);
             }
             else if (this.SelectedIndex == -1) {
