@@ -13,8 +13,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
     public class Elements
     {
         /// <summary>
-        /// Holds zero but nothing in this class reads it; the element arrays below are indexed by
-        /// literal positions instead.
+        /// Column of the object's ID in every list that the provider returns.
         /// </summary>
         private const int SIMANID = 0;
         ExpressionSymbols m_ExprnSymbols;
@@ -250,7 +249,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         case 0:
                             // By ID, column 0 is the name itself. By name, the name sits in column
                             // 1 wrapped in XML and has to be unwrapped.
-                            if (UseID) { sName = sList[0]; } else { sName = Utility.XMLToData(sList[1]); }
+                            if (UseID) { sName = sList[SIMANID]; } else { sName = Utility.XMLToData(sList[1]); }
                             eSymType = ExprnBldrSymbolType.UserVariable;
                             elmnt = m_ExprnSymbols.AddSymbol(sName, "Variable", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
                             break;
@@ -259,7 +258,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                             eSymType = ExprnBldrSymbolType.UserArray;
                             // Arrays always take their name from column 0, the ID, whatever UseID
                             // says.
-                            elmnt = m_ExprnSymbols.AddSymbol(sList[0], "Array", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
+                            elmnt = m_ExprnSymbols.AddSymbol(sList[SIMANID], "Array", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
                             break;
                     }
 
@@ -281,7 +280,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     // nPos must be greater than 0. A path with no backslash, or one that starts
                     // with a backslash, records no stats. Stats are keyed by the row's column 0,
                     // even when no symbol was added.
-                    if (nPos > 0) { m_ExprnStats.AddStats(Path.Substring(nPos + 1), sList[0]); }
+                    if (nPos > 0) { m_ExprnStats.AddStats(Path.Substring(nPos + 1), sList[SIMANID]); }
                 }
             }
         }
@@ -393,7 +392,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     {
                         if (UseID) 
                         { 
-                            sName = sList[0]; 
+                            sName = sList[SIMANID]; 
                         }
                         else 
                         { 
