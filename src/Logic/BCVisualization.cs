@@ -57,7 +57,7 @@ namespace ELDENIA.Arena.Logic
             {
                 // The dashboard is added to the data now, but its editor opens later through the
                 // deferred task below.
-                BCDashboard bcd = BCDashboards.AddDashboard(bcVisualization.Data as Visualization);
+                BCDashboard bcd = BCDashboards.AddDashboard(bcVisualization.Data);
 
                 // add a task so that the new dashboard is opened after the document (and explorer)
                 // is fully loaded (and not before it gets loaded)
@@ -269,25 +269,25 @@ namespace ELDENIA.Arena.Logic
                     case "ELDENIA.Arena3D.Design.Optimization":
                         if (Edgtr.Inst.Niedu)
                         {
-                            objBase = BCOptimizations.AddOptimization(Data as Visualization);
+                            objBase = BCOptimizations.AddOptimization(Data);
                         }
                         break;
                     case "ELDENIA.Arena3D.Design.Macro":
                         if (Edgtr.Inst.Niedu)
                         {
-                            objBase = BCMacros.AddMacro(Data as Visualization);
+                            objBase = BCMacros.AddMacro(Data);
                         }
                         break;
                     case "ELDENIA.Arena3D.Design.Dashboard":
                         if (Edgtr.Inst.Niedu)
                         {
-                            objBase = BCDashboards.AddDashboard(Data as Visualization);
+                            objBase = BCDashboards.AddDashboard(Data);
                         }
                         break;
                     case "ELDENIA.Arena3D.Design.Pan":
                         if (Edgtr.Inst.Niedu)
                         {
-                            objBase = BCPans.AddPan(Data as Visualization);
+                            objBase = BCPans.AddPan(Data);
                         }
                         break;
                     case "ELDENIA.Arena3D.Design.ImportOpt":
@@ -314,7 +314,7 @@ namespace ELDENIA.Arena.Logic
                                     // appear twice.
                                     DeleteDocumentOptNode de = new DeleteDocumentOptNode(m_strOptID);
                                     CStateServiceProvider.Instance.SetState(de);
-                                    objBase = BCOptimizations.AddOptimization(Data as Visualization, strOptName);
+                                    objBase = BCOptimizations.AddOptimization(Data, strOptName);
                                     // The chosen file path is kept on the new node so its contents
                                     // can be read from that file.
                                     objBase.strFileName = openOptDlg.FileName;
@@ -322,7 +322,7 @@ namespace ELDENIA.Arena.Logic
                             }
                             else
                             {
-                                objBase = BCOptimizations.AddOptimization(Data as Visualization, strOptName);
+                                objBase = BCOptimizations.AddOptimization(Data, strOptName);
                                 objBase.strFileName = openOptDlg.FileName;
                             }
                         }
@@ -345,7 +345,7 @@ namespace ELDENIA.Arena.Logic
                                 break;
                             if (oldPan != null)
                                 oldPan.Remove();
-                            objBase = BCPans.AddPan(Data as Visualization, fileName);
+                            objBase = BCPans.AddPan(Data, fileName);
                             objBase.strFileName = openPanDlg.FileName;
                         }
                         else
@@ -389,7 +389,7 @@ namespace ELDENIA.Arena.Logic
             IDataObject obj = tda.Data;
 
             // Report that this object was modified so that it will be marked as dirty
-            tda.ObjectsToUpdate = new object[] { this.Data as Visualization };
+            tda.ObjectsToUpdate = new object[] { this.Data };
 
             // make sure the d&d operation is about dashboards
             if (obj.GetDataPresent(DtoHelper.FormatName))

@@ -32,7 +32,7 @@ namespace ELDENIA.Arena.UI.Visualization {
 
                     // load items, apply the items filter if it's present
                     if (filter != null && !filter.KeepAll) {
-                        values.AddRange((ICollection)filter.Items);
+                        values.AddRange(filter.Items);
                     }
                     else {
                         values.AddRange(EnumType.GetEnumValues());
@@ -76,7 +76,7 @@ namespace ELDENIA.Arena.UI.Visualization {
             RefreshStandardValues(context);
             // The dropdown lists the enum values themselves; their shown text comes from
             // ConvertTo.
-            return new TypeConverter.StandardValuesCollection((ICollection)m_standardValues.Keys);
+            return new TypeConverter.StandardValuesCollection(m_standardValues.Keys);
         }
 
         /// <summary>Determines if the converter can convert from a string.</summary>

@@ -39,7 +39,7 @@ namespace ELDENIA.Arena.UI.Visualization
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             RefreshStandardValues(context);
-            return new StandardValuesCollection((ICollection)m_standardValues.Keys);
+            return new StandardValuesCollection(m_standardValues.Keys);
         }
 
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)

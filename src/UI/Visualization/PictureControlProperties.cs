@@ -136,7 +136,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 History.DoAction(delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = (PictureBox)ctrl.pictureBox1;
+                    PictureBox ctrlToChange = ctrl.pictureBox1;
                     ctrlToChange.BackColor = value;
                     ctrl.Properties.Refresh();
                     return true;
@@ -144,7 +144,7 @@ namespace ELDENIA.Arena.UI.Visualization
                        , delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = (PictureBox)ctrl.pictureBox1;
+                    PictureBox ctrlToChange = ctrl.pictureBox1;
                     ctrlToChange.BackColor = oldVal;
                     ctrl.Properties.Refresh();
                     return true;
@@ -297,7 +297,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 History.DoAction(delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = (PictureBox)ctrl.pictureBox1;
+                    PictureBox ctrlToChange = ctrl.pictureBox1;
                     ctrlToChange.SizeMode = value;
                     ctrl.Properties.Refresh();
                     return true;
@@ -305,7 +305,7 @@ namespace ELDENIA.Arena.UI.Visualization
                        , delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = (PictureBox)ctrl.pictureBox1;
+                    PictureBox ctrlToChange = ctrl.pictureBox1;
                     ctrlToChange.SizeMode = oldVal;
                     ctrl.Properties.Refresh();
                     return true;

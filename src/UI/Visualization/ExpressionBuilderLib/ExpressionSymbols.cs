@@ -1003,7 +1003,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         public List<string> GetHiddenList(int SIMANObjID)
         {
             if (m_HiddenLists.Keys.Contains(SIMANObjID) == true)
-                return ((List<string>)m_HiddenLists[SIMANObjID]);
+                return m_HiddenLists[SIMANObjID];
             else
                 return null;
         }
