@@ -169,8 +169,8 @@ namespace ArenaVis
                     box.Items.AddRange(GetChoices(item, prompt));
                     if (prompt != null)
                     {
-                        box.Text = prompt.Unknown1;
-                        m_toolTip.SetToolTip(box, prompt.Unknown2);
+                        box.Text = prompt.Default;
+                        m_toolTip.SetToolTip(box, prompt.Description);
                     }
 
                     m_prompts.Controls.Add(label, 0, i);

@@ -10,21 +10,21 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 	public class DisplayPromptInfo
 	{
 		private int m_DropDownList;
-		private string m_Unknown1;
+		private string m_Default;
 		private string m_Prompt;
-		private string m_Unknown2;
+		private string m_Description;
 		private bool m_LoadDropDown;
 
 		/// <summary>
 		/// LoadDropDown arrives as text; anything other than exactly "0", including null or empty,
 		/// counts as true.
 		/// </summary>
-		public DisplayPromptInfo(int DropDownList, string Unknown1, string Prompt, string Unknown2, string LoadDropDown)
+		public DisplayPromptInfo(int DropDownList, string Default, string Prompt, string Description, string LoadDropDown)
 		{
 			m_DropDownList = DropDownList;
-			m_Unknown1 = Unknown1;
+			m_Default = Default;
 			m_Prompt = Prompt;
-			m_Unknown2 = Unknown2;
+			m_Description = Description;
 			m_LoadDropDown = LoadDropDown != "0";
 		}
 
@@ -33,9 +33,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 			get { return m_DropDownList; }
 		}
 
-		public string Unknown1
+		public string Default
 		{
-			get { return m_Unknown1; }
+			get { return m_Default; }
 		}
 
 		public string Prompt
@@ -43,9 +43,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 			get { return m_Prompt; }
 		}
 
-		public string Unknown2
+		public string Description
 		{
-			get { return m_Unknown2; }
+			get { return m_Description; }
 		}
 
 		public bool LoadDropDown
@@ -125,9 +125,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 		/// <summary>
 		/// Appends in call order, so Prompts keeps the order in which prompts were added.
 		/// </summary>
-		public DisplayPromptInfo AddPrompt(int DropDownList, string Unknown1, string PromptText, string Unknown2, string LoadDropDown)
+		public DisplayPromptInfo AddPrompt(int DropDownList, string Default, string PromptText, string Description, string LoadDropDown)
 		{
-			DisplayPromptInfo prompt = new DisplayPromptInfo(DropDownList, Unknown1, PromptText, Unknown2, LoadDropDown);
+			DisplayPromptInfo prompt = new DisplayPromptInfo(DropDownList, Default, PromptText, Description, LoadDropDown);
 			m_Prompts.Add(prompt);
 			return prompt;
 		}
@@ -181,9 +181,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 		/// <summary>
 		/// The display item must already be added under Key, or this throws KeyNotFoundException.
 		/// </summary>
-		public void AddPrompt(int Key, int DropDownList, string Unknown1, string Prompt, string Unknown2, string LoadDropDown)
+		public void AddPrompt(int Key, int DropDownList, string Default, string Prompt, string Description, string LoadDropDown)
 		{
-			m_DisplayItems[Key].AddPrompt(DropDownList, Unknown1, Prompt, Unknown2, LoadDropDown);
+			m_DisplayItems[Key].AddPrompt(DropDownList, Default, Prompt, Description, LoadDropDown);
 		}
 	}
 	#endregion

@@ -580,9 +580,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             string Expr = string.Empty;
             string Descr = string.Empty;
 
-            string PromptExprn = string.Empty;
-            string PromptDescr = string.Empty;
+            string PromptName = string.Empty;
             string PromptDefault = string.Empty;
+            string PromptDescr = string.Empty;
             string PromptLoadList = string.Empty;
             string PromptListStr = string.Empty;
             string PromptInfo = string.Empty;
@@ -622,16 +622,13 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     case "Parameter":
                         if (DisplayItem != null)
                         {
-                            PromptExprn = string.Empty;
-                            PromptDescr = string.Empty;
+                            PromptName = string.Empty;
                             PromptDefault = string.Empty;
+                            PromptDescr = string.Empty;
                             PromptLoadList = string.Empty;
                             PromptListStr = string.Empty;
 
-                            // Arguments bind by position to (Name, Default, Description,
-                            // LoadDropDown, DropDownList), so the Expression and Description
-                            // prompt fields receive the Default and Description elements.
-                            GetParamDisplayInfo(TmpNode, ref PromptExprn, ref PromptDescr, ref PromptDefault, ref PromptLoadList, ref PromptListStr);
+                            GetParamDisplayInfo(TmpNode, ref PromptName, ref PromptDefault, ref PromptDescr, ref PromptLoadList, ref PromptListStr);
 
                             PromptNum = -1;
                             // A prompt with no DropDownList text gets number -1. Non-numeric text
@@ -639,7 +636,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                             if (PromptListStr != string.Empty)
                                 PromptNum = Convert.ToInt32(PromptListStr);
 
-                            DisplayItem.AddPrompt(PromptNum, PromptDescr, PromptExprn, PromptDefault, PromptLoadList);
+                            DisplayItem.AddPrompt(PromptNum, PromptDefault, PromptName, PromptDescr, PromptLoadList);
                         }
                         break;
                 }
