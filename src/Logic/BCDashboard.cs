@@ -162,7 +162,7 @@ namespace ELDENIA.Arena.Logic
 			{
 				// Editing requires the document edit mode to be stopped, the simulation to be
 				// stopped and the Edgtr.Inst.Niedu flag to be set; all three must hold.
-				return GetEditMode(((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentEditMode)==EditMode.Stopped && ArenaServiceProvider.Instance.IsSimulationStopped() && Edgtr.Inst.Niedu;
+				return GetEditMode(CDataAccessServiceProvider.Instance.DocumentPort.DocumentEditMode)==EditMode.Stopped && ArenaServiceProvider.Instance.IsSimulationStopped() && Edgtr.Inst.Niedu;
 			}
 		}
 

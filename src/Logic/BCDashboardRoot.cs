@@ -135,29 +135,29 @@ namespace ELDENIA.Arena.Logic {
             if (Edgtr.Inst.Niedu) {
                 GraphicsServiceProvider graphics = GraphicsServiceProvider.Instance;
                 //Controls group
-                ToolboxGroup group1 = new ToolboxGroup("Controls");
+                ToolboxGroup controlsGroup = new ToolboxGroup("Controls");
                 // The ToolboxType strings name the control types created on drop, so they must
                 // match the names the layout panel expects; the display text and icon keys can
                 // change freely.
-                group1.Items.Add(new ToolboxItem("Bar", graphics.GetPictureIndex("flowchart"), new ToolboxType("MSBarChartControl")));
-                group1.Items.Add(new ToolboxItem("Column", graphics.GetPictureIndex("columnchart"), new ToolboxType("MSColumnChartControl")));
-                group1.Items.Add(new ToolboxItem("Histogram", graphics.GetPictureIndex("histogram"), new ToolboxType("HistogramChartControl")));
-                group1.Items.Add(new ToolboxItem("Level", graphics.GetPictureIndex("level"), new ToolboxType("LevelChartControl")));
-                group1.Items.Add(new ToolboxItem("Picture", graphics.GetPictureIndex("image"), new ToolboxType("PictureControl")));
-                group1.Items.Add(new ToolboxItem("Pie", graphics.GetPictureIndex("piechart"), new ToolboxType("MSPieChartControl")));
-                group1.Items.Add(new ToolboxItem("Plot", graphics.GetPictureIndex("plotchart"), new ToolboxType("MSPlotChartControl")));
-                group1.Items.Add(new ToolboxItem("Scoreboard", graphics.GetPictureIndex("scoreboard"), new ToolboxType("ScoreBoardControl")));
-                group1.Items.Add(new ToolboxItem("Text Box", graphics.GetPictureIndex("richtextbox"), new ToolboxType("RichTextBoxControl")));
-                group1.Expanded = true;
+                controlsGroup.Items.Add(new ToolboxItem("Bar", graphics.GetPictureIndex("flowchart"), new ToolboxType("MSBarChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Column", graphics.GetPictureIndex("columnchart"), new ToolboxType("MSColumnChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Histogram", graphics.GetPictureIndex("histogram"), new ToolboxType("HistogramChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Level", graphics.GetPictureIndex("level"), new ToolboxType("LevelChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Picture", graphics.GetPictureIndex("image"), new ToolboxType("PictureControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Pie", graphics.GetPictureIndex("piechart"), new ToolboxType("MSPieChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Plot", graphics.GetPictureIndex("plotchart"), new ToolboxType("MSPlotChartControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Scoreboard", graphics.GetPictureIndex("scoreboard"), new ToolboxType("ScoreBoardControl")));
+                controlsGroup.Items.Add(new ToolboxItem("Text Box", graphics.GetPictureIndex("richtextbox"), new ToolboxType("RichTextBoxControl")));
+                controlsGroup.Expanded = true;
 
                 //Containers group
-                ToolboxGroup group2 = new ToolboxGroup("Containers");
+                ToolboxGroup containersGroup = new ToolboxGroup("Containers");
                 // Container entries split the target panel instead of adding a chart.
-                group2.Items.Add(new ToolboxItem("Split Horizontally", graphics.GetPictureIndex("hwins"), new ToolboxType("SplitHorizontally")));
-                group2.Items.Add(new ToolboxItem("Split Vertically", graphics.GetPictureIndex("vwins"), new ToolboxType("SplitVertically")));
-                group2.Expanded = true;
+                containersGroup.Items.Add(new ToolboxItem("Split Horizontally", graphics.GetPictureIndex("hwins"), new ToolboxType("SplitHorizontally")));
+                containersGroup.Items.Add(new ToolboxItem("Split Vertically", graphics.GetPictureIndex("vwins"), new ToolboxType("SplitVertically")));
+                containersGroup.Expanded = true;
 
-                return new ToolboxGroup[] { group1, group2 };
+                return new ToolboxGroup[] { controlsGroup, containersGroup };
             }
             return null;
         }

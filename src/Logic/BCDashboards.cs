@@ -72,7 +72,7 @@ namespace ELDENIA.Arena.Logic
             // false and leaves InsertedList unset.
             if (!string.IsNullOrEmpty(info.DataClass))
             {
-                BCDashboard scNew = null;
+                BCDashboard newDashboard = null;
 
                 switch (info.DataClass)
                 {
@@ -81,16 +81,16 @@ namespace ELDENIA.Arena.Logic
                         // false.
                         if (Edgtr.Inst.Niedu)
                         {
-                            scNew = BCDashboards.AddDashboard(Data);
+                            newDashboard = BCDashboards.AddDashboard(Data);
                         }
                         break;
                 }
 
-                if (scNew != null)
+                if (newDashboard != null)
                 {
                     // The new dashboard is reported as the single inserted item so the explorer
                     // can raise its ObjectModified state.
-                    info.InsertedList = new object[] {scNew};
+                    info.InsertedList = new object[] {newDashboard};
                     return true;
                 }
             }

@@ -56,8 +56,7 @@ namespace ELDENIA.Arena.Logic {
 
 		public override string ExplorerID {
 			get {
-				string id = "DocumentExplorerToolWindow";
-				return id;
+				return "DocumentExplorerToolWindow";
 			}
 		}
 

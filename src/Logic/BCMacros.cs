@@ -18,8 +18,8 @@ namespace ELDENIA.Arena.Logic
     public class BCMacros:BCExplorerBase , IDataTargetItem 
     {
         private CDataAccessServiceProvider m_dasp;
-        public BCMacros(VDCMacros vdcOpt)
-            : this(new DataMemberInfo(vdcOpt)) {
+        public BCMacros(VDCMacros vdcMacros)
+            : this(new DataMemberInfo(vdcMacros)) {
         }
 
         public BCMacros(DataMemberInfo data)

@@ -44,8 +44,8 @@ namespace ELDENIA.Arena.Logic {
         #region Implement BCExplorerBase
         public override BCExplorerBase[] GetChildren() {
             List<BCExplorerBase> bc = new List<BCExplorerBase>();
-            foreach (Optimization best in Data.Optimizations) {
-                BCExplorerBase obj = m_dasp.CreateBusinessClass(best) as BCExplorerBase;
+            foreach (Optimization optimization in Data.Optimizations) {
+                BCExplorerBase obj = m_dasp.CreateBusinessClass(optimization) as BCExplorerBase;
                 if (obj != null)
                     bc.Add(obj);
             }
@@ -104,7 +104,7 @@ namespace ELDENIA.Arena.Logic {
                         int dotIndex = optDialog.SafeFileName.LastIndexOf('.');
                         string strName = dotIndex >= 0 ? optDialog.SafeFileName.Substring(0, dotIndex) : optDialog.SafeFileName;
                         // Insert the same ExpertName: replace or Add
-                        if (IsOptExit(strName)) {
+                        if (IsOptExist(strName)) {
                             DialogResult dialogResult = MessageBox.Show("The file " + strName + " exists. Do you want to replace it?", 
                                                                         GeneralProperties.Instance.ProductName, 
                                                                         MessageBoxButtons.YesNo);
@@ -146,7 +146,7 @@ namespace ELDENIA.Arena.Logic {
             return m_dasp.CreateBusinessClass(m_dasp.DocumentPort.DocumentRoot.GetObjectByID(ID)) as BCExplorerBase;
         }
 
-        private bool IsOptExit(string sName) {
+        private bool IsOptExist(string sName) {
             foreach (BCExplorerBase bc in m_ewsp.bcList) {
                 if (String.Equals(bc.Name, sName)) {
                     m_strOptID = bc.ID;
@@ -177,14 +177,14 @@ namespace ELDENIA.Arena.Logic {
                 DataItem[] items = DtoHelper.DataItemsFromDataObject(obj);
                 // Only the first dragged item is copied; any further items are ignored.
                 if (items != null && items.Length > 0) {                    
-                    Optimization bestCopy = Data.Optimizations.RenderXferString((string)items[0].Data, RenderType.Local);
-                    Data.Optimizations.Paste(bestCopy, RenderType.Local);                                        
-                    BCExplorerBase bcCopyed = FindCopyOpt(items[0].DataID);                    
-                    BCExplorerBase bcBestNew = m_dasp.CreateBusinessClass(bestCopy) as BCExplorerBase;                    
-                    m_ewsp.AddBcOpt(bcBestNew);
+                    Optimization optimizationCopy = Data.Optimizations.RenderXferString((string)items[0].Data, RenderType.Local);
+                    Data.Optimizations.Paste(optimizationCopy, RenderType.Local);                                        
+                    BCExplorerBase bcCopied = FindCopyOpt(items[0].DataID);                    
+                    BCExplorerBase bcNewOptimization = m_dasp.CreateBusinessClass(optimizationCopy) as BCExplorerBase;                    
+                    m_ewsp.AddBcOpt(bcNewOptimization);
                     // The state records the source and new IDs with bcList so the copy is tracked
                     // in the editor service's state.
-                    StateNodeOpt state = new StateNodeOpt(bcCopyed.ID, bcBestNew.ID, m_ewsp.bcList, false, false);
+                    StateNodeOpt state = new StateNodeOpt(bcCopied.ID, bcNewOptimization.ID, m_ewsp.bcList, false, false);
                     m_ssp.SetState(state);
                 }
             }

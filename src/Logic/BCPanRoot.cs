@@ -93,14 +93,14 @@ namespace ELDENIA.Arena.Logic
             if (Edgtr.Inst.Niedu)
             {
                 GraphicsServiceProvider gspInstance = GraphicsServiceProvider.Instance;
-                ToolboxGroup phasesGroup = new ToolboxGroup("Lists");
-                phasesGroup.Items.Add(new ToolboxItem("Scenario", gspInstance.GetPictureIndex("flowchart"), new ToolboxType("MSBarChartControl")));
-                phasesGroup.Items.Add(new ToolboxItem("Control", gspInstance.GetPictureIndex("columnchart"), new ToolboxType("MSColumnChartControl")));
-                phasesGroup.Items.Add(new ToolboxItem("Response", gspInstance.GetPictureIndex("histogram"), new ToolboxType("HistogramChartControl")));
-                phasesGroup.Items.Add(new ToolboxItem("Chart", gspInstance.GetPictureIndex("level"), new ToolboxType("LevelChartControl")));
+                ToolboxGroup listsGroup = new ToolboxGroup("Lists");
+                listsGroup.Items.Add(new ToolboxItem("Scenario", gspInstance.GetPictureIndex("flowchart"), new ToolboxType("MSBarChartControl")));
+                listsGroup.Items.Add(new ToolboxItem("Control", gspInstance.GetPictureIndex("columnchart"), new ToolboxType("MSColumnChartControl")));
+                listsGroup.Items.Add(new ToolboxItem("Response", gspInstance.GetPictureIndex("histogram"), new ToolboxType("HistogramChartControl")));
+                listsGroup.Items.Add(new ToolboxItem("Chart", gspInstance.GetPictureIndex("level"), new ToolboxType("LevelChartControl")));
                 // The group opens expanded so its four chart items show without a click.
-                phasesGroup.Expanded = true;
-                return new ToolboxGroup[] { phasesGroup };
+                listsGroup.Expanded = true;
+                return new ToolboxGroup[] { listsGroup };
             }
             return null;
         }

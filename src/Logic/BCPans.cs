@@ -21,8 +21,8 @@ namespace ELDENIA.Arena.Logic
     [BusinessClass("ELDENIA.Arena.Logic.VDCPans")]
     public class BCPans : BCExplorerBase
     {
-        public BCPans(VDCPans vdcDB)
-            : this(new DataMemberInfo(vdcDB)) { }
+        public BCPans(VDCPans vdcPans)
+            : this(new DataMemberInfo(vdcPans)) { }
 
         public BCPans(DataMemberInfo data)
             : base(data) { }

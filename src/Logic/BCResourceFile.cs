@@ -189,13 +189,13 @@ namespace ELDENIA.Arena.Logic
           foreach (Dashboard dash in (SerializableCollection)vis.Data.Dashboards)
           {
             BCDashboard bcDash = new BCDashboard(dash);
-            string[] grs = bcDash.GetUsedGraphicFiles();
-            if (grs != null && grs.Length > 0)
+            string[] usedGraphicFiles = bcDash.GetUsedGraphicFiles();
+            if (usedGraphicFiles != null && usedGraphicFiles.Length > 0)
             {
-              for (int i = 0; i < grs.Length; i++)
+              for (int i = 0; i < usedGraphicFiles.Length; i++)
               {
                 // File names are compared case-insensitively.
-                if (string.Compare(fileName, grs[i], true) == 0)
+                if (string.Compare(fileName, usedGraphicFiles[i], true) == 0)
                   return true;
               }
             }

@@ -249,8 +249,8 @@ namespace ELDENIA.Arena.Logic
             get
             {
                 // Dropping is allowed only in edit mode while the simulation is stopped.
-                var naState = this.GetEditMode(CDataAccessServiceProvider.Instance.DocumentPort.DocumentEditMode);
-                return naState == EditMode.Edit && ArenaServiceProvider.Instance.IsSimulationStopped() && Edgtr.Inst.Niedu;
+                var editMode = this.GetEditMode(CDataAccessServiceProvider.Instance.DocumentPort.DocumentEditMode);
+                return editMode == EditMode.Edit && ArenaServiceProvider.Instance.IsSimulationStopped() && Edgtr.Inst.Niedu;
             }
         }
 
@@ -302,7 +302,7 @@ namespace ELDENIA.Arena.Logic
 
                             // This check also records the matching node's ID, which the replace
                             // path below uses to delete that node.
-                            if (IsOptExit(strOptName))
+                            if (IsOptExist(strOptName))
                             {
                                 DialogResult dlgResult = MessageBox.Show("The file " + strOptName + " exists. Do you want to replace it?",
                                     GeneralProperties.Instance.ProductName, MessageBoxButtons.YesNo);
@@ -369,7 +369,7 @@ namespace ELDENIA.Arena.Logic
         /// Names are compared with case-sensitive ordinal matching. When several nodes match, the
         /// first one found wins.
         /// </summary>
-        private bool IsOptExit(string sName)
+        private bool IsOptExist(string sName)
         {
             foreach (BCExplorerBase bc in EditorWindowsServiceProvider.Instance.bcList)
             {

@@ -15,13 +15,13 @@ namespace ELDENIA.Arena.Logic
         private string m_Name;
         #endregion
 
-        public VDCPanFolderL1(Pan ssm, PanFolderType type)
-            : base(ssm)
+        public VDCPanFolderL1(Pan pan, PanFolderType type)
+            : base(pan)
         {
             m_Type = type;
             // The ID combines the pan ID and the enum name, so each pan has at most one folder of
             // each type.
-            m_ID = string.Format("{0}_{1}", ssm.ID, type.ToString());
+            m_ID = string.Format("{0}_{1}", pan.ID, type.ToString());
             m_IsValid = true;
         }
 

@@ -8,10 +8,10 @@ namespace ELDENIA.Arena.Logic
     /// </summary>
     public class VDCPanRoot : VirtualDataClass
     {
-        public VDCPanRoot(Pan ssm)
-            : base(ssm)
+        public VDCPanRoot(Pan pan)
+            : base(pan)
         {
-            m_ID = string.Format("{0}_PAN_ROOT", ssm.ID);
+            m_ID = string.Format("{0}_PAN_ROOT", pan.ID);
             m_IsValid = true;
         }
 

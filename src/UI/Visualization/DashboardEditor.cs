@@ -383,7 +383,7 @@ namespace ELDENIA.Arena.UI.Visualization
             get
             {
                 // Undo history is active only with a loaded document and a stopped simulation.
-                return ((DataAccessPort)DSP.DocumentPort).IsLoaded && ASP.IsSimulationStopped();
+                return DSP.DocumentPort.IsLoaded && ASP.IsSimulationStopped();
             }
         }
 
@@ -459,7 +459,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 if (!string.IsNullOrEmpty(navigationInfo.NavigationPath.DataObjectID))
                 {
                     object obj =
-                        ((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentRoot.GetObjectByID(
+                        CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.GetObjectByID(
                             navigationInfo.NavigationPath.DataObjectID);
                     if (obj is Control)
                     {

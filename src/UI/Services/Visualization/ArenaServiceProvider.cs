@@ -780,10 +780,10 @@ namespace ELDENIA.Arena.UI.Services.Visualization
             // The list grows while it is read, so this is a breadth-first walk with no recursion.
             // Results are ANDed, so every object is still validated and logged after the first
             // failure.
-            int counteror = 0;
-            while (counteror < bcObjects.Count)
+            int index = 0;
+            while (index < bcObjects.Count)
             {
-               BCExplorerBase bcExplorerObj = bcObjects[counteror++];
+               BCExplorerBase bcExplorerObj = bcObjects[index++];
                if (bcExplorerObj is IProjectValidation)
                {
                   allObjectsAreValid &= ((IProjectValidation)bcExplorerObj).ValidateDesign(scope, ref ValidationHelper.LogItems);
@@ -817,7 +817,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
 
       public bool ValidateProjectRuntime()
       {
-         bool orgObjectsAreValid;
+         bool allObjectsAreValid;
 
          try
          {
@@ -842,19 +842,19 @@ namespace ELDENIA.Arena.UI.Services.Visualization
             visObj.FilterMmfStorages = true;
             visObj.FilterMmfTransporters = true;
 
-            orgObjectsAreValid = ValidateProjectRuntimeIteration(new BCExplorerBase[] {bcRoot});
+            allObjectsAreValid = ValidateProjectRuntimeIteration(new BCExplorerBase[] {bcRoot});
          }
          catch (Exception x)
          {
             ValidationHelper.LogItems.Add(ValidationHelper.CreateError(null, "E_UNEXPECTED_VALIDATION_ERROR_1", x.Message));
-            orgObjectsAreValid = false;
+            allObjectsAreValid = false;
          }
          finally
          {
             ValidationHelper.AfterValidationDispose();
          }
 
-         return orgObjectsAreValid;
+         return allObjectsAreValid;
       }
 
       // This walk is depth-first and stops at the first object that fails, unlike design

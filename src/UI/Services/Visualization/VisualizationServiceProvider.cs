@@ -67,7 +67,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
         {
             // Assumes the open document's root is a BCVisualization; the cast throws if another
             // kind of document is active.
-            get { return (BCVisualization)((DataAccessPort)DASP.DocumentPort).DocumentRoot; }
+            get { return (BCVisualization)DASP.DocumentPort.DocumentRoot; }
         }
 
         /// <summary>
@@ -112,17 +112,17 @@ namespace ELDENIA.Arena.UI.Services.Visualization
             // propagating into the menu handler.
             try
             {
-                BCVisualization visProps = (BCVisualization)((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentRoot;
+                BCVisualization visualizationBC = (BCVisualization)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot;
 
                 // With an empty graphic library nothing is shown at all, not even the "none found"
                 // message.
-                if (visProps.Data.Library.GraphicResources.Count > 0)
+                if (visualizationBC.Data.Library.GraphicResources.Count > 0)
                 {
                     // Keys are lower-cased names, so the dashboard lookup below ignores case; two
                     // resources whose names differ only in case make Add throw, and the catch
                     // reports it.
                     Dictionary<string, ResourceFile> allGraphicFileResources = new Dictionary<string, ResourceFile>();
-                    foreach (ResourceFile resourceFile in visProps.Data.Library.GraphicResources)
+                    foreach (ResourceFile resourceFile in visualizationBC.Data.Library.GraphicResources)
                     {
                         // Not an application resource AND not used means unused resource, so
                         // add it to the dictionary.
@@ -136,7 +136,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
 
                     // Each dashboard may still reference files not marked as used, so its list of
                     // graphic file names removes those files from the candidates.
-                    foreach (Dashboard dashboard in visProps.Data.Dashboards)
+                    foreach (Dashboard dashboard in visualizationBC.Data.Dashboards)
                     {
                         BCDashboard dashboardBC = new BCDashboard(dashboard);
                         string[] usedGraphicFiles = dashboardBC.GetUsedGraphicFiles();
@@ -229,7 +229,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                             CDataAccessServiceProvider.Instance.DocumentPort.SetDocumentDirty();
                             // The modified state is raised on the library's business class so that
                             // listeners refresh the library view.
-                            BCBase libraryBC = CDataAccessServiceProvider.Instance.CreateBusinessClass(visProps.Data.Library);
+                            BCBase libraryBC = CDataAccessServiceProvider.Instance.CreateBusinessClass(visualizationBC.Data.Library);
                             DataAccess_ObjectModified modifiedState = new DataAccess_ObjectModified(libraryBC, ModificationType.Modify);
                             m_stateService.SetState(modifiedState);
 
@@ -263,12 +263,12 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                 // paths passed through as the task arguments.
                 ApplicationServerServiceProvider ASSP = ApplicationServerServiceProvider.Instance;
                 ASSP.AddTask<string, string>((a23, doe) => {
-                    var root = ((BCObjectBase)((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentRoot).Data;
+                    var root = ((BCObjectBase)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data;
                     // Only visualization documents carry a project file; other document roots are
                     // ignored.
                     if (root is VisProps)
                     {
-                        string fullPath = ((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentFullName;
+                        string fullPath = CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName;
                         if (string.Compare(a23, fullPath, true) == 0)
                         {
                             // A blank doe path gives an empty directory, which never matches
