@@ -277,107 +277,107 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         protected override void ConvertFromCore(LayoutControlProperties properties)
         {
-            ChartProperties charPros = properties as ChartProperties;
-            if (charPros != null)
+            ChartProperties chartProperties = properties as ChartProperties;
+            if (chartProperties != null)
             {
                 // Title
-                SetTitle(this.m_control, charPros.Title);
-                SetTitlePosition(this.m_control, charPros.TitlePosition);
+                SetTitle(this.m_control, chartProperties.Title);
+                SetTitlePosition(this.m_control, chartProperties.TitlePosition);
                 // The font is cloned so the two charts never share one Font instance.
-                SetTitleFont(this.m_control, charPros.TitleFont != null ? (Font)charPros.TitleFont.Clone() : null);
-                SetTitleColor(this.m_control, charPros.TitleColor);
-                SetTitleBackColor(this.m_control, charPros.TitleBackColor);
+                SetTitleFont(this.m_control, chartProperties.TitleFont != null ? (Font)chartProperties.TitleFont.Clone() : null);
+                SetTitleColor(this.m_control, chartProperties.TitleColor);
+                SetTitleBackColor(this.m_control, chartProperties.TitleBackColor);
 
                 // Legend
-                SetLegendPosition(this.m_control, charPros.LegendPosition);
-                SetLegendFont(this.m_control, charPros.LegendFont != null ? (Font)charPros.LegendFont.Clone() : null);
-                SetLegendColor(this.m_control, charPros.LegendColor);
-                SetLegendBackColor(this.m_control, charPros.LegendBackColor);
-                SetLegendBorder(this.m_control, charPros.LegendBorder);
-                SetLegendBorderColor(this.m_control, charPros.LegendBorderColor);
-                SetLegendBorderWidth(this.m_control, charPros.LegendBorderWidth);
+                SetLegendPosition(this.m_control, chartProperties.LegendPosition);
+                SetLegendFont(this.m_control, chartProperties.LegendFont != null ? (Font)chartProperties.LegendFont.Clone() : null);
+                SetLegendColor(this.m_control, chartProperties.LegendColor);
+                SetLegendBackColor(this.m_control, chartProperties.LegendBackColor);
+                SetLegendBorder(this.m_control, chartProperties.LegendBorder);
+                SetLegendBorderColor(this.m_control, chartProperties.LegendBorderColor);
+                SetLegendBorderWidth(this.m_control, chartProperties.LegendBorderWidth);
 
                 // 3D Options
-                SetEnable3DStyle(this.m_control, charPros.Enable3DStyle);
-                SetInclination(this.m_control, charPros.Inclination);
-                SetRotation(this.m_control, charPros.Rotation);
+                SetEnable3DStyle(this.m_control, chartProperties.Enable3DStyle);
+                SetInclination(this.m_control, chartProperties.Inclination);
+                SetRotation(this.m_control, chartProperties.Rotation);
 
                 // X Axis
-                m_xaxis.SetAxisTitle(this.m_control, charPros.m_xaxis.Title);
-                m_xaxis.SetAxisTitleOrientation(this.m_control, charPros.m_xaxis.TitleOrientation);
-                m_xaxis.SetAxisDisplay(this.m_control, charPros.m_xaxis.Display);
-                m_xaxis.SetAxisGridLines(this.m_control, charPros.m_xaxis.GridLines);
-                SetXAxisLabels(this.m_control, charPros.XAxisLabels);
+                m_xaxis.SetAxisTitle(this.m_control, chartProperties.m_xaxis.Title);
+                m_xaxis.SetAxisTitleOrientation(this.m_control, chartProperties.m_xaxis.TitleOrientation);
+                m_xaxis.SetAxisDisplay(this.m_control, chartProperties.m_xaxis.Display);
+                m_xaxis.SetAxisGridLines(this.m_control, chartProperties.m_xaxis.GridLines);
+                SetXAxisLabels(this.m_control, chartProperties.XAxisLabels);
 
                 // Scale
-                m_xaxis.ScaleInternal.SetAxisInterval(this.m_control, charPros.m_xaxis.ScaleInternal.Interval);
+                m_xaxis.ScaleInternal.SetAxisInterval(this.m_control, chartProperties.m_xaxis.ScaleInternal.Interval);
 
                 // Format
-                m_xaxis.FormatInternal.SetFormat(this, charPros.m_xaxis.FormatInternal.Format);
-                m_xaxis.FormatInternal.SetPrecision(this, charPros.m_xaxis.FormatInternal.Precision);
-                m_xaxis.FormatInternal.SetDateTimeFormat(this, charPros.m_xaxis.FormatInternal.DateTimeFormat);
-                m_xaxis.FormatInternal.SetCulture(this, charPros.m_xaxis.FormatInternal.Culture);
-                m_xaxis.FormatInternal.SetUseSeparator(this, charPros.m_xaxis.FormatInternal.UseSeparator);
-                m_xaxis.FormatInternal.SetUseArenaDateTimeOffset(this, charPros.m_xaxis.FormatInternal.UseArenaDateTimeOffset);
+                m_xaxis.FormatInternal.SetFormat(this, chartProperties.m_xaxis.FormatInternal.Format);
+                m_xaxis.FormatInternal.SetPrecision(this, chartProperties.m_xaxis.FormatInternal.Precision);
+                m_xaxis.FormatInternal.SetDateTimeFormat(this, chartProperties.m_xaxis.FormatInternal.DateTimeFormat);
+                m_xaxis.FormatInternal.SetCulture(this, chartProperties.m_xaxis.FormatInternal.Culture);
+                m_xaxis.FormatInternal.SetUseSeparator(this, chartProperties.m_xaxis.FormatInternal.UseSeparator);
+                m_xaxis.FormatInternal.SetUseArenaDateTimeOffset(this, chartProperties.m_xaxis.FormatInternal.UseArenaDateTimeOffset);
                 // The offset is passed as an OLE Automation date number, the form stored by the
                 // chart control.
-                m_xaxis.FormatInternal.SetDateTimeOffset(this, charPros.m_xaxis.FormatInternal.DateTimeOffset.ToOADate());
+                m_xaxis.FormatInternal.SetDateTimeOffset(this, chartProperties.m_xaxis.FormatInternal.DateTimeOffset.ToOADate());
 
                 // Y Axis
-                m_yaxis.SetAxisTitle(this.m_control, charPros.m_yaxis.Title);
-                m_yaxis.SetAxisTitleOrientation(this.m_control, charPros.m_yaxis.TitleOrientation);
-                m_yaxis.SetAxisDisplay(this.m_control, charPros.m_yaxis.Display);
+                m_yaxis.SetAxisTitle(this.m_control, chartProperties.m_yaxis.Title);
+                m_yaxis.SetAxisTitleOrientation(this.m_control, chartProperties.m_yaxis.TitleOrientation);
+                m_yaxis.SetAxisDisplay(this.m_control, chartProperties.m_yaxis.Display);
 
                 // Scale
-                m_yaxis.ScaleInternal.SetAxisScale(this.m_control, charPros.m_yaxis.ScaleInternal.Scale);
+                m_yaxis.ScaleInternal.SetAxisScale(this.m_control, chartProperties.m_yaxis.ScaleInternal.Scale);
                 // This comes after SetAxisScale. Switching to Custom freezes the current limits,
                 // and these calls then overwrite them with the source's values.
-                m_yaxis.ScaleInternal.SetMinimum(this.m_control, charPros.m_yaxis.ScaleInternal.Minimum);
-                m_yaxis.ScaleInternal.SetMaximum(this.m_control, charPros.m_yaxis.ScaleInternal.Maximum);
-                m_yaxis.ScaleInternal.SetAxisInterval(this.m_control, charPros.m_yaxis.ScaleInternal.Interval);
+                m_yaxis.ScaleInternal.SetMinimum(this.m_control, chartProperties.m_yaxis.ScaleInternal.Minimum);
+                m_yaxis.ScaleInternal.SetMaximum(this.m_control, chartProperties.m_yaxis.ScaleInternal.Maximum);
+                m_yaxis.ScaleInternal.SetAxisInterval(this.m_control, chartProperties.m_yaxis.ScaleInternal.Interval);
 
-                m_yaxis.SetAxisGridLines(this.m_control, charPros.m_yaxis.GridLines);
-                m_yaxis.SetAxisLabelFormat(this.m_control, charPros.m_yaxis.LabelFormat);
+                m_yaxis.SetAxisGridLines(this.m_control, chartProperties.m_yaxis.GridLines);
+                m_yaxis.SetAxisLabelFormat(this.m_control, chartProperties.m_yaxis.LabelFormat);
 
                 // Format
-                m_yaxis.FormatInternal.SetFormat(this, charPros.m_yaxis.FormatInternal.Format);
-                m_yaxis.FormatInternal.SetPrecision(this, charPros.m_yaxis.FormatInternal.Precision);
-                m_yaxis.FormatInternal.SetDateTimeFormat(this, charPros.m_yaxis.FormatInternal.DateTimeFormat);
-                m_yaxis.FormatInternal.SetCulture(this, charPros.m_yaxis.FormatInternal.Culture);
-                m_yaxis.FormatInternal.SetUseSeparator(this, charPros.m_yaxis.FormatInternal.UseSeparator);
-                m_yaxis.FormatInternal.SetUseArenaDateTimeOffset(this, charPros.m_yaxis.FormatInternal.UseArenaDateTimeOffset);
-                m_yaxis.FormatInternal.SetDateTimeOffset(this, charPros.m_yaxis.FormatInternal.DateTimeOffset.ToOADate());
+                m_yaxis.FormatInternal.SetFormat(this, chartProperties.m_yaxis.FormatInternal.Format);
+                m_yaxis.FormatInternal.SetPrecision(this, chartProperties.m_yaxis.FormatInternal.Precision);
+                m_yaxis.FormatInternal.SetDateTimeFormat(this, chartProperties.m_yaxis.FormatInternal.DateTimeFormat);
+                m_yaxis.FormatInternal.SetCulture(this, chartProperties.m_yaxis.FormatInternal.Culture);
+                m_yaxis.FormatInternal.SetUseSeparator(this, chartProperties.m_yaxis.FormatInternal.UseSeparator);
+                m_yaxis.FormatInternal.SetUseArenaDateTimeOffset(this, chartProperties.m_yaxis.FormatInternal.UseArenaDateTimeOffset);
+                m_yaxis.FormatInternal.SetDateTimeOffset(this, chartProperties.m_yaxis.FormatInternal.DateTimeOffset.ToOADate());
 
                 // Design
-                SetChartAreaBackColor(this.m_control, charPros.ChartAreaBackColor);
-                SetBackColor(this.m_control, charPros.BackColor);
-                SetBackSecondaryColor(this.m_control, charPros.BackSecondaryColor);
-                SetBackGradientStyle(this.m_control, charPros.BackGradientStyle);
+                SetChartAreaBackColor(this.m_control, chartProperties.ChartAreaBackColor);
+                SetBackColor(this.m_control, chartProperties.BackColor);
+                SetBackSecondaryColor(this.m_control, chartProperties.BackSecondaryColor);
+                SetBackGradientStyle(this.m_control, chartProperties.BackGradientStyle);
 
                 // Border
-                m_borderSkin.SetStyle(this.m_control, charPros.BorderInternal.Style);
-                m_borderSkin.SetBackColor(this.m_control, charPros.BorderInternal.BackColor);
-                m_borderSkin.SetBackSecondaryColor(this.m_control, charPros.BorderInternal.BackSecondaryColor);
-                m_borderSkin.SetGradientStyle(this.m_control, charPros.BorderInternal.GradientStyle);
-                m_borderSkin.SetPageColor(this.m_control, charPros.BorderInternal.PageColor);
+                m_borderSkin.SetStyle(this.m_control, chartProperties.BorderInternal.Style);
+                m_borderSkin.SetBackColor(this.m_control, chartProperties.BorderInternal.BackColor);
+                m_borderSkin.SetBackSecondaryColor(this.m_control, chartProperties.BorderInternal.BackSecondaryColor);
+                m_borderSkin.SetGradientStyle(this.m_control, chartProperties.BorderInternal.GradientStyle);
+                m_borderSkin.SetPageColor(this.m_control, chartProperties.BorderInternal.PageColor);
 
                 // Chart Palette
-                SetChartPalette(this.m_control, charPros.ChartPalette);
+                SetChartPalette(this.m_control, chartProperties.ChartPalette);
 
                 // Data Labels
-                this.SetDataLabelsPosition(this.m_control, charPros.DataLabelsPosition);
-                this.SetBarDataLabelsPosition(this.m_control, charPros.BarDataLabelsPosition);
+                this.SetDataLabelsPosition(this.m_control, chartProperties.DataLabelsPosition);
+                this.SetBarDataLabelsPosition(this.m_control, chartProperties.BarDataLabelsPosition);
                 // The data labels font is passed without a clone, unlike the title and legend
                 // fonts above.
-                this.SetDataLabelsFont(this.m_control, charPros.DataLabelsFont);
-                this.SetDataLabelsColor(this.m_control, charPros.DataLabelsColor);
-                this.m_dlFormat.SetFormat(this, charPros.m_dlFormat.Format);
-                this.m_dlFormat.SetPrecision(this, charPros.m_dlFormat.Precision);
-                this.m_dlFormat.SetDateTimeFormat(this, charPros.m_dlFormat.DateTimeFormat);
-                this.m_dlFormat.SetCulture(this, charPros.m_dlFormat.Culture);
-                this.m_dlFormat.SetUseSeparator(this, charPros.m_dlFormat.UseSeparator);
-                this.m_dlFormat.SetUseArenaDateTimeOffset(this, charPros.m_dlFormat.UseArenaDateTimeOffset);
-                this.m_dlFormat.SetDateTimeOffset(this, charPros.m_dlFormat.DateTimeOffset.ToOADate());
+                this.SetDataLabelsFont(this.m_control, chartProperties.DataLabelsFont);
+                this.SetDataLabelsColor(this.m_control, chartProperties.DataLabelsColor);
+                this.m_dlFormat.SetFormat(this, chartProperties.m_dlFormat.Format);
+                this.m_dlFormat.SetPrecision(this, chartProperties.m_dlFormat.Precision);
+                this.m_dlFormat.SetDateTimeFormat(this, chartProperties.m_dlFormat.DateTimeFormat);
+                this.m_dlFormat.SetCulture(this, chartProperties.m_dlFormat.Culture);
+                this.m_dlFormat.SetUseSeparator(this, chartProperties.m_dlFormat.UseSeparator);
+                this.m_dlFormat.SetUseArenaDateTimeOffset(this, chartProperties.m_dlFormat.UseArenaDateTimeOffset);
+                this.m_dlFormat.SetDateTimeOffset(this, chartProperties.m_dlFormat.DateTimeOffset.ToOADate());
             }
         }
 

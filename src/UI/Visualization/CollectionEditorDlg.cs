@@ -141,8 +141,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected virtual string GetItemName()
         {
-            Type itemType = typeof(TItem);
-            return itemType.Name;
+            return typeof(TItem).Name;
         }
 
         protected virtual ColumnHeader[] GetItemsListDesign()

@@ -130,13 +130,13 @@ namespace ELDENIA.Arena.UI.Visualization
       // Matches tokens like "@ROW(3)" or "@col(-2,5)": three letters, a signed start number, then
       // an optional second number after any commas.
       Regex regex = new Regex(@"@([A-Za-z]{3})\(([-]{0,1}[0-9]{1,}),*([-]{0,1}[0-9]*)\)");
-      int mvindx = 0;
+      int literalStart = 0;
       for (Match match = regex.Match(m_formula); match.Success; match = match.NextMatch())
       {
         // Literal text between the previous token and this one, possibly empty; the literal parts
         // and tokens alternate in order.
-        m_Parts.Add(new Part(m_formula.Substring(mvindx, match.Index - mvindx)));
-        mvindx = match.Index + match.Value.Length;
+        m_Parts.Add(new Part(m_formula.Substring(literalStart, match.Index - literalStart)));
+        literalStart = match.Index + match.Value.Length;
 
         string sCmd = match.Groups[1].Value;
         string sArg1 = match.Groups[2].Value;
@@ -146,19 +146,19 @@ namespace ELDENIA.Arena.UI.Visualization
         // The name is matched without regard to case; on a failed parse cmd is left as default,
         // which is ROW, so unknown names such as "@ABC(1)" count as row placeholders.
         Enum.TryParse(sCmd, true, out cmd);
-        int arg1;
+        int enumFrom;
         // The first group always holds digits, so the fallback of 1 applies only if the number
         // overflows an int.
-        arg1 = int.TryParse(sArg1, out arg1) ? arg1 : 1;
+        enumFrom = int.TryParse(sArg1, out enumFrom) ? enumFrom : 1;
 
-        int arg2;
-        // An empty second number, as in "@ROW(4)", makes arg2 become 1.
-        arg2 = int.TryParse(sArg2, out arg2) ? arg2 : 1;
+        int enumTo;
+        // An empty second number, as in "@ROW(4)", makes enumTo become 1.
+        enumTo = int.TryParse(sArg2, out enumTo) ? enumTo : 1;
 
-        m_Parts.Add(new IndexPart(match.Groups[0].Value, cmd, arg1, arg2));
+        m_Parts.Add(new IndexPart(match.Groups[0].Value, cmd, enumFrom, enumTo));
       }
       // Trailing literal after the last token; with no tokens this is the whole formula.
-      m_Parts.Add(new Part(m_formula.Substring(mvindx)));
+      m_Parts.Add(new Part(m_formula.Substring(literalStart)));
 
       // Start values are collected per kind in the order the tokens appear, which ToString relies
       // on when it consumes the index arrays.

@@ -70,7 +70,7 @@ namespace ELDENIA.Arena.UI.Visualization
         public void BuildExpression()
         {
             ExpressionEditor editor = new ExpressionEditor();
-            ((HistogramChartProperties)Properties).Expression = (string)editor.EditValue((IPropertyEditor)Properties, ((HistogramChartProperties)Properties).Expression);
+            ((HistogramChartProperties)Properties).Expression = (string)editor.EditValue(Properties, ((HistogramChartProperties)Properties).Expression);
         }
 
         public string Expression
@@ -190,14 +190,14 @@ namespace ELDENIA.Arena.UI.Visualization
             int n = HistogramSeries.Points.Count - (ShowExteriorColumns ? 2 : 0);
             // Each inner column has width w. Example: Minimum 0, Maximum 10 and 5 columns give w =
             // 2 and upper edges 2, 4, 6, 8 and 10.
-            double max = Minimum, w = ((Maximum - Minimum) / n);
+            double upperEdge = Minimum, w = ((Maximum - Minimum) / n);
             // The lower outer bucket counts values at or below Minimum. It is marked shown only
             // when the outer columns are shown.
             m_intervals.Add(new HistogramInterval(Minimum, ShowExteriorColumns));
 
             for (int i = 0; i < n; i++)
             {
-                m_intervals.Add(new HistogramInterval(max += w)); 
+                m_intervals.Add(new HistogramInterval(upperEdge += w)); 
             }
 
             // The upper outer bucket uses double.MaxValue as its edge, so every value above

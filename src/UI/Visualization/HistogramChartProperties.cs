@@ -41,28 +41,28 @@ namespace ELDENIA.Arena.UI.Visualization
             // Shared chart settings are copied first; the histogram settings below are applied on
             // top of them.
             base.ConvertFromCore(properties);
-            HistogramChartProperties olcp = properties as HistogramChartProperties;
+            HistogramChartProperties histogramProperties = properties as HistogramChartProperties;
 
-            if (olcp != null)
+            if (histogramProperties != null)
             {
-                SetExpression((HistogramChartControl)Parent, olcp.Expression);
+                SetExpression((HistogramChartControl)Parent, histogramProperties.Expression);
                 // The bound setters check against the bound currently on this control, so the
                 // copy order is chosen to let each copied bound pass its check.
-                if (olcp.Minimum >= ((HistogramChartControl)Parent).Maximum)
+                if (histogramProperties.Minimum >= ((HistogramChartControl)Parent).Maximum)
                 {
-                    SetMaximum((HistogramChartControl)Parent, olcp.Maximum);
-                    SetMinimum((HistogramChartControl)Parent, olcp.Minimum);
+                    SetMaximum((HistogramChartControl)Parent, histogramProperties.Maximum);
+                    SetMinimum((HistogramChartControl)Parent, histogramProperties.Minimum);
                 }
                 else
                 {
-                    SetMinimum((HistogramChartControl)Parent, olcp.Minimum);
-                    SetMaximum((HistogramChartControl)Parent, olcp.Maximum);
+                    SetMinimum((HistogramChartControl)Parent, histogramProperties.Minimum);
+                    SetMaximum((HistogramChartControl)Parent, histogramProperties.Maximum);
                 }
                 // Columns are sized using this control's current exterior setting. The next step
                 // then adds or removes the two outer columns on their own.
-                SetNumberOfColumns((HistogramChartControl)Parent, olcp.NumberOfColumns);
-                SetShowExteriorColumns((HistogramChartControl)Parent, olcp.ShowExteriorColumns);
-                SetFillColor((HistogramChartControl)Parent, olcp.FillColor);
+                SetNumberOfColumns((HistogramChartControl)Parent, histogramProperties.NumberOfColumns);
+                SetShowExteriorColumns((HistogramChartControl)Parent, histogramProperties.ShowExteriorColumns);
+                SetFillColor((HistogramChartControl)Parent, histogramProperties.FillColor);
             }
         }
 
