@@ -110,24 +110,24 @@ namespace ELDENIA.Arena.UI.Visualization
 
                             // Series and point positions double as grid column and row indexes, so
                             // the grid layout follows the chart's collection order.
-                            int sCount = ChartControl.Series.IndexOf(series);
+                            int seriesIndex = ChartControl.Series.IndexOf(series);
                             foreach (DataPoint point in series.Points)
                             {
-                                int pCount = series.Points.IndexOf(point);
+                                int pointIndex = series.Points.IndexOf(point);
 
                                 // A row is added only the first time a point index appears. With
                                 // series of 3 and 5 points, rows 0-2 are named from the first
                                 // series and rows 3-4 from the second.
-                                if (m_rowInfos.Count == pCount)
+                                if (m_rowInfos.Count == pointIndex)
                                 {
-                                    string rowName = string.IsNullOrEmpty(point.AxisLabel) ? "Value " + (pCount + 1).ToString() : point.AxisLabel;
+                                    string rowName = string.IsNullOrEmpty(point.AxisLabel) ? "Value " + (pointIndex + 1).ToString() : point.AxisLabel;
                                     m_rowInfos.Add(new RowInfo(rowName));
                                 }
 
                                 string expr = string.Empty;
-                                if (IsDirty && m_infos.Find(sCount, pCount) != null)
+                                if (IsDirty && m_infos.Find(seriesIndex, pointIndex) != null)
                                 {
-                                    expr = m_infos.Find(sCount,pCount).Expression;
+                                    expr = m_infos.Find(seriesIndex,pointIndex).Expression;
                                 }
                                 else
                                 {
@@ -136,7 +136,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
                                 if (!string.IsNullOrEmpty(expr))
                                 {
-                                    m_infos.SetExpression(expr, sCount, pCount);
+                                    m_infos.SetExpression(expr, seriesIndex, pointIndex);
                                 }
                             }
                         }
@@ -160,11 +160,11 @@ namespace ELDENIA.Arena.UI.Visualization
                             m_colInfos.Add(new ColumnInfo(series.Name));
 
                             string expr = string.Empty;
-                            int sCount = ChartControl.Series.IndexOf(series);
-                            int pCount = 0;
-                            if (IsDirty && m_infos.Find(sCount, pCount) != null)
+                            int seriesIndex = ChartControl.Series.IndexOf(series);
+                            int pointIndex = 0;
+                            if (IsDirty && m_infos.Find(seriesIndex, pointIndex) != null)
                             {
-                                expr = m_infos.Find(sCount, pCount).Expression;
+                                expr = m_infos.Find(seriesIndex, pointIndex).Expression;
                             }
                             else
                             {
@@ -173,7 +173,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
                             if (!string.IsNullOrEmpty(expr))
                             {
-                                m_infos.SetExpression(expr, sCount, pCount);
+                                m_infos.SetExpression(expr, seriesIndex, pointIndex);
                             }
                         }
                     }
@@ -193,16 +193,16 @@ namespace ELDENIA.Arena.UI.Visualization
 
                         foreach (DataPoint point in ChartControl.Series[0].Points)
                         {
-                            int pCount = ChartControl.Series[0].Points.IndexOf(point);
+                            int pointIndex = ChartControl.Series[0].Points.IndexOf(point);
 
-                            string rowName = string.IsNullOrEmpty(point.LegendText) ? "Value " + (pCount + 1).ToString() : point.LegendText;
+                            string rowName = string.IsNullOrEmpty(point.LegendText) ? "Value " + (pointIndex + 1).ToString() : point.LegendText;
                             m_rowInfos.Add(new RowInfo(rowName));
 
                             string expr = string.Empty;
-                            int sCount = 0;
-                            if (IsDirty && m_infos.Find(sCount, pCount) != null)
+                            int seriesIndex = 0;
+                            if (IsDirty && m_infos.Find(seriesIndex, pointIndex) != null)
                             {
-                                expr = m_infos.Find(sCount, pCount).Expression;
+                                expr = m_infos.Find(seriesIndex, pointIndex).Expression;
                             }
                             else
                             {
@@ -211,7 +211,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
                             if (!string.IsNullOrEmpty(expr))
                             {
-                                m_infos.SetExpression(expr, sCount, pCount);
+                                m_infos.SetExpression(expr, seriesIndex, pointIndex);
                             }
                         }
                     }
@@ -254,7 +254,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 c.HeaderCell = new ScoreBoardGridColumnHeaderToolbarButtonCell();
                 c.HeaderText = "Click to add to Series";
                 ((ScoreBoardGridColumnHeaderToolbarButtonCell)c.HeaderCell).ContextMenuItems.Add("Add Series").Click += new EventHandler(addSeriesToolStripMenuItem_Click);
-                ((ScoreBoardGridColumnHeaderToolbarButtonCell)c.HeaderCell).Click += PageSeriesValues_AddSingleColumnClick;
+                ((ScoreBoardGridColumnHeaderToolbarButtonCell)c.HeaderCell).Click += AddSingleColumn_Click;
                 c.SortMode = DataGridViewColumnSortMode.NotSortable;
 
                 grid.Columns.Add(c);
@@ -284,7 +284,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 var h = new ScoreBoardGridRowHeaderToolbarButtonCell();
                 h.Value = "Click to add to Values";
                 h.ContextMenuItems.Add("Add Values").Click += new EventHandler(addValuesToolStripMenuItem_Click);
-                h.Click += PageSeriesValues_AddSingleRowClick;
+                h.Click += AddSingleRow_Click;
 
                 r.HeaderCell = h;
                 grid.Rows.Add(r);
@@ -397,7 +397,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
             if (c != null)
             {
-                c.Expression = (string)editor.EditValue((IPropertyEditor)null, c.Expression);
+                c.Expression = (string)editor.EditValue(null, c.Expression);
             }
         }
 
@@ -448,12 +448,12 @@ namespace ELDENIA.Arena.UI.Visualization
 
         #region Helpers
 
-        private void PageSeriesValues_AddSingleRowClick(object sender, EventArgs e)
+        private void AddSingleRow_Click(object sender, EventArgs e)
         {
             AddRows(1);
         }
 
-        private void PageSeriesValues_AddSingleColumnClick(object sender, EventArgs e)
+        private void AddSingleColumn_Click(object sender, EventArgs e)
         {
             AddColumns(1);
         }

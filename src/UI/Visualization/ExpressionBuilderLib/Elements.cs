@@ -46,17 +46,17 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                 // Each entry is itself an object array. Slot 0 is the type name, 1 the element
                 // name, 2 the data type and 3 the dimension count. The casts throw
                 // InvalidCastException if an entry has another shape.
-                object[] objs = (object[])m_VisObj.GetElements();
-                foreach (object[] obj in objs)
+                object[] entries = (object[])m_VisObj.GetElements();
+                foreach (object[] entry in entries)
                 {
                     // A dimension count of 0 gives a plain variable. Any other value, including a
                     // negative one, is listed as an array.
-                    if ((int)obj[3] == 0) { eElementType = ExprnBldrSymbolType.UserVariable; sElementType = "Variable"; }
+                    if ((int)entry[3] == 0) { eElementType = ExprnBldrSymbolType.UserVariable; sElementType = "Variable"; }
                     else { eElementType = ExprnBldrSymbolType.UserArray; sElementType = "Array"; }
                     // The type name in slot 0 sets the semantic type here, and below it also picks
                     // the quick-list category and the stats key, so all three stay consistent for
                     // one element.
-                    elmnt = m_ExprnSymbols.AddSymbol((string)obj[1], sElementType, eElementType, (ExprnBldrDataType)obj[2], "None", Utility.NameToSemanticType((string)obj[0]), null, null);
+                    elmnt = m_ExprnSymbols.AddSymbol((string)entry[1], sElementType, eElementType, (ExprnBldrDataType)entry[2], "None", Utility.NameToSemanticType((string)entry[0]), null, null);
                     // AddSymbol may return null, for example when it refuses the symbol. Stats and
                     // quick-list entries are then skipped, so they only ever name symbols that
                     // were added.
@@ -65,10 +65,10 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         // Index parameters go in positional order: position 0 for any array and
                         // position 1 only for two dimensions. A count of 3 or more still gets only
                         // these two parameters.
-                        if ((int)obj[3] > 0) { elmnt.AddParameter("1-D Array Index", string.Empty, 0, ExprnBldrDataType.Real, SIMANObjectIDs.Undefined, false, false); }
-                        if ((int)obj[3] == 2) { elmnt.AddParameter("2-D Array Index", string.Empty, 1, ExprnBldrDataType.Real, SIMANObjectIDs.Undefined, false, false); }
-                        m_ExprnStats.AddStats((string)obj[0], (string)obj[1]);
-                        m_ExprnSymbols.AddToQuickList(Utility.NameToSimanObjectID((string)obj[0]), elmnt);
+                        if ((int)entry[3] > 0) { elmnt.AddParameter("1-D Array Index", string.Empty, 0, ExprnBldrDataType.Real, SIMANObjectIDs.Undefined, false, false); }
+                        if ((int)entry[3] == 2) { elmnt.AddParameter("2-D Array Index", string.Empty, 1, ExprnBldrDataType.Real, SIMANObjectIDs.Undefined, false, false); }
+                        m_ExprnStats.AddStats((string)entry[0], (string)entry[1]);
+                        m_ExprnSymbols.AddToQuickList(Utility.NameToSimanObjectID((string)entry[0]), elmnt);
                     }
                 }
             }

@@ -14,12 +14,12 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// <summary>
         /// Class constructor.
         /// </summary>
-        /// <param name="ExprnObj"></param>
-        public ExpressionChecker(ExpressionSymbols ExprnObj)
+        /// <param name="ExprnSymbols"></param>
+        public ExpressionChecker(ExpressionSymbols ExprnSymbols)
         {
             m_TokenList = new List<TokenItem>();
             m_Expressions = new ExpressionStorage();
-            m_ExprnObj = ExprnObj;
+            m_ExprnSymbols = ExprnSymbols;
             m_ExpectedDataType = ExprnBldrDataType.Undefined;
             m_Error = ExprnError.NoError;
             m_ErrorStart = 0;
@@ -496,17 +496,17 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         (OperToken == ".LE.") || (OperToken == ".GE.") ||
                         (OperToken == ".OR.") || (OperToken == ".AND."))
                     {
-                        TokenItem Token1 = null;
+                        TokenItem NewToken = null;
                         if (Token.Length > 0)
                         {
                             // The pending token ends just before the operator's first dot.
-                            Token1 = new TokenItem(Token.ToString().Trim(), 
+                            NewToken = new TokenItem(Token.ToString().Trim(), 
                                 StartIdx, Index - 1);
-                            m_TokenList.Add(Token1);
+                            m_TokenList.Add(NewToken);
                         }
 
-                        Token1 = new TokenItem(OperToken, i, j);
-                        m_TokenList.Add(Token1);
+                        NewToken = new TokenItem(OperToken, i, j);
+                        m_TokenList.Add(NewToken);
 
                         // This leaves i on the closing dot, and the caller's loop increment moves
                         // past it.
@@ -849,7 +849,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         {
             // Only Arena and user variables count. A name that exists as a function is rejected
             // here with UndefVar.
-            if (!m_ExprnObj.SymbolExists(Token.Token) ||
+            if (!m_ExprnSymbols.SymbolExists(Token.Token) ||
                 ((Token.TokenType != TokenTypes.Variable)))
             {
                 m_Error = ExprnError.UndefVar;
@@ -857,7 +857,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                 return false;
             }
 
-            ExprnBldrSymbol Variable = m_ExprnObj.GetVariableInfoByExprn(Token.Token);
+            ExprnBldrSymbol Variable = m_ExprnSymbols.GetVariableInfoByExprn(Token.Token);
             if ((Variable == null) || 
                 ((Variable.SymbolType != ExprnBldrSymbolType.ArenaVariable) &&
                  (Variable.SymbolType != ExprnBldrSymbolType.UserVariable)))
@@ -892,14 +892,14 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 
             // The symbol lookup and the function lookup are separate, so a name can exist without
             // function info. In that case UndefFunc is reported.
-            if (!m_ExprnObj.SymbolExists(Token.Token))
+            if (!m_ExprnSymbols.SymbolExists(Token.Token))
             {
                 m_Error = ExprnError.UndefFunc;
                 SetErrorPosition(Token);
                 return false;
             }
 
-            ExprnBldrSymbol Func = m_ExprnObj.GetFunctionInfoByExprn(Token.Token);
+            ExprnBldrSymbol Func = m_ExprnSymbols.GetFunctionInfoByExprn(Token.Token);
             if ((Func == null) ||
                 ((Func.SymbolType != ExprnBldrSymbolType.ArenaFunction) &&
                  (Func.SymbolType != ExprnBldrSymbolType.UserArray)))
@@ -1190,7 +1190,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         #region Private Members
         private List<TokenItem> m_TokenList;
         private ExpressionStorage m_Expressions;
-        private ExpressionSymbols m_ExprnObj;
+        private ExpressionSymbols m_ExprnSymbols;
         private ExprnBldrDataType m_ExpectedDataType;
         private ExprnError m_Error;
         private int m_ErrorStart;

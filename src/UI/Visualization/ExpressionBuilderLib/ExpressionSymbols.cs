@@ -314,9 +314,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 
             foreach (XmlNode TmpNode in ParentNode.ChildNodes)
             {
-                string Name1 = TmpNode.Name;
-
-                switch (Name1)
+                switch (TmpNode.Name)
                 {
                     case "Group":       //New Group node
                         GroupName = string.Empty;
@@ -585,24 +583,22 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             string PromptDescr = string.Empty;
             string PromptLoadList = string.Empty;
             string PromptListStr = string.Empty;
-            string PromptInfo = string.Empty;
+            string GroupPath = string.Empty;
             DisplayItemInfo ObjDispItem;
             int PromptNum;
 
 
             foreach (XmlNode TmpNode in ParentNode.ChildNodes)
             {
-                string Name1 = TmpNode.Name;
-
-                switch (Name1)
+                switch (TmpNode.Name)
                 {
                     case "Group":       //New Group node
                         Name = string.Empty;
                         GetGroupName(TmpNode, ref Name);
 
-                        PromptInfo = Path + '\\' + Name;
+                        GroupPath = Path + '\\' + Name;
 
-                        LoadDisplayNodes(TmpNode, PromptInfo, DisplayItem);
+                        LoadDisplayNodes(TmpNode, GroupPath, DisplayItem);
                         
                         break;
 
@@ -742,7 +738,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
 
         private void IterateUserDefinedModules(IModel CurrentModel, VisualizationObject VisObj)          
         {
-             int ID = 0;
+             int Indices = 0;
              int Key = 0;
              ExprnBldrDataType DataType = ExprnBldrDataType.Undefined;
 
@@ -751,7 +747,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
              foreach (object[] ModDefInfo in (object[])VisObj.GetModuleDefinitionsCustomExpressions())
              {
                  string ModDefName = (string)ModDefInfo[0];  //Step, Decide..etc       
-                 string[] ModDefNames = (string[])ModDefInfo[1];   //Label, Eligibility Tests...etc
+                 string[] ModDefPropNames = (string[])ModDefInfo[1];   //Label, Eligibility Tests...etc
                  object[] UserExpressions = (object[])ModDefInfo[2];  //Name, Description, Expresions..list               
 
                  // These two module types are left out of the display tree but still contribute
@@ -761,7 +757,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                      GetUserDisplayInformation(ref Key, ModDefName, UserExpressions);
                  }
 
-                 foreach (string ModDefPropName in ModDefNames)                      //Name, Eligibility Tests, Assign
+                 foreach (string ModDefPropName in ModDefPropNames)                      //Name, Eligibility Tests, Assign
                  {
                      if (ModDefPropName != string.Empty)
                      {
@@ -772,11 +768,11 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                          if (Replacements != null && Replacements.Length > 0)
                          {                               
                              // Properties with known symbol information are stored as user
-                             // variables with that data type and ID. Otherwise they are stored as
-                             // modules.
-                             if (m_Modules.GetUserSymbolInformation(ModDefName, ModDefPropName, ref DataType, ref ID) == true)
+                             // variables with that data type and index count. Otherwise they are
+                             // stored as modules.
+                             if (m_Modules.GetUserSymbolInformation(ModDefName, ModDefPropName, ref DataType, ref Indices) == true)
                              {
-                                 m_Modules.StoreUserDefinedVars(ModDefName, ModDefPropName, Replacements, DataType, ID);
+                                 m_Modules.StoreUserDefinedVars(ModDefName, ModDefPropName, Replacements, DataType, Indices);
                              }
                              else
                                  m_Modules.StoreUserDefinedMods(ModDefName, ModDefPropName, Replacements);
@@ -949,13 +945,13 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// An unknown list number throws KeyNotFoundException, which is swallowed, so the result is
         /// an empty list.
         /// </summary>
-        public List<string> GetLookupItems(int SIMANObjID, string SubListName)
+        public List<string> GetLookupItems(int ListNumber, string SubListName)
         {
             List<string> Lookups = new List<string>();
 
             try
             {
-                List<LookupListItem> List = m_LookupLists[SIMANObjID];
+                List<LookupListItem> List = m_LookupLists[ListNumber];
 
                 foreach (LookupListItem Item in List)
                 {
@@ -978,15 +974,15 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// </summary>
         void LoadHiddenLists()
         {
-            List<string[]> TempList;
+            List<string[]> IdRows;
             for (int i = 56; i < 136; i++)
             {
-                TempList = ArenaServiceProvider.Instance.GetSimanObjectsID((SimanObjectSpace)i);
-                if (TempList != null && TempList.Count > 0)
+                IdRows = ArenaServiceProvider.Instance.GetSimanObjectsID((SimanObjectSpace)i);
+                if (IdRows != null && IdRows.Count > 0)
                 {
                     List<string> Names = new List<string>();
-                    for (int j = 0; j < TempList.Count; j++)
-                        Names.Add(TempList[j][0]);
+                    for (int j = 0; j < IdRows.Count; j++)
+                        Names.Add(IdRows[j][0]);
 
                     m_HiddenLists.Add(i, Names);
                 }
@@ -1033,14 +1029,14 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// </summary>
         public List<string> GetElementList(SIMANObjectIDs SIMANObjID)
         {
-            List<string> Dummy = null;
+            List<string> StoredList = null;
             List<string> ElementList = new List<string>();
 
             if (SIMANObjID != SIMANObjectIDs.Undefined && m_ElementLists.Keys.Contains((int)SIMANObjID) == true)
             {
-                Dummy = m_ElementLists[(int)SIMANObjID];
+                StoredList = m_ElementLists[(int)SIMANObjID];
 
-                foreach (string Element in Dummy)
+                foreach (string Element in StoredList)
                     ElementList.Add(Element);
             }
 
