@@ -48,8 +48,8 @@ namespace ELDENIA.Arena.UI.Visualization
             m_ctrl.TextChanged += new EventHandler(Ctrl_TextChanged);
 
             this.m_listpopup = new ListViewPopup();
-            m_listpopup.List.MouseDoubleClick += new MouseEventHandler(m_listview_MouseDoubleClick);
-            m_listpopup.List.SelectedIndexChanged += new EventHandler(m_listview_SelectedIndexChanged);
+            m_listpopup.List.MouseDoubleClick += new MouseEventHandler(List_MouseDoubleClick);
+            m_listpopup.List.SelectedIndexChanged += new EventHandler(List_SelectedIndexChanged);
 
             this.m_tooltip = new RichToolTip(500);
 
@@ -205,13 +205,13 @@ namespace ELDENIA.Arena.UI.Visualization
             OpenIntellisense();
         }
 
-        void m_listview_MouseDoubleClick(object sender, MouseEventArgs e)
+        void List_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             SubstituteText();
             CloseIntellisense();
         }
 
-        void m_listview_SelectedIndexChanged(object sender, EventArgs e)
+        void List_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (m_listpopup.Visible)
             {
@@ -241,12 +241,12 @@ namespace ELDENIA.Arena.UI.Visualization
                                 case 13://enter
                                     if (this.m_listpopup.Visible)
                                     {
-                                        bool r = SubstituteText();
+                                        bool substituted = SubstituteText();
                                         CloseIntellisense();
                                         // Tab and Enter are swallowed only when an item was
                                         // actually inserted; with nothing selected they reach the
                                         // text box as usual.
-                                        return r;
+                                        return substituted;
                                     }
                                     break;
                                 case 27://esc
@@ -433,18 +433,18 @@ namespace ELDENIA.Arena.UI.Visualization
         protected void MoveOnSenseItem()
         {
             //get current word directly before caret
-            string w1 = this.GetWordStub(SearchDirection.Bidirectional);
+            string wordStub = this.GetWordStub(SearchDirection.Bidirectional);
 
             //get word stub at the end of text, we are making an assumption here that 
             //only when the first parameter of a function is being edited will intellisense 
             //items be present for user
-            string w2 = GetTooltipWordStub();
+            string functionStub = GetTooltipWordStub();
 
             // Closes when the caret has left any word, the word no longer prefixes the selected
             // item, or the caret is no longer inside a function's parentheses.
-            if(m_listpopup.Visible && string.IsNullOrEmpty(w1) || 
-                m_listpopup.Visible && SelectedItem!=null && !SelectedItem.Substitute.StartsWith(w1, StringComparison.OrdinalIgnoreCase) || 
-                string.IsNullOrEmpty(w2))
+            if(m_listpopup.Visible && string.IsNullOrEmpty(wordStub) || 
+                m_listpopup.Visible && SelectedItem!=null && !SelectedItem.Substitute.StartsWith(wordStub, StringComparison.OrdinalIgnoreCase) || 
+                string.IsNullOrEmpty(functionStub))
             {
                 CloseIntellisense();
                 return;
@@ -474,17 +474,17 @@ namespace ELDENIA.Arena.UI.Visualization
                 int idx_end = position;
                 string substitute = item.Substitute;
 
-                string w1 = GetWordStub(SearchDirection.Backward);
-                string w2 = GetWordStub(SearchDirection.Forward);
+                string backwardStub = GetWordStub(SearchDirection.Backward);
+                string forwardStub = GetWordStub(SearchDirection.Forward);
 
-                if (!string.IsNullOrEmpty(w1))
+                if (!string.IsNullOrEmpty(backwardStub))
                 {
-                    position = position - w1.Length;
+                    position = position - backwardStub.Length;
                     // The forward part is only taken when there is also a backward part, so a
                     // caret at the start of a word inserts before it.
-                    if (!string.IsNullOrEmpty(w2))
+                    if (!string.IsNullOrEmpty(forwardStub))
                     {
-                        idx_end = idx_end + w2.Length;
+                        idx_end = idx_end + forwardStub.Length;
                     }
                 }
 
@@ -582,31 +582,31 @@ namespace ELDENIA.Arena.UI.Visualization
         protected string GetTooltipWordStub()
         {
             StringBuilder builder = new StringBuilder();
-            int length = GetCaretCharIndex();
+            int index = GetCaretCharIndex();
 
-            if (length > 0)
+            if (index > 0)
             {
                 // Scans leftwards from the character before the caret, counting ')' against '('
                 // until one unmatched '(' is found, then reads the word before it as the function
                 // name.
-                length--;
-                if (length > 0)
+                index--;
+                if (index > 0)
                 {
                     //find last opening parenthasis
-                    for (int s = 0; s < 1 && length >= 0; length--)
+                    for (int depth = 0; depth < 1 && index >= 0; index--)
                     {
-                        switch (m_ctrl.Text[length])
+                        switch (m_ctrl.Text[index])
                         {
                             case ')':
-                                s--;
+                                depth--;
                                 break;
                             case '(':
-                                s++;
+                                depth++;
                                 break;
                         }
                     }
 
-                    GetWordStubBwd(builder, length);
+                    GetWordStubBwd(builder, index);
                 }
             }
 
@@ -616,17 +616,17 @@ namespace ELDENIA.Arena.UI.Visualization
         protected string GetWordStub(SearchDirection dir)
         {
             StringBuilder w = new StringBuilder();
-            int length = GetCaretCharIndex();
+            int caretIndex = GetCaretCharIndex();
 
             if(dir.HasFlag(SearchDirection.Backward))
             {
                 // The backward part is read first so it is prepended, giving the whole word around
                 // the caret.
-                GetWordStubBwd(w, length - 1);
+                GetWordStubBwd(w, caretIndex - 1);
             }
             if (dir.HasFlag(SearchDirection.Forward))
             {
-                GetWordStubFwd(w, length);
+                GetWordStubFwd(w, caretIndex);
             }
 
             return w.ToString();

@@ -691,8 +691,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             Bitmap result;
 
-            Rectangle r = ClientRectangle;
-            result = new Bitmap(r.Width, ClientRectangle.Height);
+            result = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
             this.DrawToBitmap(result, ClientRectangle);
                 
             return result;
@@ -701,7 +700,7 @@ namespace ELDENIA.Arena.UI.Visualization
         protected virtual bool IsEditable
         {
             // Dragging or dropping needs both the document in edit mode and an unlocked panel.
-            get { return (((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentEditMode == EditMode.Edit) && (LayoutPanel.Locked == false); }
+            get { return (CDataAccessServiceProvider.Instance.DocumentPort.DocumentEditMode == EditMode.Edit) && (LayoutPanel.Locked == false); }
         }
 
         #endregion
@@ -729,7 +728,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             // The path is resolved from the cached root, and the hosted control of the panel found
             // is returned.
-            return ((LayoutPanel)(((IActionHistoryContext)Root).GetContextByRootPath(path, null))).Control;
+            return ((LayoutPanel)Root.GetContextByRootPath(path, null)).Control;
         }
 
         #endregion
@@ -801,13 +800,13 @@ namespace ELDENIA.Arena.UI.Visualization
                                 orgControl.LayoutPanel.ActionCleanup();
                             }
 
-                            target.ActionCopy((ELDENIA.Arena3D.Design.IControl)(ControlLayout)items[0].Data);
+                            target.ActionCopy((ControlLayout)items[0].Data);
                             // Clears the clipboard after a move so a later paste cannot duplicate
                             // the moved control.
                             Clipboard.Clear();
                             break;
                         case DragDropEffects.Copy:
-                            target.ActionCopy((ELDENIA.Arena3D.Design.IControl)(ControlLayout)items[0].Data);
+                            target.ActionCopy((ControlLayout)items[0].Data);
                             break;
                     }
 
@@ -867,7 +866,7 @@ namespace ELDENIA.Arena.UI.Visualization
             var layout = StoreLayout();
             DataItem item = new DataItem(
                 "Visualization", 
-                ((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentFullName,
+                CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName,
                 layout, DataItemType.Object, ID,
                 typeof(LayoutControl).FullName, 
                 DragDropEffects.Copy | DragDropEffects.Move);

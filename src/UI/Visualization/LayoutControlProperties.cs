@@ -223,7 +223,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             // The path is resolved from the root, and the context found there is expected to be a
             // LayoutPanel whose Control is returned.
-            return ((LayoutPanel)((IActionHistoryContext)Parent.Root).GetContextByRootPath(path, null)).Control;
+            return ((LayoutPanel)Parent.Root.GetContextByRootPath(path, null)).Control;
         }
 
         #endregion

@@ -740,10 +740,9 @@ namespace ELDENIA.Arena.UI.Visualization
 		public Bitmap GetLayoutBitmap()
 		{
 			Bitmap layoutBmp;
-			Rectangle bmpSize = this.ClientRectangle;
 			// The caller owns the returned Bitmap and must dispose it. A zero-width or zero-height
 			// client area makes the constructor throw ArgumentException.
-			layoutBmp = new Bitmap(bmpSize.Width, ClientRectangle.Height);
+			layoutBmp = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
 			DrawToBitmap(layoutBmp, this.ClientRectangle);
 			return layoutBmp;
 		}
@@ -767,17 +766,17 @@ namespace ELDENIA.Arena.UI.Visualization
 				IContainer container = panel.SetComponentContainer();
 				container.DistanceRatio = sc.DistanceRatio;
 				container.Orientation = sc.Orientation;
-				LayoutPanel p1 = GetPanel1(sc);
+				LayoutPanel childPanel = GetPanel1(sc);
 				// Empty child panels are written as an absent sub-panel. On load they come back as
 				// placeholders.
-				if (!p1.IsEmptyPanel)
+				if (!childPanel.IsEmptyPanel)
 				{
-					p1.StoreLayout(container.SetPanel1Panel());
+					childPanel.StoreLayout(container.SetPanel1Panel());
 				}
-				p1 = GetPanel2(sc);
-				if (!p1.IsEmptyPanel)
+				childPanel = GetPanel2(sc);
+				if (!childPanel.IsEmptyPanel)
 				{
-					p1.StoreLayout(container.SetPanel2Panel());
+					childPanel.StoreLayout(container.SetPanel2Panel());
 				}
 			}
 			else
@@ -1217,25 +1216,25 @@ namespace ELDENIA.Arena.UI.Visualization
 				return "";
 			}
 
-			int pad = 0;
-			List<LayoutPanel> lp = ParentPanel.Panels;
-			for (int i = 0; i < lp.Count; i++)
+			int position = 0;
+			List<LayoutPanel> siblings = ParentPanel.Panels;
+			for (int i = 0; i < siblings.Count; i++)
 			{
-				LayoutPanel panel = lp[i];
+				LayoutPanel panel = siblings[i];
 				if (panel == this)
 				{
-					pad = i + 1;
+					position = i + 1;
 					break;
 				}
 			}
 
-			string pPath = ParentPanel.GetPanelRootPath();
-			if (!string.IsNullOrEmpty(pPath))
+			string parentPath = ParentPanel.GetPanelRootPath();
+			if (!string.IsNullOrEmpty(parentPath))
 			{
-				return pPath + "," + pad.ToString();
+				return parentPath + "," + position.ToString();
 			}
 
-			return pad.ToString();
+			return position.ToString();
 		}
 
 		private LayoutPanel GetPanelByRootPath(string rootPath)
@@ -1247,9 +1246,9 @@ namespace ELDENIA.Arena.UI.Visualization
 				foreach (string path in paths)
 				{
 					// Each segment must be a number from 1 to the child count. int.Parse throws on
-					// anything else, and Panels[pad - 1] throws when the index is out of range.
-					int pad = int.Parse(path);
-					panel = panel.Panels[pad - 1];
+					// anything else, and Panels[position - 1] throws when the index is out of range.
+					int position = int.Parse(path);
+					panel = panel.Panels[position - 1];
 				}
 			}
 

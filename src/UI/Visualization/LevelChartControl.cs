@@ -51,8 +51,8 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public void BuildExpression()
         {
-            ExpressionEditor e = new ExpressionEditor();
-            ((LevelChartProperties)Properties).Expression = (string)e.EditValue(Properties as IPropertyEditor, ((LevelChartProperties)Properties).Expression);
+            ExpressionEditor editor = new ExpressionEditor();
+            ((LevelChartProperties)Properties).Expression = (string)editor.EditValue(Properties, ((LevelChartProperties)Properties).Expression);
         }
 
         #region Properties

@@ -15,9 +15,9 @@ namespace ELDENIA.Arena.UI.Visualization
 {
     public abstract partial class MSChartControl : DashboardControl, INavigationService
     {
-        private bool m_xadtOffset = true;
-        private bool m_yadtOffset = true;
-        private bool m_dladtOffset = true;
+        private bool m_xUseArenaOffset = true;
+        private bool m_yUseArenaOffset = true;
+        private bool m_dlUseArenaOffset = true;
         private DragHelper m_dragHelper;
         protected ToolStripMenuItem m_item;
         private System.ComponentModel.IContainer components = null;
@@ -128,8 +128,8 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public bool DataLabelUseArenaDateTimeOffset
         {
-            get { return m_dladtOffset; }
-            set { m_dladtOffset = value; }
+            get { return m_dlUseArenaOffset; }
+            set { m_dlUseArenaOffset = value; }
         }
 
         public double DataLabelDateTimeOffset
@@ -148,11 +148,11 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             if (axis == AxisName.Y)
             {
-                return m_yadtOffset;
+                return m_yUseArenaOffset;
             }
             else
             {
-                return m_xadtOffset;
+                return m_xUseArenaOffset;
             }
         }
 
@@ -161,11 +161,11 @@ namespace ELDENIA.Arena.UI.Visualization
             switch (axis)
             {
                 case AxisName.X:
-                    m_xadtOffset = value;
+                    m_xUseArenaOffset = value;
                     break;
 
                 case AxisName.Y:
-                    m_yadtOffset = value;
+                    m_yUseArenaOffset = value;
                     break;
             }
         }
@@ -240,15 +240,15 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected ExpressionAssistantTypeEditor OpenDataEditor(string selectedItemTag)
         {
-            ExpressionAssistantTypeEditor e = null;
+            ExpressionAssistantTypeEditor editor = null;
 
             if (!this.LayoutPanel.Locked)
             {
-                e = new ExpressionAssistantTypeEditor();
-                e.EditValue(Properties as IPropertyEditor, ((ChartProperties)Properties).ExpressionAssistant, selectedItemTag);
+                editor = new ExpressionAssistantTypeEditor();
+                editor.EditValue(Properties, ((ChartProperties)Properties).ExpressionAssistant, selectedItemTag);
             }
 
-            return e;
+            return editor;
         }
 
         //formats axis labels and data labels with the configured culture and date offset
@@ -269,12 +269,12 @@ namespace ELDENIA.Arena.UI.Visualization
                         if (axis.AxisName == AxisName.Y)
                         {
                             culture = m_yCulture;
-                            dateTimeOffset = m_yadtOffset ? m_arenaStartDateTime.ToOADate() : m_ydtOffset;
+                            dateTimeOffset = m_yUseArenaOffset ? m_arenaStartDateTime.ToOADate() : m_ydtOffset;
                         }
                         else
                         {
                             culture = m_xCulture;
-                            dateTimeOffset = m_xadtOffset ? m_arenaStartDateTime.ToOADate() : m_xdtOffset;
+                            dateTimeOffset = m_xUseArenaOffset ? m_arenaStartDateTime.ToOADate() : m_xdtOffset;
                         }
                     }
                     break;
@@ -282,7 +282,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 case ChartElementType.DataPoint:
                     numberFormat = chart1.Series[0].LabelFormat;
                     culture = m_dlCulture;
-                    dateTimeOffset = m_dladtOffset ? m_arenaStartDateTime.ToOADate() : m_dldtOffset;
+                    dateTimeOffset = m_dlUseArenaOffset ? m_arenaStartDateTime.ToOADate() : m_dldtOffset;
                     break;
             }
 

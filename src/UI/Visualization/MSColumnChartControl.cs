@@ -38,23 +38,23 @@ namespace ELDENIA.Arena.UI.Visualization
             foreach (Series s in chart1.Series)
                 foreach (DataPoint dp in s.Points)
                 {
-                    string expr = dp.GetCustomProperty("expression");
-                    if (!string.IsNullOrEmpty(expr))
+                    string exprName = dp.GetCustomProperty("expression");
+                    if (!string.IsNullOrEmpty(exprName))
                     {
-                        Expression newExpr = Expressions.GetExpressionByName(expr);
-                        if (newExpr != null && newExpr.Tag is List<DataPoint>)
+                        Expression expr = Expressions.GetExpressionByName(exprName);
+                        if (expr != null && expr.Tag is List<DataPoint>)
                         {
-                            ((List<DataPoint>)newExpr.Tag).Add(dp);
+                            ((List<DataPoint>)expr.Tag).Add(dp);
                         }
                         else
                         {
                             // An existing expression whose Tag is not a point list has its Tag
                             // replaced and is added to Expressions again.
-                            if (newExpr == null)
-                                newExpr = new Expression(expr);
+                            if (expr == null)
+                                expr = new Expression(exprName);
 
-                            newExpr.Tag = new List<DataPoint>(new DataPoint[] { dp });
-                            Expressions.Add(newExpr);
+                            expr.Tag = new List<DataPoint>(new DataPoint[] { dp });
+                            Expressions.Add(expr);
                         }
                     }
                 }

@@ -34,7 +34,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             // Requires the owning control to sit on a ChartWizard form, since the cast fails
             // otherwise. The named chart and list controls are read from that form.
-            m_wizard = (ChartWizard)( (ContainerControl)m_Owner ).ParentForm;
+            m_wizard = (ChartWizard)m_Owner.ParentForm;
             m_charts=new List<Chart>(new Chart[]{
               m_wizard.chart1, m_wizard.chart2,
               m_wizard.chart3, m_wizard.chart4,
@@ -69,20 +69,20 @@ namespace ELDENIA.Arena.UI.Visualization
             m_previewAction = delegate( Chart chart )
             {
                 // Create a ChartArea.
-                ChartArea chartArea2 = new ChartArea();
+                ChartArea chartArea = new ChartArea();
 
-                chartArea2.Area3DStyle.WallWidth = 0;
-                chartArea2.AxisX.LabelStyle.Enabled = false;
-                chartArea2.AxisX.MajorGrid.Enabled = false;
-                chartArea2.AxisY.LabelStyle.Enabled = false;
-                chartArea2.AxisY.MajorGrid.Enabled = false;
+                chartArea.Area3DStyle.WallWidth = 0;
+                chartArea.AxisX.LabelStyle.Enabled = false;
+                chartArea.AxisX.MajorGrid.Enabled = false;
+                chartArea.AxisY.LabelStyle.Enabled = false;
+                chartArea.AxisY.MajorGrid.Enabled = false;
                 // Series refer to the area by this name, so both must match.
-                chartArea2.Name = "ChartArea1";
+                chartArea.Name = "ChartArea1";
 
-                chart.ChartAreas.Add( chartArea2 );
+                chart.ChartAreas.Add( chartArea );
 
                 // Create a Series.
-                Series series6 = new Series();
+                Series series1 = new Series();
 
                 // All X values are 0, so points are placed by their order in the series, not by X.
                 DataPoint dataPoint9 = new DataPoint( 0, 60.0 );
@@ -92,7 +92,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 DataPoint dataPoint13 = new DataPoint( 0, 50.0 );
                 DataPoint dataPoint14 = new DataPoint( 0, 35.0 );
 
-                Series series7 = new Series();
+                Series series2 = new Series();
 
                 DataPoint dataPoint15 = new DataPoint( 0, 20.0 );
                 DataPoint dataPoint16 = new DataPoint( 0, 40.0 );
@@ -102,27 +102,27 @@ namespace ELDENIA.Arena.UI.Visualization
                 DataPoint dataPoint20 = new DataPoint( 0, 25.0 );
 
                 // Populate series data.
-                series6.ChartArea = chartArea2.Name;
-                series6.Name = "Series1";
-                series6.Points.Add( dataPoint9 );
-                series6.Points.Add( dataPoint10 );
-                series6.Points.Add( dataPoint11 );
-                series6.Points.Add( dataPoint12 );
-                series6.Points.Add( dataPoint13 );
-                series6.Points.Add( dataPoint14 );
+                series1.ChartArea = chartArea.Name;
+                series1.Name = "Series1";
+                series1.Points.Add( dataPoint9 );
+                series1.Points.Add( dataPoint10 );
+                series1.Points.Add( dataPoint11 );
+                series1.Points.Add( dataPoint12 );
+                series1.Points.Add( dataPoint13 );
+                series1.Points.Add( dataPoint14 );
 
-                series7.ChartArea = chartArea2.Name;
-                series7.Name = "Series2";
-                series7.Points.Add( dataPoint15 );
-                series7.Points.Add( dataPoint16 );
-                series7.Points.Add( dataPoint17 );
-                series7.Points.Add( dataPoint18 );
-                series7.Points.Add( dataPoint19 );
-                series7.Points.Add( dataPoint20 );
+                series2.ChartArea = chartArea.Name;
+                series2.Name = "Series2";
+                series2.Points.Add( dataPoint15 );
+                series2.Points.Add( dataPoint16 );
+                series2.Points.Add( dataPoint17 );
+                series2.Points.Add( dataPoint18 );
+                series2.Points.Add( dataPoint19 );
+                series2.Points.Add( dataPoint20 );
 
                 // Series order sets the stacking order and the legend order.
-                chart.Series.Add( series6 );
-                chart.Series.Add( series7 );
+                chart.Series.Add( series1 );
+                chart.Series.Add( series2 );
             };
 
             List<Action<Chart>> actions = new List<Action<Chart>>();

@@ -276,14 +276,13 @@ namespace ELDENIA.Arena.UI.Visualization
 		{
 			get
 			{
-				return ((BCObjectBase)((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentRoot).Data as ELDENIA.Arena3D.Design.Visualization;
+				return ((BCObjectBase)CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot).Data as ELDENIA.Arena3D.Design.Visualization;
 			}
 		}
 
 		public ResourceFile GetResourceFile(string name)
 		{
-			ResourceFile rf = this.DataRoot.Library.GraphicResources.GetByName(name);
-			return rf;
+			return this.DataRoot.Library.GraphicResources.GetByName(name);
 		}
 
 		public ResourceFile AddResourceFile(string name)

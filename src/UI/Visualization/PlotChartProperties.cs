@@ -47,11 +47,11 @@ namespace ELDENIA.Arena.UI.Visualization
         protected override void ConvertFromCore(LayoutControlProperties properties)
         {
             base.ConvertFromCore(properties);
-            PlotChartProperties olcp = properties as PlotChartProperties;
+            PlotChartProperties plotProperties = properties as PlotChartProperties;
 
-            if (olcp != null)
+            if (plotProperties != null)
             {
-                SetEnableZoom((MSPlotChartControl)Parent, olcp.EnableZoom);
+                SetEnableZoom((MSPlotChartControl)Parent, plotProperties.EnableZoom);
             }
         }
 
@@ -60,13 +60,13 @@ namespace ELDENIA.Arena.UI.Visualization
             base.ReadCustomProperties(reader);
             // Descriptor visibility is refreshed before zoom is read from the XML.
             RefreshProperties();
-            bool eZoom;
+            bool enableZoom;
 
             // EnableZoom must be the element that follows the base elements, matching the order
             // written below. Text that is not a bool leaves zoom as it is.
-            if (bool.TryParse(reader.ReadElementString("EnableZoom"), out eZoom))
+            if (bool.TryParse(reader.ReadElementString("EnableZoom"), out enableZoom))
             {
-                SetEnableZoom((MSPlotChartControl)Parent, eZoom);
+                SetEnableZoom((MSPlotChartControl)Parent, enableZoom);
             }
         }
 
@@ -119,9 +119,9 @@ namespace ELDENIA.Arena.UI.Visualization
             }
         }
 
-        protected void SetEnableZoom(MSPlotChartControl parent, bool value)
+        protected void SetEnableZoom(MSPlotChartControl ctrl, bool value)
         {
-            parent.EnableZoom = value;
+            ctrl.EnableZoom = value;
         }
 
         [Browsable(false)]

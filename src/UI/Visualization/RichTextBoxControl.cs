@@ -794,18 +794,18 @@ namespace ELDENIA.Arena.UI.Visualization
 			History.DoAction(
 				 delegate(ActionState s)
 				 {
-					 RichTextBoxControl klass = (RichTextBoxControl)GetContextByRootPath(path);
-					 klass.Rtf = value;
-					 klass.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
+					 RichTextBoxControl textBox = (RichTextBoxControl)GetContextByRootPath(path);
+					 textBox.Rtf = value;
+					 textBox.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
 
 					 return true;
 				 },
 
 				 delegate(ActionState s)
 				 {
-					 RichTextBoxControl klass = (RichTextBoxControl)GetContextByRootPath(path);
-					 klass.Rtf = oldValue;
-					 klass.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
+					 RichTextBoxControl textBox = (RichTextBoxControl)GetContextByRootPath(path);
+					 textBox.Rtf = oldValue;
+					 textBox.LayoutPanel.InvokeLayoutChanged(LayoutChangeType.Update);
 
 					 return true;
 				 }

@@ -121,7 +121,7 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 // The path is taken after the dialog closes, and new project names and relative
                 // paths are worked out from it.
-                string currentPath = ((DataAccessPort)CDataAccessServiceProvider.Instance.DocumentPort).DocumentFullName;
+                string currentPath = CDataAccessServiceProvider.Instance.DocumentPort.DocumentFullName;
 
                 if (String.IsNullOrEmpty(dlg.SelectedProject.FullName))
                 {
