@@ -31,7 +31,7 @@ namespace Visualization.Tests
         /// <summary>QueueLength(Queue 1) = 2 + t; one replication of 10 minutes.</summary>
         private const string Model = "<Model runLength='10'><Space name='QueueNames' elements='Queues' module='Queue'>" +
             "<Object name='Queue 1'><Function name='QueueLength' start='2' rate='1'/></Object></Space></Model>";
-        private const string X = "QueueLength(Queue 1)";
+        private const string QueueExpression = "QueueLength(Queue 1)";
 
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "editorjobs-" + Guid.NewGuid().ToString("N"));
         private ShellWindow m_shell;
@@ -405,9 +405,9 @@ namespace Visualization.Tests
                 ScoreBoardGrid grid = scoreboard.dataGridView1;
                 ScoreBoardControlProperties properties = (ScoreBoardControlProperties)scoreboard.Properties;
                 int inserted = editor.History.Count;
-                grid.Rows[0].Cells[0].Value = "=" + X;
+                grid.Rows[0].Cells[0].Value = "=" + QueueExpression;
                 grid.Rows[0].Cells[1].Value = "Queue";
-                Assert.Equal(X, ((ScoreBoardGridCell)grid.Rows[0].Cells[0]).Expression);
+                Assert.Equal(QueueExpression, ((ScoreBoardGridCell)grid.Rows[0].Cells[0]).Expression);
                 grid.CurrentCell = grid.Rows[0].Cells[0];
                 grid.Rows[0].Cells[1].Selected = true;
                 properties.CellBackColor = Color.Yellow;
@@ -419,7 +419,7 @@ namespace Visualization.Tests
                 grid.CurrentCell = grid.Rows[2].Cells[1];
                 Click("Edit/Paste");
                 Assert.Equal(steps + 1, editor.History.Count);
-                Assert.Equal("=" + X, grid.Rows[2].Cells[1].Value);
+                Assert.Equal("=" + QueueExpression, grid.Rows[2].Cells[1].Value);
                 Assert.Equal("Queue", grid.Rows[2].Cells[2].Value);
                 CellPointList pasted = grid.SelectedCells.ToPoints();
                 Assert.Equal(Color.Yellow.ToArgb(), properties.GetCellBackColor(pasted).ToArgb());
@@ -478,7 +478,7 @@ namespace Visualization.Tests
                 Menu(panel.Panels[0].Control, "General.CopyControlClipboard");
                 Menu(panel.Panels[0].Control, "General.CopyDashboardClipboard");
                 Assert.Equal(reports, Booted.Reports.Count);
-                using (Bitmap picture = ((DashboardPanel)panel).GetLayoutBitmap())
+                using (Bitmap picture = panel.GetLayoutBitmap())
                 {
                     Assert.Equal(panel.ClientSize, picture.Size);
                 }
@@ -530,19 +530,19 @@ namespace Visualization.Tests
                 {
                     foreach (System.Windows.Forms.DataVisualization.Charting.Series series in chart.chart1.Series)
                     {
-                        series.SetCustomProperty("expression", X);
+                        series.SetCustomProperty("expression", QueueExpression);
                         foreach (System.Windows.Forms.DataVisualization.Charting.DataPoint point in series.Points)
                         {
-                            point.SetCustomProperty("expression", X);
+                            point.SetCustomProperty("expression", QueueExpression);
                         }
                     }
                 }
                 ((HistogramChartControl)controls[4]).Maximum = 10;
-                SetProperty(controls[6], "Expression", X);
-                SetProperty(controls[7], "Expression", X);
-                ((LevelControl)controls[8]).Expression = X;
+                SetProperty(controls[6], "Expression", QueueExpression);
+                SetProperty(controls[7], "Expression", QueueExpression);
+                ((LevelControl)controls[8]).Expression = QueueExpression;
                 ScoreBoardControl scoreboard = (ScoreBoardControl)panel.AllControls.Last();
-                scoreboard.dataGridView1.Rows[1].Cells[1].Value = "=" + X;
+                scoreboard.dataGridView1.Rows[1].Cells[1].Value = "=" + QueueExpression;
 
                 Func<double[]> columns = () => ((MSChartControl)controls[0]).chart1.Series[0].Points.Select(p => p.YValues[0]).ToArray();
                 double[] design = columns();
@@ -554,13 +554,13 @@ namespace Visualization.Tests
                 Assert.Equal(3.0, ((HistogramChartControl)controls[4]).HistogramSeries.Points[0].YValues[0]);
                 Assert.Equal(4.0, ((MSChartControl)controls[5]).chart1.Series[0].Points[0].YValues[0]);
                 Assert.Equal(4, ((LevelGauge)controls[6]).slidingScale1.Value);
-                Assert.Equal(4.0, ((DashboardControl)controls[7]).Expressions[X].Value);
+                Assert.Equal(4.0, ((DashboardControl)controls[7]).Expressions[QueueExpression].Value);
                 Assert.Equal(4, ((LevelControl)controls[8]).progressBar1.Value);
                 Assert.False(scoreboard.dataGridView1.ColumnHeadersVisible);
                 Assert.Equal("4", scoreboard.dataGridView1.Rows[1].Cells[1].FormattedValue);
 
                 RunMenu("Run/End");
-                Assert.Equal("=" + X, scoreboard.dataGridView1.Rows[1].Cells[1].Value);
+                Assert.Equal("=" + QueueExpression, scoreboard.dataGridView1.Rows[1].Cells[1].Value);
                 Assert.True(scoreboard.dataGridView1.ColumnHeadersVisible);
                 Assert.Equal(design, columns());
                 RunMenu("Run/Step");

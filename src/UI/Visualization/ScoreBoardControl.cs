@@ -70,13 +70,13 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             if (!LayoutPanel.Locked)
             {
-                ExpressionEditor dt = new ExpressionEditor();
+                ExpressionEditor editor = new ExpressionEditor();
                 ScoreBoardGridCell cell = dataGridView1.CurrentCell as ScoreBoardGridCell;
                 if (cell != null)
                 {   // Make changes to the Expression and update the Control 
                     // The edit is assigned directly to the cell; it is not recorded through the
                     // action history here.
-                    cell.Expression = (string)dt.EditValue(this.Properties, cell.Expression);
+                    cell.Expression = (string)editor.EditValue(this.Properties, cell.Expression);
                 }
             }
         }
@@ -255,13 +255,13 @@ namespace ELDENIA.Arena.UI.Visualization
         public override void UpdateState()
         {
             base.UpdateState();
-            // The name is inverted: the value is true when the layout is locked, which makes the
-            // grid read-only and stops column and row reordering and resizing.
-            bool editAllowed = LayoutPanel.Locked;
-            this.dataGridView1.ReadOnly = editAllowed;
-            this.dataGridView1.AllowUserToOrderColumns = !editAllowed;
-            this.dataGridView1.AllowUserToResizeColumns = !editAllowed;
-            this.dataGridView1.AllowUserToResizeRows = !editAllowed;
+            // A locked layout makes the grid read-only and stops column and row reordering and
+            // resizing.
+            bool locked = LayoutPanel.Locked;
+            this.dataGridView1.ReadOnly = locked;
+            this.dataGridView1.AllowUserToOrderColumns = !locked;
+            this.dataGridView1.AllowUserToResizeColumns = !locked;
+            this.dataGridView1.AllowUserToResizeRows = !locked;
         }
 
         public override void InitSimulation(RuntimeState state)

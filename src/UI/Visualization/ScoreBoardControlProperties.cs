@@ -231,10 +231,10 @@ namespace ELDENIA.Arena.UI.Visualization
                                 // formatting from before the load stays on the cell.
                                 if (reader.HasAttributes)
                                 {
-                                    string str = reader.GetAttribute("type");
-                                    if (!string.IsNullOrEmpty(str))
+                                    string typeName = reader.GetAttribute("type");
+                                    if (!string.IsNullOrEmpty(typeName))
                                         cell.TypeCode = (TypeCode)Enum.Parse(
-                                            typeof(TypeCode), str);
+                                            typeof(TypeCode), typeName);
                                     // The value is assigned after the type so it is read against
                                     // the restored type code.
                                     cell.InvariantValueString =

@@ -182,10 +182,10 @@ namespace ELDENIA.Arena.UI.Visualization
                 ScoreBoardGridFormattedCell tlcell = topLeftCell as ScoreBoardGridFormattedCell;
                 // Formatted cells supply their invariant string so the text does not depend on the
                 // current culture.
-                string str = (tlcell != null) ? tlcell.InvariantValueString : ((topLeftCell.Value != null) ? topLeftCell.Value.ToString() : null);
-                if (!string.IsNullOrEmpty(str))
+                string text = (tlcell != null) ? tlcell.InvariantValueString : ((topLeftCell.Value != null) ? topLeftCell.Value.ToString() : null);
+                if (!string.IsNullOrEmpty(text))
                 {
-                    dataObject.SetText(str);
+                    dataObject.SetText(text);
                 }
             }
 
@@ -260,9 +260,7 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 if (data is CellTable)
                 {
-                    int c = topLeftCell.Column;
-                    int r = topLeftCell.Row;
-                    ScoreBoardClipboardFormatProcessing.PasteCellTable(this, r, c, transferType, (CellTable)data, UseClipboardStyles);
+                    ScoreBoardClipboardFormatProcessing.PasteCellTable(this, topLeftCell.Row, topLeftCell.Column, transferType, (CellTable)data, UseClipboardStyles);
                     // After a cut is pasted, the clipboard is cleared so a second paste cannot
                     // move the same cells again.
                     if (transferType == DragDropEffects.Move)
@@ -280,7 +278,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     {
                         // Plain text outside edit mode goes only into the top-left cell, however
                         // many cells are selected.
-                        Rows[topLeftCell.Row].Cells[topLeftCell.Column].Value = (string)data;
+                        Rows[topLeftCell.Row].Cells[topLeftCell.Column].Value = data;
                     }
                 }
             }
@@ -352,8 +350,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             if (EnableClipboard)
             {
-                Keys key = e.KeyData;
-                switch (key)
+                switch (e.KeyData)
                 {
                     case Keys.Control | Keys.C:
                     case Keys.Control | Keys.Insert:
@@ -376,17 +373,17 @@ namespace ELDENIA.Arena.UI.Visualization
 
         /// <summary>
         /// Zero-based index to spreadsheet letters. 0 gives A, 25 gives Z, 26 gives AA and 27 gives
-        /// AB. The recursion uses v1 - 1 because the letter digits have no zero. A negative index
+        /// AB. The recursion uses prefixIndex - 1 because the letter digits have no zero. A negative index
         /// gives an empty string.
         /// </summary>
         protected string ColumnIndexToExcellColumnIndex(int index)
         {
             if (index >= 0)
             {
-                int v1 = index / 26;
-                int v2 = index % 26;
+                int prefixIndex = index / 26;
+                int letterIndex = index % 26;
 
-                return string.Format("{0}{1}", v1 > 0 ? ColumnIndexToExcellColumnIndex(v1 - 1) : string.Empty, (char)('A' + v2));
+                return string.Format("{0}{1}", prefixIndex > 0 ? ColumnIndexToExcellColumnIndex(prefixIndex - 1) : string.Empty, (char)('A' + letterIndex));
             }
             return string.Empty;
         }
@@ -413,14 +410,14 @@ namespace ELDENIA.Arena.UI.Visualization
             base.OnCellBeginEdit(e);
             if (SelectedCells.Count > 1)
             {
-                int r1, r2, c1, c2;
-                if (SelectedCells.GetRectangleSelectionBounds(out r1, out c1, out r2, out c2))
+                int firstRow, firstColumn, rowCount, columnCount;
+                if (SelectedCells.GetRectangleSelectionBounds(out firstRow, out firstColumn, out rowCount, out columnCount))
                 {
-                    if (r1 != CurrentCell.RowIndex || c1 != CurrentCell.ColumnIndex)
+                    if (firstRow != CurrentCell.RowIndex || firstColumn != CurrentCell.ColumnIndex)
                     {
                         DataGridViewCell[] selCells = new DataGridViewCell[SelectedCells.Count];
                         SelectedCells.CopyTo(selCells, 0);
-                        CurrentCell = Rows[r1].Cells[c1];
+                        CurrentCell = Rows[firstRow].Cells[firstColumn];
                         foreach (DataGridViewCell cell in selCells)
                         {
                             cell.Selected = true;
@@ -448,8 +445,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
         /// <summary>
         /// Fills the whole selection from the current cell's expression, stepping the row and
-        /// column references cell by cell. Here r2 and c2 are used as row and column counts from r1
-        /// and c1.
+        /// column references cell by cell.
         /// </summary>
         protected void RegenerateValues()
         {
@@ -458,26 +454,26 @@ namespace ELDENIA.Arena.UI.Visualization
                 try
                 {
                     m_entered = true;
-                    int r1, r2, c1, c2;
-                    if (SelectedCells.GetRectangleSelectionBounds(out r1, out c1, out r2, out c2))
+                    int firstRow, firstColumn, rowCount, columnCount;
+                    if (SelectedCells.GetRectangleSelectionBounds(out firstRow, out firstColumn, out rowCount, out columnCount))
                     {
-                        DataGridViewCell tmp = this.CurrentCell;
+                        DataGridViewCell sourceCell = this.CurrentCell;
                         // Falls back to the top-left cell when the current cell is missing or not
                         // part of the selection.
-                        tmp = tmp != null && tmp.Selected ? tmp : Rows[r1].Cells[c1];
-                        if (tmp.Value != null)
+                        sourceCell = sourceCell != null && sourceCell.Selected ? sourceCell : Rows[firstRow].Cells[firstColumn];
+                        if (sourceCell.Value != null)
                         {
-                            ValueItem values = new ValueItem(tmp.FormattedValue.ToString());
+                            ValueItem values = new ValueItem(sourceCell.FormattedValue.ToString());
                             values.GetFirst(Formula.Cmd.ROW);
-                            for (int y = 0; y < r2; y++)
+                            for (int y = 0; y < rowCount; y++)
                             {
                                 values.GetFirst(Formula.Cmd.COL);
-                                for (int x = 0; x < c2; x++)
+                                for (int x = 0; x < columnCount; x++)
                                 {
                                     // A cell that holds the text already is left alone, so the edited cell records no second step.
-                                    if (!Equals(Rows[r1 + y].Cells[c1 + x].Value, values.ToString()))
+                                    if (!Equals(Rows[firstRow + y].Cells[firstColumn + x].Value, values.ToString()))
                                     {
-                                        Rows[r1 + y].Cells[c1 + x].Value = values.ToString();
+                                        Rows[firstRow + y].Cells[firstColumn + x].Value = values.ToString();
                                     }
                                     values.GetNext(Formula.Cmd.COL);
                                 }

@@ -80,7 +80,7 @@ namespace ELDENIA.Arena.UI.Visualization
 				dataGridViewElementState &= ~DataGridViewElementStates.Selected;
 
 			ToolBarState buttonState = ToolBarState.Normal;
-			ButtonState buttonState2 = ButtonState.Flat;
+			ButtonState classicButtonState = ButtonState.Flat;
 
 			// Refreshes the button and arrow rectangles from the current cell bounds before
 			// drawing.
@@ -89,14 +89,14 @@ namespace ELDENIA.Arena.UI.Visualization
 			if (m_over)
 			{
 				buttonState = ToolBarState.Hot;
-				buttonState2 = ButtonState.Normal;
+				classicButtonState = ButtonState.Normal;
 			}
 
 			// Pressed overrides hot.
 			if (m_clicked)
 			{
 				buttonState = ToolBarState.Pressed;
-				buttonState2 = ButtonState.Pushed;
+				classicButtonState = ButtonState.Pushed;
 			}
 
 			switch (buttonState)
@@ -106,16 +106,16 @@ namespace ELDENIA.Arena.UI.Visualization
 					base.Paint(graphics, clipBounds, cellBounds, rowIndex, dataGridViewElementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
 					if (_renderer != null)
 					{
-						SetRenderer(_eldd, buttonState);
-						_renderer.DrawBackground(graphics, m_ddr);
+						SetRenderer(_buttonElement, buttonState);
+						_renderer.DrawBackground(graphics, m_buttonBounds);
 
-						SetRenderer(_elsb, buttonState);
-						_renderer.DrawBackground(graphics, m_sbr);
+						SetRenderer(_arrowElement, buttonState);
+						_renderer.DrawBackground(graphics, m_arrowBounds);
 					}
 					else
 					{
 						// Without visual styles only the drop-down arrow is drawn while at rest.
-						ControlPaint.DrawComboButton(graphics, m_sbr.X, m_sbr.Y + 1, m_sbr.Width, m_sbr.Height - 1, buttonState2);
+						ControlPaint.DrawComboButton(graphics, m_arrowBounds.X, m_arrowBounds.Y + 1, m_arrowBounds.Width, m_arrowBounds.Height - 1, classicButtonState);
 					}
 					break;
 
@@ -124,16 +124,16 @@ namespace ELDENIA.Arena.UI.Visualization
 				default:
 					if (_renderer != null)
 					{
-						SetRenderer(_eldd, buttonState);
-						_renderer.DrawBackground(graphics, m_ddr);
+						SetRenderer(_buttonElement, buttonState);
+						_renderer.DrawBackground(graphics, m_buttonBounds);
 
-						SetRenderer(_elsb, buttonState);
-						_renderer.DrawBackground(graphics, m_sbr);
+						SetRenderer(_arrowElement, buttonState);
+						_renderer.DrawBackground(graphics, m_arrowBounds);
 					}
 					else
 					{
-						ControlPaint.DrawButton(graphics, m_ddr.X + 1, m_ddr.Y + 2, m_ddr.Width - 1, m_ddr.Height - 2, buttonState2);
-						ControlPaint.DrawComboButton(graphics, m_sbr.X, m_sbr.Y + 1, m_sbr.Width, m_sbr.Height - 1, buttonState2);
+						ControlPaint.DrawButton(graphics, m_buttonBounds.X + 1, m_buttonBounds.Y + 2, m_buttonBounds.Width - 1, m_buttonBounds.Height - 2, classicButtonState);
+						ControlPaint.DrawComboButton(graphics, m_arrowBounds.X, m_arrowBounds.Y + 1, m_arrowBounds.Width, m_arrowBounds.Height - 1, classicButtonState);
 					}
 
 					//
@@ -202,11 +202,11 @@ namespace ELDENIA.Arena.UI.Visualization
 				// Rectangles are recomputed from the displayed cell because the cursor may have
 				// moved since the last paint.
 				UpdateMembers(DataGridView.GetCellDisplayRectangle(ColumnIndex, RowIndex, false));
-				if (m_ddr.Contains(m_mousePoint))
+				if (m_buttonBounds.Contains(m_mousePoint))
 				{
 					OnClick();
 				}
-				else if (m_sbr.Contains(m_mousePoint))
+				else if (m_arrowBounds.Contains(m_mousePoint))
 				{
 					m_ctxMenu.Show(DataGridView.PointToScreen(new Point(m_cell.Left, m_cell.Bottom)));
 				}
@@ -217,8 +217,8 @@ namespace ELDENIA.Arena.UI.Visualization
 
 		#region Private Members
 
-		private static VisualStyleElement _eldd;
-		private static VisualStyleElement _elsb;
+		private static VisualStyleElement _buttonElement;
+		private static VisualStyleElement _arrowElement;
 		private static VisualStyleRenderer _renderer;
 
 		private bool m_clicked;
@@ -226,8 +226,8 @@ namespace ELDENIA.Arena.UI.Visualization
 		private ToolbarButtonStyle m_buttonStyle;
 
 		private Rectangle m_cell;
-		private Rectangle m_ddr;
-		private Rectangle m_sbr;
+		private Rectangle m_buttonBounds;
+		private Rectangle m_arrowBounds;
 		private Point m_mousePoint;
 
 		private ContextMenuStrip m_ctxMenu;
@@ -236,8 +236,8 @@ namespace ELDENIA.Arena.UI.Visualization
 		{
 			m_cell = cellBounds;
 			// Cells narrower than 12 pixels give the button part a negative width.
-			m_ddr = new Rectangle(cellBounds.Left, cellBounds.Top, cellBounds.Width - 12, cellBounds.Height);
-			m_sbr = new Rectangle(cellBounds.Right - 12, cellBounds.Top, 12, cellBounds.Height);
+			m_buttonBounds = new Rectangle(cellBounds.Left, cellBounds.Top, cellBounds.Width - 12, cellBounds.Height);
+			m_arrowBounds = new Rectangle(cellBounds.Right - 12, cellBounds.Top, 12, cellBounds.Height);
 			// The cursor position is stored in grid client coordinates for the hit tests in
 			// OnClick.
 			m_mousePoint = DataGridView.PointToClient(Cursor.Position);
@@ -272,9 +272,9 @@ namespace ELDENIA.Arena.UI.Visualization
 		{
 			if (Application.RenderWithVisualStyles)
 			{
-				_eldd = VisualStyleElement.ToolBar.DropDownButton.Normal;
-				_elsb = VisualStyleElement.ToolBar.SplitButtonDropDown.Normal;
-				_renderer = new VisualStyleRenderer(_eldd);
+				_buttonElement = VisualStyleElement.ToolBar.DropDownButton.Normal;
+				_arrowElement = VisualStyleElement.ToolBar.SplitButtonDropDown.Normal;
+				_renderer = new VisualStyleRenderer(_buttonElement);
 			}
 		}
 

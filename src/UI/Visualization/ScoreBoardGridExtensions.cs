@@ -87,24 +87,24 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         private static bool GetRectangleSelectionBounds(this IEnumerable col, out int firstRow, out int firstCol, out int rows, out int cols)
         {
-            List<int> tmpCols = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
-            List<int> tmpRows = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
-            if (tmpRows.Count == 0)
+            List<int> columnIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
+            List<int> rowIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
+            if (rowIndexes.Count == 0)
             {
                 firstRow = firstCol = rows = cols = 0;
                 return false;
             }
-            firstRow = tmpRows.Min();
-            firstCol = tmpCols.Min();
+            firstRow = rowIndexes.Min();
+            firstCol = columnIndexes.Min();
             // The extents count cells inclusively. For example, rows 3 through 5 give 5 - 3 + 1 =
             // 3 rows.
-            rows = tmpRows.Max() - firstRow + 1;
-            cols = tmpCols.Max() - firstCol + 1;
+            rows = rowIndexes.Max() - firstRow + 1;
+            cols = columnIndexes.Max() - firstCol + 1;
 
             
             // Treats the selection as rectangular when the cell count equals the box area. For
             // example, a 2x3 box needs 6 cells. This holds only if no cell is counted twice.
-            if (rows * cols != tmpCols.Count) return false;
+            if (rows * cols != columnIndexes.Count) return false;
             return true;
         }
 

@@ -36,8 +36,8 @@ namespace ELDENIA.Arena.UI.Visualization
 
 		public bool UseArenaDateTimeOffset
 		{
-			get { return m_arenaDateTimeOffset; }
-			set { m_arenaDateTimeOffset = value; }
+			get { return m_useArenaDateTimeOffset; }
+			set { m_useArenaDateTimeOffset = value; }
 		}
 
 		public double DateTimeOffset
@@ -308,7 +308,7 @@ namespace ELDENIA.Arena.UI.Visualization
 		/// <summary>
 		/// Defaults to true, so the engine offset applies until this is turned off.
 		/// </summary>
-		private bool m_arenaDateTimeOffset = true;
+		private bool m_useArenaDateTimeOffset = true;
 
 		#endregion
 	}

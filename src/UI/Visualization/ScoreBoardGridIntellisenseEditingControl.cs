@@ -32,10 +32,10 @@ namespace ELDENIA.Arena.UI.Visualization
             // constructed.
             if (ContextMenuStrip != null)
             {
-                ToolStripItem insertIS = new ToolStripMenuItem();
-                insertIS.Text = CServiceManager.Instance.ApplicationResourceReader.GetString("", "General.ExpressionBuilder");
-                insertIS.Click += stripItem_Click;
-                ContextMenuStrip.Items.Add(insertIS);
+                ToolStripItem expressionBuilderItem = new ToolStripMenuItem();
+                expressionBuilderItem.Text = CServiceManager.Instance.ApplicationResourceReader.GetString("", "General.ExpressionBuilder");
+                expressionBuilderItem.Click += stripItem_Click;
+                ContextMenuStrip.Items.Add(expressionBuilderItem);
             }
         }
 

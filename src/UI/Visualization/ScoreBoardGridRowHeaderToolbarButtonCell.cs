@@ -23,8 +23,8 @@ namespace ELDENIA.Arena.UI.Visualization
     {
         #region Static variables
 
-        private static VisualStyleElement _eldd;
-        private static VisualStyleElement _elsb;
+        private static VisualStyleElement _buttonElement;
+        private static VisualStyleElement _arrowElement;
 
         private static VisualStyleRenderer _renderer;
 
@@ -36,8 +36,8 @@ namespace ELDENIA.Arena.UI.Visualization
         private bool m_over;
         private ToolbarButtonStyle m_buttonStyle;
         private Rectangle m_cell;
-        private Rectangle m_ddr;
-        private Rectangle m_sbr;
+        private Rectangle m_buttonBounds;
+        private Rectangle m_arrowBounds;
         private Point m_mousePoint;
         private ContextMenuStrip m_ctxMenu;
 
@@ -59,12 +59,12 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             if (Application.RenderWithVisualStyles)
             {
-                _eldd = VisualStyleElement.ToolBar.DropDownButton.Normal;
-                _elsb = VisualStyleElement.ToolBar.SplitButtonDropDown.Normal;
+                _buttonElement = VisualStyleElement.ToolBar.DropDownButton.Normal;
+                _arrowElement = VisualStyleElement.ToolBar.SplitButtonDropDown.Normal;
 
                 // One renderer is shared by every cell, and SetRenderer retargets it before each
                 // draw, so it must be reset before every DrawBackground call.
-                _renderer = new VisualStyleRenderer(_eldd);
+                _renderer = new VisualStyleRenderer(_buttonElement);
             }
         }
 
@@ -109,13 +109,13 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         public override object Clone()
         {
-            object ocell = base.Clone();
+            object clone = base.Clone();
 
-            (ocell as ScoreBoardGridRowHeaderToolbarButtonCell).Click = Click;
+            (clone as ScoreBoardGridRowHeaderToolbarButtonCell).Click = Click;
             foreach (ToolStripItem item in ContextMenuItems)
-                (ocell as ScoreBoardGridRowHeaderToolbarButtonCell).ContextMenuItems.Add(CopyMenuItem(item));
+                (clone as ScoreBoardGridRowHeaderToolbarButtonCell).ContextMenuItems.Add(CopyMenuItem(item));
 
-            return ocell;
+            return clone;
         }
 
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds,
@@ -133,7 +133,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
             // Pressed wins over hot, because m_clicked is checked after m_over.
             ToolBarState state = ToolBarState.Normal;
-            ButtonState oldState = ButtonState.Flat;
+            ButtonState classicButtonState = ButtonState.Flat;
 
             // The layout is recomputed on every paint, so the drop-down and split rectangles
             // follow column resizes.
@@ -142,13 +142,13 @@ namespace ELDENIA.Arena.UI.Visualization
             if (m_over)
             {
                 state = ToolBarState.Hot;
-                oldState = ButtonState.Normal;
+                classicButtonState = ButtonState.Normal;
             }
 
             if (m_clicked)
             {
                 state = ToolBarState.Pressed;
-                oldState = ButtonState.Pushed;
+                classicButtonState = ButtonState.Pushed;
             }
 
             switch (state)
@@ -161,32 +161,32 @@ namespace ELDENIA.Arena.UI.Visualization
 
                     if (_renderer != null)
                     {
-                        SetRenderer(_eldd, state);
-                        _renderer.DrawBackground(graphics, m_ddr);
+                        SetRenderer(_buttonElement, state);
+                        _renderer.DrawBackground(graphics, m_buttonBounds);
 
-                        SetRenderer(_elsb, state);
-                        _renderer.DrawBackground(graphics, m_sbr);
+                        SetRenderer(_arrowElement, state);
+                        _renderer.DrawBackground(graphics, m_arrowBounds);
                     }
                     else
-                        ControlPaint.DrawComboButton(graphics, m_sbr.X, m_sbr.Y + 1, m_sbr.Width, m_sbr.Height - 1, oldState);
+                        ControlPaint.DrawComboButton(graphics, m_arrowBounds.X, m_arrowBounds.Y + 1, m_arrowBounds.Width, m_arrowBounds.Height - 1, classicButtonState);
                     break;
 
                 case ToolBarState.Hot:
                 case ToolBarState.Pressed:
                     if (_renderer != null)
                     {
-                        SetRenderer(_eldd, state);
-                        _renderer.DrawBackground(graphics, m_ddr);
+                        SetRenderer(_buttonElement, state);
+                        _renderer.DrawBackground(graphics, m_buttonBounds);
 
-                        SetRenderer(_elsb, state);
-                        _renderer.DrawBackground(graphics, m_sbr);
+                        SetRenderer(_arrowElement, state);
+                        _renderer.DrawBackground(graphics, m_arrowBounds);
                     }
                     else
                     {
                         // The offsets keep the classic button inside the cell's left and top
                         // borders.
-                        ControlPaint.DrawButton(graphics, m_ddr.X + 2, m_ddr.Y + 1, m_ddr.Width - 2, m_ddr.Height - 1, oldState);
-                        ControlPaint.DrawComboButton(graphics, m_sbr.X, m_sbr.Y, m_sbr.Width, m_sbr.Height, oldState);
+                        ControlPaint.DrawButton(graphics, m_buttonBounds.X + 2, m_buttonBounds.Y + 1, m_buttonBounds.Width - 2, m_buttonBounds.Height - 1, classicButtonState);
+                        ControlPaint.DrawComboButton(graphics, m_arrowBounds.X, m_arrowBounds.Y, m_arrowBounds.Width, m_arrowBounds.Height, classicButtonState);
                     }
 
                     // In the hot or pressed state the base cell is painted after the button and
@@ -268,13 +268,13 @@ namespace ELDENIA.Arena.UI.Visualization
                 // current layout rather than the one from the last paint.
                 UpdateMembers(DataGridView.GetCellDisplayRectangle(ColumnIndex, RowIndex, false));
 
-                if (m_ddr.Contains(m_mousePoint))
+                if (m_buttonBounds.Contains(m_mousePoint))
                 {
                     OnClick();
                     return;
                 }
 
-                if (m_sbr.Contains(m_mousePoint))
+                if (m_arrowBounds.Contains(m_mousePoint))
                 {
                     // The menu opens at the cell's bottom-left corner, converted from grid client
                     // coordinates to screen coordinates.
@@ -295,8 +295,8 @@ namespace ELDENIA.Arena.UI.Visualization
         private void UpdateMembers(Rectangle cellBounds)
         {
             m_cell = cellBounds;
-            m_ddr = new Rectangle(cellBounds.Left, cellBounds.Top, cellBounds.Width - 12, cellBounds.Height);
-            m_sbr = new Rectangle(cellBounds.Right - 12, cellBounds.Top, 12, cellBounds.Height);
+            m_buttonBounds = new Rectangle(cellBounds.Left, cellBounds.Top, cellBounds.Width - 12, cellBounds.Height);
+            m_arrowBounds = new Rectangle(cellBounds.Right - 12, cellBounds.Top, 12, cellBounds.Height);
             // The cursor is converted to grid client coordinates, the same space as cellBounds
             // from the display rectangle.
             m_mousePoint = DataGridView.PointToClient(Cursor.Position);

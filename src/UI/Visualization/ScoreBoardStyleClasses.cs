@@ -110,16 +110,16 @@ namespace ELDENIA.Arena.UI.Visualization
       {
         w.WriteStartElement("Data");
 
-        string css = GetTypeName(_Code);
-        if (!string.IsNullOrEmpty(css))
+        string ssTypeName = GetTypeName(_Code);
+        if (!string.IsNullOrEmpty(ssTypeName))
         {
-          w.WriteAttributeString("ss:Type", css);
+          w.WriteAttributeString("ss:Type", ssTypeName);
         }
 
-        string css2 = GetTypeName(Code);
-        if (!string.IsNullOrEmpty(css2))
+        string vdTypeName = GetTypeName(Code);
+        if (!string.IsNullOrEmpty(vdTypeName))
         {
-          w.WriteAttributeString("vd:Type", css2);
+          w.WriteAttributeString("vd:Type", vdTypeName);
         }
 
         if (!string.IsNullOrEmpty(Value))
@@ -590,12 +590,12 @@ namespace ELDENIA.Arena.UI.Visualization
       {
         id = r.GetAttribute("ss:ID");
         name = r.GetAttribute("ss:Name");
-        string p = r.GetAttribute("ss:Parent");
-        if (!string.IsNullOrEmpty(p))
+        string parentId = r.GetAttribute("ss:Parent");
+        if (!string.IsNullOrEmpty(parentId))
         {
           // The parent is looked up by ID in the styles already read, so a parent must come before
           // its children in the XML.
-          parent = styles[p];
+          parent = styles[parentId];
         }
       }
       return new StyleAttributes()
@@ -950,11 +950,11 @@ namespace ELDENIA.Arena.UI.Visualization
         {
           b.Position = r.GetAttribute("ss:Position");
           b.LineStyle = r.GetAttribute("ss:LineStyle");
-          string wt = r.GetAttribute("ss:Weight");
-          if (!string.IsNullOrEmpty(wt))
+          string weightText = r.GetAttribute("ss:Weight");
+          if (!string.IsNullOrEmpty(weightText))
           {
             // An unreadable weight leaves Weight at 0, which becomes the default line kind.
-            int.TryParse(wt, out b.Weight);
+            int.TryParse(weightText, out b.Weight);
           }
           b.Color = r.GetAttribute("ss:Color");
         }
@@ -1087,62 +1087,62 @@ namespace ELDENIA.Arena.UI.Visualization
 
     public static StyleFont FromXml(XmlReader r)
     {
-      string ff = null;
+      string fontName = null;
 
-      byte cs = 238;
-      string c = null;
+      byte charSet = 238;
+      string color = null;
 
-      string u = null;
-      bool i = false;
-      bool b = false;
-      bool s = false;
+      string underline = null;
+      bool italic = false;
+      bool bold = false;
+      bool strikeout = false;
 
-      float fs = float.NaN;
+      float size = float.NaN;
 
       if (r.HasAttributes)
       {
-        ff = r.GetAttribute("ss:FontName");
-        string cst = r.GetAttribute("x:CharSet");
-        if (!string.IsNullOrEmpty(cst))
+        fontName = r.GetAttribute("ss:FontName");
+        string charSetText = r.GetAttribute("x:CharSet");
+        if (!string.IsNullOrEmpty(charSetText))
         {
           // byte.Parse throws on text that is not a number in 0 to 255, unlike the TryParse used
           // for size.
-          cs = byte.Parse(cst);
+          charSet = byte.Parse(charSetText);
         }
-        c = r.GetAttribute("ss:Color");
-        string iValue = r.GetAttribute("ss:Italic");
-        if (!string.IsNullOrEmpty(iValue))
+        color = r.GetAttribute("ss:Color");
+        string italicText = r.GetAttribute("ss:Italic");
+        if (!string.IsNullOrEmpty(italicText))
         {
-          i = (iValue == "1");
+          italic = (italicText == "1");
         }
-        string b2 = r.GetAttribute("ss:Bold");
-        if (!string.IsNullOrEmpty(b2))
+        string boldText = r.GetAttribute("ss:Bold");
+        if (!string.IsNullOrEmpty(boldText))
         {
-          b = (b2 == "1");
+          bold = (boldText == "1");
         }
-        u = r.GetAttribute("ss:Underline");
-        string s2 = r.GetAttribute("ss:StrikeThrough");
-        if (!string.IsNullOrEmpty(s2))
+        underline = r.GetAttribute("ss:Underline");
+        string strikeoutText = r.GetAttribute("ss:StrikeThrough");
+        if (!string.IsNullOrEmpty(strikeoutText))
         {
-          s = (s2 == "1");
+          strikeout = (strikeoutText == "1");
         }
-        string sz = r.GetAttribute("ss:Size");
-        if (!string.IsNullOrEmpty(sz))
+        string sizeText = r.GetAttribute("ss:Size");
+        if (!string.IsNullOrEmpty(sizeText))
         {
-          float.TryParse(sz, out fs);
+          float.TryParse(sizeText, out size);
         }
       }
 
       return new StyleFont()
       {
-        Name = ff,
-        CharSet = cs,
-        Color = c,
-        Italic = i,
-        Bold = b,
-        Underline = u,
-        Strikeout = s,
-        Size = fs
+        Name = fontName,
+        CharSet = charSet,
+        Color = color,
+        Italic = italic,
+        Bold = bold,
+        Underline = underline,
+        Strikeout = strikeout,
+        Size = size
       };
     }
 

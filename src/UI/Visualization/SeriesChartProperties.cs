@@ -34,7 +34,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
                 foreach (Series series in chartProps.Series)
 				{
-                    var ns = new Series
+                    var newSeries = new Series
                     {
 						Name = series.Name,
                         ChartType = chartProps.Type == Type ? series.ChartType : Type,
@@ -47,25 +47,25 @@ namespace ELDENIA.Arena.UI.Visualization
 						YValueType = series.YValueType,
 					};
 
-					ns.SetCustomProperty("expression", series.GetCustomProperty("expression"));
-					ns.SetCustomProperty("LabelStyle", series.GetCustomProperty("LabelStyle"));
-					ns.SetCustomProperty("BarLabelStyle", series.GetCustomProperty("BarLabelStyle"));
+					newSeries.SetCustomProperty("expression", series.GetCustomProperty("expression"));
+					newSeries.SetCustomProperty("LabelStyle", series.GetCustomProperty("LabelStyle"));
+					newSeries.SetCustomProperty("BarLabelStyle", series.GetCustomProperty("BarLabelStyle"));
 
 					foreach (DataPoint point in series.Points)
 					{
-                        var np = new DataPoint
+                        var newPoint = new DataPoint
                         {
 						    AxisLabel = point.AxisLabel,
 							Color = point.Color,
 							YValues = new double[] { (point.YValues.Length > 0) ? point.YValues[0] : 0 },
 						};
 					
-						np.SetCustomProperty("expression", point.GetCustomProperty("expression"));
+						newPoint.SetCustomProperty("expression", point.GetCustomProperty("expression"));
 						
-						ns.Points.Add(np);
+						newSeries.Points.Add(newPoint);
 					}
 
-					Series.Add(ns);
+					Series.Add(newSeries);
 				}
 			}
 		}

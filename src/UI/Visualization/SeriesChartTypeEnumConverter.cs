@@ -25,16 +25,16 @@ namespace ELDENIA.Arena.UI.Visualization {
             if (value is SeriesChartType && (int)value == -1 && context.Instance is SeriesChartProperties)
             {
                 SeriesChartProperties item = (SeriesChartProperties)context.Instance;
-                var distinctTypes = new List<string>();
+                var seriesTypes = new List<string>();
                 // The instance's Parent must be an MSChartControl, or the cast throws.
                 foreach (var s in ((MSChartControl)item.Parent).chart1.Series)
                 {
-                    distinctTypes.Add(s.ChartType.ToString());
+                    seriesTypes.Add(s.ChartType.ToString());
                 }
 
                 // Distinct keeps the first-seen order, so the text follows the order of the
                 // series.
-                return string.Join(" + ", distinctTypes.Distinct());
+                return string.Join(" + ", seriesTypes.Distinct());
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }

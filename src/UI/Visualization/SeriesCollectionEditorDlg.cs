@@ -96,7 +96,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
 		protected override Series CloneItem(Series template)
 		{
-			Series cln = new Series();
+			Series copy = new Series();
 
 			string name;
 			int n = 0;
@@ -108,17 +108,17 @@ namespace ELDENIA.Arena.UI.Visualization
 				name = string.Format("Copy{0} of {1}", n > 1 ? " (" + n + ")" : "", template.Name);
 			}
 			while (!IsNameUnique(name));
-			cln.Name = name;
-			cln.ChartArea = template.ChartArea;
-			cln.ChartType = template.ChartType;
-			cln.XValueType = template.XValueType;
-			cln.Color = template.Color;
+			copy.Name = name;
+			copy.ChartArea = template.ChartArea;
+			copy.ChartType = template.ChartType;
+			copy.XValueType = template.XValueType;
+			copy.Color = template.Color;
 			// Only line series carry an expression to copy; bar and column series keep their data
 			// in the copied points below.
-			switch (cln.ChartType)
+			switch (copy.ChartType)
 			{
 				case SeriesChartType.Line:
-					cln.SetCustomProperty("expression", template.GetCustomProperty("expression"));
+					copy.SetCustomProperty("expression", template.GetCustomProperty("expression"));
 					break;
 				case SeriesChartType.Bar:
 				case SeriesChartType.Column:
@@ -128,9 +128,9 @@ namespace ELDENIA.Arena.UI.Visualization
 			// Points are cloned one by one so the copy never shares DataPoint objects with the
 			// template.
 			foreach (DataPoint dp in template.Points)
-				cln.Points.Add(dp.Clone());
+				copy.Points.Add(dp.Clone());
 
-			return cln;
+			return copy;
 		}
 	}
 

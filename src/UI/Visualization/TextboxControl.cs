@@ -25,7 +25,7 @@ namespace ELDENIA.Arena.UI.Visualization
         public const string ControlId = "TextboxControl";
         public string Expression { get; set; }
         private string m_format;
-        private string m_exprValue;
+        private string m_displayText;
         private ContentAlignment m_textAlignment = ContentAlignment.TopLeft;
         #region Border properies
         private Color m_borderColor;
@@ -149,7 +149,7 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             // m_format is used as a composite format, e.g. "{0:f2}" with 3.14159 gives "3.14"; a
             // format without {0} shows the same text whatever the value is.
-            m_exprValue = string.Format(m_format, expressionValue);
+            m_displayText = string.Format(m_format, expressionValue);
             Invalidate();
         }
 
@@ -193,11 +193,11 @@ namespace ELDENIA.Arena.UI.Visualization
                     // The rectangle is inset by half the pen width so the centred stroke stays
                     // inside the client area; e.g. width 5 gives an inset of 2 and a size reduced
                     // by 5.
-                    int w2 = (int)p.Width;
-                    int w = (int)(p.Width / 2);
-                    Rectangle rect = new Rectangle(ClientRectangle.X + w, ClientRectangle.Y + w,
-                                                ClientRectangle.Width - w2,
-                                                ClientRectangle.Height - w2);
+                    int penWidth = (int)p.Width;
+                    int halfPenWidth = (int)(p.Width / 2);
+                    Rectangle rect = new Rectangle(ClientRectangle.X + halfPenWidth, ClientRectangle.Y + halfPenWidth,
+                                                ClientRectangle.Width - penWidth,
+                                                ClientRectangle.Height - penWidth);
                     e.Graphics.DrawRectangle(p, rect);
                 }
             }
@@ -206,7 +206,7 @@ namespace ELDENIA.Arena.UI.Visualization
             // border; with width 0 it uses the whole client area.
             Rectangle r = Rectangle.Inflate(ClientRectangle, -m_borderLineWidth, -m_borderLineWidth);
 
-            TextRenderer.DrawText(e.Graphics, m_exprValue, Font, r, ForeColor, GetTextFormatFlagsFromContentAlignment(m_textAlignment) | TextFormatFlags.WordBreak);
+            TextRenderer.DrawText(e.Graphics, m_displayText, Font, r, ForeColor, GetTextFormatFlagsFromContentAlignment(m_textAlignment) | TextFormatFlags.WordBreak);
 
         }
 

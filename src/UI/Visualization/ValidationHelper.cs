@@ -148,14 +148,14 @@ namespace ELDENIA.Arena.UI.Visualization
 				int paramCount = 0;
 				// For "E_LEVEL_EXPRESSION_ERROR_3" the suffix "3" gives paramCount 3; a trailing
 				// underscore or no underscore leaves it 0.
-				int keyLength = key.LastIndexOf("_");
-				if (keyLength > -1 && keyLength < key.Length - 1)
+				int lastUnderscore = key.LastIndexOf("_");
+				if (lastUnderscore > -1 && lastUnderscore < key.Length - 1)
 				{
 					try
 					{
 						// A non-numeric suffix such as "DEMOVERSION" throws here and is swallowed,
 						// leaving paramCount 0.
-						paramCount = System.Convert.ToInt32(key.Substring(keyLength + 1));
+						paramCount = System.Convert.ToInt32(key.Substring(lastUnderscore + 1));
 					}
 					catch
 					{ }
@@ -202,11 +202,11 @@ namespace ELDENIA.Arena.UI.Visualization
 
 			ILogManager logManager = ELDENIA.ADK.UI.ToolWindows.TaskListControl.Instance.LogManager;
 			// Walks backwards so removing by index does not shift items not yet visited.
-			for (int count = logManager.Items.Count - 1; count >= 0; count--)
+			for (int index = logManager.Items.Count - 1; index >= 0; index--)
 			{
-				LogItemBase logitem = logManager.Items[count];
+				LogItemBase logitem = logManager.Items[index];
 				if (logitem is ValidationErrorItem || logitem is ValidationWarningItem)
-					logManager.RemoveItem(count);
+					logManager.RemoveItem(index);
 			}
 
 			LogItems = new List<TaskListItemBase>();

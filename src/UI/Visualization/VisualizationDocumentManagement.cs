@@ -327,7 +327,7 @@ namespace ELDENIA.Arena.UI.Visualization
                     // The file is opened without write access, because the ID is only read. A read
                     // failure is reported and null is returned.
                     container = new Container(info, false);
-                    uniqueID = (container as IContainer).GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString());
+                    uniqueID = container.GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString());
                 }
                 catch (Exception ex)
                 {
@@ -363,9 +363,9 @@ namespace ELDENIA.Arena.UI.Visualization
                 try
                 {
                     container = new Container(info, true);
-                    (container as IContainer).SetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString(), System.Guid.NewGuid().ToString());
-                    (container as IContainer).UpdateContainer();
-                    uniqueID = (container as IContainer).GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString());
+                    container.SetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString(), System.Guid.NewGuid().ToString());
+                    container.UpdateContainer();
+                    uniqueID = container.GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.UniqueID.ToString());
                 }
                 catch (Exception ex)
                 {
@@ -375,7 +375,7 @@ namespace ELDENIA.Arena.UI.Visualization
                 {
                     if (container != null)
                     {
-                        (container as IContainer).Close();
+                        container.Close();
                         container.Dispose();
                     }
                 }

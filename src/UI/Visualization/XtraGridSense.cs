@@ -23,10 +23,10 @@ namespace ELDENIA.Arena.UI.Visualization
         /// <param name="context"></param>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context) {
             if (context != null) {
-                TypeConverterItemsAttribute Interface =
+                TypeConverterItemsAttribute itemsAttribute =
                     (TypeConverterItemsAttribute)context.PropertyDescriptor.Attributes[typeof(TypeConverterItemsAttribute)];
-                if (Interface != null) {
-                    if (Interface.Items == null || Interface.Items.OfType<string>().Count() == 0) {
+                if (itemsAttribute != null) {
+                    if (itemsAttribute.Items == null || itemsAttribute.Items.OfType<string>().Count() == 0) {
                         return false;
                     }
                 }
@@ -44,25 +44,25 @@ namespace ELDENIA.Arena.UI.Visualization
         /// <param name="attributes"></param>
         public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, System.Attribute[] attributes) {
             if (context != null) {
-                List<string> proplist = new List<string>();
-                TypeConverterItemsAttribute Interface =
+                List<string> propertyNames = new List<string>();
+                TypeConverterItemsAttribute itemsAttribute =
                     (TypeConverterItemsAttribute)context.PropertyDescriptor.Attributes[typeof(TypeConverterItemsAttribute)];
-                List<PropertyDescriptor> proplist2 = new List<PropertyDescriptor>();
-                if (Interface != null) {
+                List<PropertyDescriptor> propertyDescriptors = new List<PropertyDescriptor>();
+                if (itemsAttribute != null) {
                     // Only properties whose names appear in the attribute are kept, and the Sort
                     // below puts them in the order the names are listed.
-                    proplist.AddRange(Interface.Items.OfType<string>());
+                    propertyNames.AddRange(itemsAttribute.Items.OfType<string>());
                     foreach (PropertyDescriptor pd in TypeDescriptor.GetProperties(value)) {
-                        if (proplist.Contains(pd.Name))
-                            proplist2.Add(pd);
+                        if (propertyNames.Contains(pd.Name))
+                            propertyDescriptors.Add(pd);
                     }
                 }
                 else {
                     PropertyDescriptorCollection pdc = TypeDescriptor.GetProperties(value);
-                    proplist.AddRange(pdc.Transform<PropertyDescriptor, string>(pd => pd.Name));
-                    proplist2.AddRange(pdc.Transform<PropertyDescriptor, PropertyDescriptor>(pd => pd));
+                    propertyNames.AddRange(pdc.Transform<PropertyDescriptor, string>(pd => pd.Name));
+                    propertyDescriptors.AddRange(pdc.Transform<PropertyDescriptor, PropertyDescriptor>(pd => pd));
                  }
-                return new PropertyDescriptorCollection(proplist2.ToArray()).Sort(proplist.ToArray());
+                return new PropertyDescriptorCollection(propertyDescriptors.ToArray()).Sort(propertyNames.ToArray());
             }
             // The filtering only applies when a context is present.
             return base.GetProperties(context, value, attributes);
@@ -140,29 +140,29 @@ namespace ELDENIA.Arena.UI.Visualization
             foreach (ExprnBldrSymbol symb in symbols.Functions) {
                 bool isAlsoVar = symbols.Variables.Any(item => item.Expression == symb.Expression);
                 string text = symb.Expression;
-                string lbl = String.Empty;
+                string tooltip = String.Empty;
                 string brief = String.Empty;
                 bool isOptional;
                 string paramName;
-                lbl += GetString(symb.DataType);
-                lbl += String.Format(" {0}", text);
+                tooltip += GetString(symb.DataType);
+                tooltip += String.Format(" {0}", text);
                 // The italic here covers the whole signature, so per-parameter italics are skipped
                 // when isAlsoVar is set; otherwise the nested \i0 would end the italics too early.
                 if (isAlsoVar) {
-                    lbl += "\\i [";
+                    tooltip += "\\i [";
                 }
-                lbl += "(";
+                tooltip += "(";
                 for (int k = 0; k < symb.Parameters.Count; k++) {
                     ExprnBldrFuncParam funcParam = symb.Parameters[k];
                     isOptional=funcParam.Optional;
                     if (isOptional) {
                         if (!isAlsoVar) {
-                            lbl += "\\i ";
+                            tooltip += "\\i ";
                         }
-                        lbl += " [";
+                        tooltip += " [";
                     }
                     if (k > 0 && k<symb.Parameters.Count) {
-                        lbl += ", ";
+                        tooltip += ", ";
                     }
                     paramName = "Param" + (k + 1).ToString();
                     string dataType = String.Format(": {0}", GetString(funcParam.Type));
@@ -182,31 +182,31 @@ namespace ELDENIA.Arena.UI.Visualization
                     if (!string.IsNullOrEmpty(funcDescription)) {
                         brief += string.Format(@"\b\i {0}:\i0\b0  {1}\par ", paramName, funcDescription);
                     }
-                    lbl += string.Format("{0}{1}", paramName, dataType);
+                    tooltip += string.Format("{0}{1}", paramName, dataType);
                     if (isOptional) {
-                        lbl += "] ";
+                        tooltip += "] ";
                         if (!isAlsoVar) {
-                            lbl += "\\i0 ";
+                            tooltip += "\\i0 ";
                         }
                     }
                 }
-                lbl += ")";
+                tooltip += ")";
                 if (isAlsoVar) {
-                    lbl += "]\\i0 ";
+                    tooltip += "]\\i0 ";
                 }
-                lbl += "\\par ";
+                tooltip += "\\par ";
                 string funcText = symb.Description + "\\par ";
                 // Put it all together
-                lbl = String.Format(@"{{\rtf {0}{1}{2}}}", lbl, funcText, brief);
+                tooltip = String.Format(@"{{\rtf {0}{1}{2}}}", tooltip, funcText, brief);
                 
-                senseList.Add(new SenseItem(text, lbl));
+                senseList.Add(new SenseItem(text, tooltip));
             }
             return senseList;
         }
 
         public static List<SenseItem> GetDynamicIntellisenseItems(this ExpressionSymbols symbols) {
             List<SenseItem> senseList = new List<SenseItem>();
-            string lbl;
+            string tooltip;
             foreach (ExprnBldrSymbol symb in symbols.Variables) {
                 string text = symb.Expression;
                 // Names that are also functions are skipped here because the function list already
@@ -216,11 +216,11 @@ namespace ELDENIA.Arena.UI.Visualization
                     // skip it for sure
                     continue;
                 }
-                lbl = String.Format("{0} ", GetString(symb.DataType));
-                lbl += String.Format("{0}\\par ", text);
-                lbl += symb.Description;
-                lbl = String.Format(@"{{\rtf {0}}}", lbl);
-                senseList.Add(new SenseItem(text, lbl));
+                tooltip = String.Format("{0} ", GetString(symb.DataType));
+                tooltip += String.Format("{0}\\par ", text);
+                tooltip += symb.Description;
+                tooltip = String.Format(@"{{\rtf {0}}}", tooltip);
+                senseList.Add(new SenseItem(text, tooltip));
             }
             return senseList;
         }
@@ -280,11 +280,11 @@ namespace ELDENIA.Arena.UI.Visualization
             // first adjust size based on widest text string
             int width = 152;
             int scrollBarWidth = SystemInformation.VerticalScrollBarWidth;
-            int screenWidth = Screen.FromControl(this).Bounds.Width / 2;
+            int maxWidth = Screen.FromControl(this).Bounds.Width / 2;
             foreach (object item in List.Items) {
                 width = Math.Max(width, TextRenderer.MeasureText(item.ToString(), this.List.Font).Width + scrollBarWidth + 2);
             }
-            this.Width = Math.Min(width, screenWidth);
+            this.Width = Math.Min(width, maxWidth);
             base.ShowTool();
         }
     }
