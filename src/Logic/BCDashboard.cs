@@ -194,8 +194,8 @@ namespace ELDENIA.Arena.Logic
 					{
 						if (control.Properties is PictureControlProperties)
 						{
-							PictureControlProperties ctrl = (PictureControlProperties)control.Properties;
-							string file = ctrl.ImageResource;
+							PictureControlProperties pictureProperties = (PictureControlProperties)control.Properties;
+							string file = pictureProperties.ImageResource;
 							if (!string.IsNullOrEmpty(file))
 							{
 								files.Add(file);
@@ -433,7 +433,7 @@ namespace ELDENIA.Arena.Logic
 			bool controlNodeParseEntireField = true;
 
 			// ScoreBoard cells may be empty without generating a warning
-			bool validateNoScoreboardExpressions = false;
+			bool allowEmptyExpressions = false;
          
 			switch (control.Type)
 			{
@@ -444,7 +444,7 @@ namespace ELDENIA.Arena.Logic
 					controlNodeAttributePrefix = "=";
 					// Empty or missing scoreboard cells are allowed, so this flag suppresses the
 					// unassigned-expression warning.
-					validateNoScoreboardExpressions = true;
+					allowEmptyExpressions = true;
 					break;
 
 				// Label controls are reported with a warning
@@ -519,7 +519,7 @@ namespace ELDENIA.Arena.Logic
 
 							if (string.IsNullOrEmpty(testExpression))
 							{
-                                if (!validateNoScoreboardExpressions)
+                                if (!allowEmptyExpressions)
 									expressionWarning = true;
 							}
 							else
@@ -556,7 +556,7 @@ namespace ELDENIA.Arena.Logic
 							}
 
 						}
-                        else if (!validateNoScoreboardExpressions)
+                        else if (!allowEmptyExpressions)
 							expressionWarning = true;
 
 						nodeIndex++;
@@ -623,16 +623,16 @@ namespace ELDENIA.Arena.Logic
 						{
 							// find the attribute delimiter that is not escaped
 							int searchStart = expressionStart;
-							int attributeSign;
+							int delimiterIndex;
 							do 
 							{
-								attributeSign = sourceField.IndexOf(",", searchStart);
+								delimiterIndex = sourceField.IndexOf(",", searchStart);
 								// check if we have found the divider sign or skip if it is escaped
-								if(attributeSign > 0 && sourceField[attributeSign-1] == '\\')
+								if(delimiterIndex > 0 && sourceField[delimiterIndex-1] == '\\')
 								{
 									// search from next char on
-									searchStart = attributeSign + 1;
-									attributeSign = -1; // do next search
+									searchStart = delimiterIndex + 1;
+									delimiterIndex = -1; // do next search
 								}
 								else
 								{
@@ -641,11 +641,11 @@ namespace ELDENIA.Arena.Logic
 									searchStart = expressionEnd;  // stops the search
 								}
 							}
-							while (attributeSign == -1 && searchStart < expressionEnd);
+							while (delimiterIndex == -1 && searchStart < expressionEnd);
 
-							if (attributeSign > -1)
+							if (delimiterIndex > -1)
 							{
-								expression = sourceField.Substring(expressionStart, attributeSign - expressionStart);
+								expression = sourceField.Substring(expressionStart, delimiterIndex - expressionStart);
 							}
 							else
 							{

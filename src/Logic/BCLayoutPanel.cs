@@ -60,20 +60,20 @@ namespace ELDENIA.Arena.Logic {
                     return new BCExplorerBase[] { ctrl.GetBusinessClass() };
                 }
                 else {
-                    List<BCExplorerBase> panels = new List<BCExplorerBase>();
-                    BCExplorerBase panel;
+                    List<BCExplorerBase> childNodes = new List<BCExplorerBase>();
+                    BCExplorerBase childNode;
                     foreach (LayoutPanel child in Data.RelatedDataObject.Panels) {
-                        panel = null;
+                        childNode = null;
                         // Child panels follow the same rule as the dashboard root: containers
                         // recurse, empty panels are skipped.
                         if (child.IsContainerPanel)
-                            panel = new BCLayoutPanel(new VDCLayoutPanel(child));
+                            childNode = new BCLayoutPanel(new VDCLayoutPanel(child));
                         else if (!child.IsEmptyPanel)
-						    panel = child.Control.GetBusinessClass();
-                        if (panel != null)
-						    panels.Add(panel);
+						    childNode = child.Control.GetBusinessClass();
+                        if (childNode != null)
+						    childNodes.Add(childNode);
                     }
-                    return panels.ToArray();
+                    return childNodes.ToArray();
                 }
 			}
            

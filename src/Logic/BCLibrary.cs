@@ -44,14 +44,14 @@ namespace ELDENIA.Arena.Logic {
 		}
 
 		public override BCExplorerBase[] GetChildren() {
-			List<BCExplorerBase> bc = new List<BCExplorerBase>();
+			List<BCExplorerBase> children = new List<BCExplorerBase>();
 			foreach (ResourceFile file in Data.GraphicResources) {
 				// Application resources are hidden, so only the document's own files appear.
 				if (!file.IsApplicationResource) {
-					bc.Add(new BCResourceFile(file));
+					children.Add(new BCResourceFile(file));
 				}
 			}
-			return bc.ToArray();
+			return children.ToArray();
 		}
 
 		public override string ExplorerID {

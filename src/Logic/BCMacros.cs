@@ -35,13 +35,13 @@ namespace ELDENIA.Arena.Logic
 
         #region Implement BCExplorerBase
         public override BCExplorerBase[] GetChildren() {
-            List<BCExplorerBase> bc = new List<BCExplorerBase>();
+            List<BCExplorerBase> children = new List<BCExplorerBase>();
             foreach (Macro macro in Data.Macros) {
-                BCExplorerBase obj = ELDENIA.ADK.UI.Services.CDataAccessServiceProvider.Instance.CreateBusinessClass(macro) as BCExplorerBase;
-                if (obj != null)
-                    bc.Add(obj);
+                BCExplorerBase child = ELDENIA.ADK.UI.Services.CDataAccessServiceProvider.Instance.CreateBusinessClass(macro) as BCExplorerBase;
+                if (child != null)
+                    children.Add(child);
             }
-            return bc.ToArray();
+            return children.ToArray();
         }
         public override string ExplorerID {
             get {
@@ -100,17 +100,17 @@ namespace ELDENIA.Arena.Logic
 
         public void TransferData(TransferDataDTArgs tda)
         {
-            IDataObject obj = tda.Data;
+            IDataObject dataObject = tda.Data;
             tda.ObjectsToUpdate = new object[] { Data };
-            if (obj.GetDataPresent(DtoHelper.FormatName))
+            if (dataObject.GetDataPresent(DtoHelper.FormatName))
             {
-                DataItem[] items = DtoHelper.DataItemsFromDataObject(obj);
+                DataItem[] items = DtoHelper.DataItemsFromDataObject(dataObject);
                 if (items != null && items.Length > 0)
                 {                    
                     // A dropped macro is pasted into the visualization's Macros collection, and
                     // only the first item is used.
-                    Macro myCopy = Data.Macros.RenderXferString((string)items[0].Data, RenderType.Local);
-                    Data.Macros.Paste(myCopy, RenderType.Local);                    
+                    Macro macroCopy = Data.Macros.RenderXferString((string)items[0].Data, RenderType.Local);
+                    Data.Macros.Paste(macroCopy, RenderType.Local);                    
                 }
             }
         }

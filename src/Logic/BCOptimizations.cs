@@ -43,13 +43,13 @@ namespace ELDENIA.Arena.Logic {
 
         #region Implement BCExplorerBase
         public override BCExplorerBase[] GetChildren() {
-            List<BCExplorerBase> bc = new List<BCExplorerBase>();
+            List<BCExplorerBase> children = new List<BCExplorerBase>();
             foreach (Optimization optimization in Data.Optimizations) {
-                BCExplorerBase obj = m_dasp.CreateBusinessClass(optimization) as BCExplorerBase;
-                if (obj != null)
-                    bc.Add(obj);
+                BCExplorerBase child = m_dasp.CreateBusinessClass(optimization) as BCExplorerBase;
+                if (child != null)
+                    children.Add(child);
             }
-            return bc.ToArray();
+            return children.ToArray();
         }
         public override string ExplorerID {
             get {
@@ -170,11 +170,11 @@ namespace ELDENIA.Arena.Logic {
         #region IDataTargetItem Members
 
         public void TransferData(TransferDataDTArgs tda) {
-            IDataObject obj = tda.Data;           
+            IDataObject dataObject = tda.Data;           
             // The visualization is reported for update whatever the drop contains.
             tda.ObjectsToUpdate = new object[] { Data };            
-            if (obj.GetDataPresent(DtoHelper.FormatName)) {
-                DataItem[] items = DtoHelper.DataItemsFromDataObject(obj);
+            if (dataObject.GetDataPresent(DtoHelper.FormatName)) {
+                DataItem[] items = DtoHelper.DataItemsFromDataObject(dataObject);
                 // Only the first dragged item is copied; any further items are ignored.
                 if (items != null && items.Length > 0) {                    
                     Optimization optimizationCopy = Data.Optimizations.RenderXferString((string)items[0].Data, RenderType.Local);

@@ -47,8 +47,8 @@ namespace ELDENIA.Arena.Logic
         public override BCExplorerRootBase GetContextRoot()
         {
             // Selecting a pan opens a new pan root context built around this pan's data.
-            VDCPanRoot obj = new VDCPanRoot(Data);
-            return new BCPanRoot(obj);
+            VDCPanRoot panRoot = new VDCPanRoot(Data);
+            return new BCPanRoot(panRoot);
         }
 
         public override string ExplorerID

@@ -312,8 +312,8 @@ namespace ELDENIA.Arena.Logic
                                     // On "Yes" the existing node is deleted through a state change
                                     // before the new optimization is added, so the name does not
                                     // appear twice.
-                                    DeleteDocumentOptNode de = new DeleteDocumentOptNode(m_strOptID);
-                                    CStateServiceProvider.Instance.SetState(de);
+                                    DeleteDocumentOptNode deleteState = new DeleteDocumentOptNode(m_strOptID);
+                                    CStateServiceProvider.Instance.SetState(deleteState);
                                     objBase = BCOptimizations.AddOptimization(Data, strOptName);
                                     // The chosen file path is kept on the new node so its contents
                                     // can be read from that file.
@@ -336,16 +336,16 @@ namespace ELDENIA.Arena.Logic
                         {
                             // The text before the last dot of the file name becomes the analyzer
                             // set name. The same rule applies as for optimization files.
-                            string fileName = Path.GetFileNameWithoutExtension(openPanDlg.SafeFileName);
+                            string panName = Path.GetFileNameWithoutExtension(openPanDlg.SafeFileName);
 
                             // Only a pan of that name makes the question: Yes replaces it, No adds nothing.
-                            Pan oldPan = Data.Pans.FirstOrDefault(pan => string.Equals(pan.Name, fileName, System.StringComparison.OrdinalIgnoreCase));
-                            if (oldPan != null && MessageBox.Show("The file " + fileName + " exists. Do you want to replace it?",
+                            Pan oldPan = Data.Pans.FirstOrDefault(pan => string.Equals(pan.Name, panName, System.StringComparison.OrdinalIgnoreCase));
+                            if (oldPan != null && MessageBox.Show("The file " + panName + " exists. Do you want to replace it?",
                                 GeneralProperties.Instance.ProductName, MessageBoxButtons.YesNo) != DialogResult.Yes)
                                 break;
                             if (oldPan != null)
                                 oldPan.Remove();
-                            objBase = BCPans.AddPan(Data, fileName);
+                            objBase = BCPans.AddPan(Data, panName);
                             objBase.strFileName = openPanDlg.FileName;
                         }
                         else
@@ -386,23 +386,23 @@ namespace ELDENIA.Arena.Logic
 
         public void TransferData(TransferDataDTArgs tda)
         {
-            IDataObject obj = tda.Data;
+            IDataObject dataObject = tda.Data;
 
             // Report that this object was modified so that it will be marked as dirty
             tda.ObjectsToUpdate = new object[] { this.Data };
 
             // make sure the d&d operation is about dashboards
-            if (obj.GetDataPresent(DtoHelper.FormatName))
+            if (dataObject.GetDataPresent(DtoHelper.FormatName))
             {
                 // Only the first dragged item is pasted. Any further items are ignored.
-                DataItem[] items = DtoHelper.DataItemsFromDataObject(obj);
+                DataItem[] items = DtoHelper.DataItemsFromDataObject(dataObject);
                 if (items != null)
                 {
                     if (items.Length > 0)
                     {
                         // The transfer string is rendered into a dashboard copy and pasted, which
                         // agrees with the Copy effect offered in GetTargetEffects.
-                        Dashboard dash = this.Data.Dashboards.RenderXferString((string)items[0].Data, RenderType.RenderLayout) as Dashboard;
+                        Dashboard dash = this.Data.Dashboards.RenderXferString((string)items[0].Data, RenderType.RenderLayout);
                         this.Data.Dashboards.Paste(dash, DataStore.Engine.RenderType.RenderLayout);
                     }
                 }

@@ -54,7 +54,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
       private bool m_modelUnbound = true;
       private bool m_projectFileRequired = true;
 
-      private StatusBarPanel m_sbp = null;
+      private StatusBarPanel m_immediateStatus = null;
 	   private StatusBarPanel m_doeStatus;
 
       private ExpressionSymbols m_ExpressionSymbols = null;
@@ -349,13 +349,13 @@ namespace ELDENIA.Arena.UI.Services.Visualization
       {
          // The panel is looked up lazily. If it does not exist, the text is dropped and the lookup
          // is retried on the next call.
-         if (m_sbp==null)
+         if (m_immediateStatus==null)
          {
-            m_sbp=StatusBarServiceProvider.Instance.StatusBarPanels["Immediate"];
+            m_immediateStatus=StatusBarServiceProvider.Instance.StatusBarPanels["Immediate"];
          }
-         if (m_sbp!=null)
+         if (m_immediateStatus!=null)
          {
-            m_sbp.Text=text;
+            m_immediateStatus.Text=text;
          }
       }
 
@@ -420,11 +420,11 @@ namespace ELDENIA.Arena.UI.Services.Visualization
       // into the engine.
       private void Properties_TimeUnitsPerFrameChanged(object sender, EventArgs e)
       {
-         BCVisualization package=m_dasp.DocumentPort.DocumentRoot as BCVisualization;
-         package.Data.TimeUnitsPerFrame=m_engine.Properties.TimeUnitsPerFrame;
+         BCVisualization visualization=m_dasp.DocumentPort.DocumentRoot as BCVisualization;
+         visualization.Data.TimeUnitsPerFrame=m_engine.Properties.TimeUnitsPerFrame;
 
          m_stateService.SetState(new DataAccess_Dirty(true));
-         DataAccess_ObjectModified state=new DataAccess_ObjectModified(package, ModificationType.ValueModification);
+         DataAccess_ObjectModified state=new DataAccess_ObjectModified(visualization, ModificationType.ValueModification);
          state.ChangedProperty=RunSpeedProperty;
          state.IgnoreSender(this);
          m_stateService.SetState(state);
@@ -706,11 +706,11 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                {
                   // if the path isn't rooted, it is supposed that related to the project folder
                   //
-                  string projectFolder = Root.Data.Path;
+                  string visualizationPath = Root.Data.Path;
                   // A relative playback path keeps only its file name and is placed in the folder
                   // of the visualization path. Example: Path "C:\Proj\view.vis" and PlaybackFile
                   // "runs\a.pbf" give "C:\Proj\a.pbf".
-                  pbfPath = Path.GetDirectoryName(projectFolder) + Path.DirectorySeparatorChar + Path.GetFileName(pbfPath);
+                  pbfPath = Path.GetDirectoryName(visualizationPath) + Path.DirectorySeparatorChar + Path.GetFileName(pbfPath);
                }
                Engine=new SimanPBFInterpreter(pbfPath);
 
@@ -1034,21 +1034,21 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                return;
             }
 
-            string message1;
+            string resultMessage;
 
             if (designValid)
             {
                if (ValidationHelper.CounterOfWarnings > 0)
                {
-                  message1=string.Format(CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.VisualizationNoErrors"), ValidationHelper.CounterOfWarnings);
+                  resultMessage=string.Format(CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.VisualizationNoErrors"), ValidationHelper.CounterOfWarnings);
                }
                else
                {
-                  message1 = CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.VisualizationNoErrors2");
+                  resultMessage = CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.VisualizationNoErrors2");
                }
 
                CServiceManager.Instance.Parent.Cursor = System.Windows.Forms.Cursors.Default;
-               MessageBox.Show(message1, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+               MessageBox.Show(resultMessage, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             else
             {
@@ -1098,11 +1098,11 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                   if (IsArenaEngine && IsAnyModelRunning)
                   {
                      // check if the Arena project is already running
-                     string message1 = string.Format(CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.RunningModel1") 
+                     string runningModelMessage = string.Format(CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.RunningModel1") 
                                                                                            + CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.RunningModel2")
                                                                                            + CServiceManager.Instance.ApplicationResourceReader.GetString(string.Empty, "ArenaServiceProvider.RunningModel3"),
                                                                                            Environment.NewLine, this.Visualization.RunningModel.FullName);
-                     if (CReports.ReportInfo(message1, MessageBoxButtons.YesNo) == DialogResult.No)
+                     if (CReports.ReportInfo(runningModelMessage, MessageBoxButtons.YesNo) == DialogResult.No)
                      {
                         return false;
                      }
@@ -1516,8 +1516,8 @@ namespace ELDENIA.Arena.UI.Services.Visualization
       /// </summary>
       public List<string[]> GetSimanObjectsID(SimanObjectSpace objectType)
       {
-         List<string[]> propertiesList = new List<string[]>();
-         string[] propertiesObj = null;
+         List<string[]> idRows = new List<string[]>();
+         string[] idRow = null;
 
          // Unlike the other readers, this returns an empty list, never null, for playback, no
          // visualization or failure. Each id is wrapped in a one-element array.
@@ -1528,12 +1528,12 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                VisualizationObject visualization = this.Visualization;
                if (visualization != null)
                {
-                  string[] simanObj = visualization.GetSimanObjects((int)objectType);
-                  foreach (string id in simanObj)
+                  string[] objectIds = visualization.GetSimanObjects((int)objectType);
+                  foreach (string id in objectIds)
                   {
-                     propertiesObj = new string[1];
-                     propertiesObj[0] = id;
-                     propertiesList.Add(propertiesObj);
+                     idRow = new string[1];
+                     idRow[0] = id;
+                     idRows.Add(idRow);
                   }
                }
             }
@@ -1547,7 +1547,7 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                }
             }
          }
-         return propertiesList;
+         return idRows;
       }
 
       /// <summary>

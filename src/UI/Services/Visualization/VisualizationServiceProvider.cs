@@ -287,13 +287,13 @@ namespace ELDENIA.Arena.UI.Services.Visualization
                             {
                                 newProjFile = doe;
                             }
-                            var v = (VisProps)root;
+                            var visualization = (VisProps)root;
                             // Resetting, marking dirty and refreshing are done only when the value
                             // actually changes (compared without case), so a repeated call does
                             // not dirty the document.
-                            if (string.Compare(v.ProjectFile, newProjFile, true) != 0)
+                            if (string.Compare(visualization.ProjectFile, newProjFile, true) != 0)
                             {
-                                v.ProjectFile = newProjFile;
+                                visualization.ProjectFile = newProjFile;
                                 ArenaServiceProvider.Instance.Reset();
                                 CStateServiceProvider.Instance.SetState(new DataAccess_Dirty(true));
                                 PropertyToolWindow.Instance.RefreshContent();

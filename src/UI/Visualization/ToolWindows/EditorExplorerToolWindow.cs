@@ -321,24 +321,24 @@ namespace ELDENIA.Arena.UI.Visualization.ToolWindows
 
         protected override void OnLastEditorChange(StateBase state)
         {
-            EditorWindows_LastEditorChange cm = state as EditorWindows_LastEditorChange;
-            if (cm != null)
+            EditorWindows_LastEditorChange editorChange = state as EditorWindows_LastEditorChange;
+            if (editorChange != null)
             {
                 ELDENIA.ADK.UI.Editors.EditorWindow ew = EditorWindowsServiceProvider.Instance.ActiveEditorWindow;
 
-                switch (cm.Action)
+                switch (editorChange.Action)
                 {
                     case EditorChangeAction.Activated:
                         {
                             // Only the activation of the editor that is actually active reloads
                             // the tree; events for other editors are ignored.
                             if (ew != null && ew.DataObject != null &&
-                                ew.DataObject.ID == cm.Data.ID)
+                                ew.DataObject.ID == editorChange.Data.ID)
                             {
                                 BCExplorerRootBase newRoot = null;
-                                if (cm.Data is BCExplorerBase)
+                                if (editorChange.Data is BCExplorerBase)
                                 {
-                                    newRoot = ((BCExplorerBase)cm.Data).GetContextRoot();
+                                    newRoot = ((BCExplorerBase)editorChange.Data).GetContextRoot();
                                 }
                                 SetDefaultBannerVisibility(newRoot == null);
 
@@ -356,7 +356,7 @@ namespace ELDENIA.Arena.UI.Visualization.ToolWindows
                             // leave it as it is.
                             if (EditorWindowsServiceProvider.Instance.EditorWindows.Count == 0 ||
                                 (ew != null && ew.DataObject != null &&
-                                ew.DataObject.ID == cm.Data.ID))
+                                ew.DataObject.ID == editorChange.Data.ID))
                             {
                                 SetDefaultBannerVisibility(true);
 
