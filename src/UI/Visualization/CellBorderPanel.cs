@@ -313,9 +313,9 @@ namespace ELDENIA.Arena.UI.Visualization
                 // The cursor position is read directly instead of using m_highlighed. A line
                 // therefore stays highlighted on any repaint while the pointer is over it, and
                 // nothing is highlighted after OnMouseLeave because the pointer is outside.
-                Point sp = this.PointToClient(Cursor.Position);
+                Point clientPoint = this.PointToClient(Cursor.Position);
 
-                switch (HitTest(sp))
+                switch (HitTest(clientPoint))
                 {
                     case BorderLine.Left:
                         graphics.DrawLine(pen, _tlp, _blp);

@@ -1924,10 +1924,10 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected DataLabelsPosition GetDataLabelsPosition()
         {
-            var col = this.m_control.Series.Transform(series => GetDataLabelsPosition(series)).ToList();
+            var positions = this.m_control.Series.Transform(series => GetDataLabelsPosition(series)).ToList();
             // Series whose label positions differ report None, the same as "labels off". An empty
             // series list must be handled inside AllEqual, since First would throw on it.
-            if (col.AllEqual()) { return col.First(); }
+            if (positions.AllEqual()) { return positions.First(); }
             else return Arena.UI.Visualization.DataLabelsPosition.None;
         }
 
@@ -2030,9 +2030,9 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected BarDataLabelsPosition GetBarDataLabelsPosition()
         {
-            var col = this.m_control.Series.Transform(series => GetBarDataLabelsPosition(series)).ToList();
+            var positions = this.m_control.Series.Transform(series => GetBarDataLabelsPosition(series)).ToList();
             // Differing bar label positions across series report None.
-            if (col.AllEqual()) { return col.First(); }
+            if (positions.AllEqual()) { return positions.First(); }
             else return Arena.UI.Visualization.BarDataLabelsPosition.None;
         }
 
@@ -2152,10 +2152,10 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected Font GetDataLabelsFont()
         {
-            var col = this.m_control.Series.Transform(series => series.Font).ToList();
+            var fonts = this.m_control.Series.Transform(series => series.Font).ToList();
             // Null means the series fonts differ. Setting null through DataLabelsFont writes null
             // to every series.
-            if (col.AllEqual()) { return col.First(); }
+            if (fonts.AllEqual()) { return fonts.First(); }
             else return null;
         }
 
@@ -2196,9 +2196,9 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected Color GetDataLabelsColor()
         {
-            var col = this.m_control.Series.Transform(series => series.LabelForeColor).ToList();
+            var colors = this.m_control.Series.Transform(series => series.LabelForeColor).ToList();
             // Color.Empty means the series label colours differ.
-            if (col.AllEqual()) { return col.First(); }
+            if (colors.AllEqual()) { return colors.First(); }
             else return Color.Empty;
         }
 
@@ -2275,9 +2275,9 @@ namespace ELDENIA.Arena.UI.Visualization
 
             protected override string GetDataFormat(object context)
             {
-                var col = this.GetChart(context).Series.Transform(series => series.LabelFormat).ToList();
+                var formats = this.GetChart(context).Series.Transform(series => series.LabelFormat).ToList();
                 // Differing label formats across series report an empty format.
-                if (col.AllEqual()) { return col.First(); }
+                if (formats.AllEqual()) { return formats.First(); }
                 else return string.Empty;
             }
 

@@ -27,7 +27,7 @@ namespace ELDENIA.Arena.UI.Visualization {
                     // Both attributes are read from the property being edited, so a property
                     // without them gets every enum value under its plain name.
                     TypeConverterItemsAttribute filter = context.PropertyDescriptor.Attributes[typeof(TypeConverterItemsAttribute)] as TypeConverterItemsAttribute;
-                    TypeConverterResourceAttribute res = context.PropertyDescriptor.Attributes[typeof(TypeConverterResourceAttribute)] as TypeConverterResourceAttribute;
+                    TypeConverterResourceAttribute resourceAttribute = context.PropertyDescriptor.Attributes[typeof(TypeConverterResourceAttribute)] as TypeConverterResourceAttribute;
                     ArrayList values = new ArrayList();
 
                     // load items, apply the items filter if it's present
@@ -40,8 +40,8 @@ namespace ELDENIA.Arena.UI.Visualization {
 
                     // load resources
                     ResourceManager rsTable = null;
-                    if (res != null) {
-                        rsTable = new ResourceManager(res.Resource, res.Assembly);
+                    if (resourceAttribute != null) {
+                        rsTable = new ResourceManager(resourceAttribute.Resource, resourceAttribute.Assembly);
                     }
 
                     // fill in dictionary with values and description

@@ -262,13 +262,13 @@ namespace ELDENIA.Arena.UI.Visualization
 
             // The row count covers the highest point index that holds an expression as well as the
             // named rows. For example, an expression at PointId 6 with 4 named rows gives 7 rows.
-            int maxPoints = -1;
+            int maxPointId = -1;
             foreach (ExpressionInfo info in m_infos)
             {
-                maxPoints = Math.Max(maxPoints, info.PointId);
+                maxPointId = Math.Max(maxPointId, info.PointId);
             }
 
-            int rowCount = Math.Max(maxPoints + 1, m_rowInfos.Count);
+            int rowCount = Math.Max(maxPointId + 1, m_rowInfos.Count);
 
             grid.SetRowsCount(rowCount);
 

@@ -459,14 +459,14 @@ namespace ELDENIA.Arena.UI.Visualization
 				// When no format string exists yet, "G" is used as the letter. "G" is not one of
 				// the letters GetFormatting maps, so it reads back as Auto with the given
 				// precision.
-				var sPrecision = "G";
+				var formatLetter = "G";
 				if (sFormat.Length > 0)
 				{
 					// The existing format letter is kept and only the digits are replaced. For
 					// example, "C2" with value 4 becomes "C4".
-					sPrecision = sFormat[0].ToString();
+					formatLetter = sFormat[0].ToString();
 				}
-				SetFormattingDataFormat(context, sPrecision + value.ToString());
+				SetFormattingDataFormat(context, formatLetter + value.ToString());
 			}
 		}
 

@@ -205,12 +205,12 @@ namespace ELDENIA.Arena.UI.Visualization
             m_intervals.Add(new HistogramInterval(double.MaxValue, ShowExteriorColumns));
             // Without outer columns, the points start at the second bucket, so the hidden lower
             // bucket gets no point.
-            int j = ShowExteriorColumns ? 0 : 1;
+            int bucketOffset = ShowExteriorColumns ? 0 : 1;
 
             for (int i = 0; i < HistogramSeries.Points.Count; i++)
             {
                 DataPoint p = HistogramSeries.Points[i];
-                HistogramInterval h = m_intervals[i + j];
+                HistogramInterval h = m_intervals[i + bucketOffset];
 
                 p.SetValueY(h.Frequency);
                 h.Point = p;

@@ -188,38 +188,38 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             ExprnBldrSymbolType eSymType = ExprnBldrSymbolType.Undefined;
             ExprnBldrDataType eDataType = ExprnBldrDataType.Undefined;
             ExprnBldrSymbol elmnt = null;
-            List<string[]> lst = null;
+            List<string[]> rows = null;
 
             // With both flags set, the columns are data type (1), 1-D index (2) and 2-D index (3).
             // With only indices, the two index columns shift to 1 and 2.
             if (GetDataType == true && GetIndices != false)
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Data Type", "1-D Array Index", "2-D Array Index" });
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Data Type", "1-D Array Index", "2-D Array Index" });
                 nDataType = 1;
                 n1DIndex = 2;
                 n2DIndex = 3;
             }
             else if (GetIndices)
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "1-D Array Index", "2-D Array Index" });
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "1-D Array Index", "2-D Array Index" });
                 n1DIndex = 1;
                 n2DIndex = 2;
             }
             else if (UseID)
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsID(SimanObject);
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsID(SimanObject);
             }
             else
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Name" });
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Name" });
             }
             
             // A null list from either provider call means the space is skipped, as in
             // GetUserDefinedElementList.
-            if (lst == null) { return; }
-            foreach (string[] sList in lst)
+            if (rows == null) { return; }
+            foreach (string[] row in rows)
             {
-                if(sList != null)
+                if(row != null)
                 {
                     // When only GetDataType is set, no index columns were requested and nDataType
                     // stays 0, so the data type is read from column 0.
@@ -229,9 +229,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         // empty tag with no content. It is replaced by an explicit Real tag. For
                         // example, "<DataType/>" has length 11 and its only '>' at index 10, so it
                         // becomes Real. A null value keeps the type from the previous row.
-                        if ((sList[nDataType] != null) && (sList[nDataType].Length > 0) && (sList[nDataType].IndexOf('>') == sList[nDataType].Length - 1)) { sList[nDataType] = "<DataType>Real</DataType>"; }
+                        if ((row[nDataType] != null) && (row[nDataType].Length > 0) && (row[nDataType].IndexOf('>') == row[nDataType].Length - 1)) { row[nDataType] = "<DataType>Real</DataType>"; }
 
-                        if (sList[nDataType] != null) { eDataType = Utility.XMLToDataType(sList[nDataType]); }
+                        if (row[nDataType] != null) { eDataType = Utility.XMLToDataType(row[nDataType]); }
                     }
                     else { eDataType = ExprnBldrDataType.Real; }
 
@@ -239,7 +239,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     {
                         // If either index cell is null, nIndices keeps its value from the previous
                         // row, because it is declared outside the loop.
-                        if (sList[n1DIndex] != null && sList[n2DIndex] != null) { nIndices = Utility.XMLToIndices(sList[n1DIndex], sList[n2DIndex]); }
+                        if (row[n1DIndex] != null && row[n2DIndex] != null) { nIndices = Utility.XMLToIndices(row[n1DIndex], row[n2DIndex]); }
                     }
 
                     // Only 0, 1 and 2 are handled. Any other count adds no symbol, and elmnt then
@@ -249,7 +249,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                         case 0:
                             // By ID, column 0 is the name itself. By name, the name sits in column
                             // 1 wrapped in XML and has to be unwrapped.
-                            if (UseID) { sName = sList[SIMANID]; } else { sName = Utility.XMLToData(sList[1]); }
+                            if (UseID) { sName = row[SIMANID]; } else { sName = Utility.XMLToData(row[1]); }
                             eSymType = ExprnBldrSymbolType.UserVariable;
                             elmnt = m_ExprnSymbols.AddSymbol(sName, "Variable", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
                             break;
@@ -258,7 +258,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                             eSymType = ExprnBldrSymbolType.UserArray;
                             // Arrays always take their name from column 0, the ID, whatever UseID
                             // says.
-                            elmnt = m_ExprnSymbols.AddSymbol(sList[SIMANID], "Array", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
+                            elmnt = m_ExprnSymbols.AddSymbol(row[SIMANID], "Array", eSymType, eDataType, "None", SemanticType.Undefined, null, null);
                             break;
                     }
 
@@ -280,7 +280,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                     // nPos must be greater than 0. A path with no backslash, or one that starts
                     // with a backslash, records no stats. Stats are keyed by the row's column 0,
                     // even when no symbol was added.
-                    if (nPos > 0) { m_ExprnStats.AddStats(Path.Substring(nPos + 1), sList[SIMANID]); }
+                    if (nPos > 0) { m_ExprnStats.AddStats(Path.Substring(nPos + 1), row[SIMANID]); }
                 }
             }
         }
@@ -371,32 +371,32 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         private void GetUserDefinedElementList(SimanObjectSpace SimanObject, bool UseID)
         {
             string sName = string.Empty;
-            List<string[]> lst = null;
+            List<string[]> rows = null;
 
             if (UseID)
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsID(SimanObject);
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsID(SimanObject);
             }
             else
             {
-                lst = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Name" });
+                rows = ArenaServiceProvider.Instance.GetSimanObjectsList(SimanObject, new string[] { "Name" });
             }
 
             // A null list from the provider means the space is skipped. Null rows are skipped as
             // well.
-            if (lst != null)
+            if (rows != null)
             {
-                foreach (string[] sList in lst)
+                foreach (string[] row in rows)
                 {
-                    if (sList != null)
+                    if (row != null)
                     {
                         if (UseID) 
                         { 
-                            sName = sList[SIMANID]; 
+                            sName = row[SIMANID]; 
                         }
                         else 
                         { 
-                            sName = Utility.XMLToData(sList[1]); 
+                            sName = Utility.XMLToData(row[1]); 
                         }
 
                         // Empty names, such as an empty ID or an empty XML value, are not added to

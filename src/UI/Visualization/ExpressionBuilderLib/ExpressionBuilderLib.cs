@@ -110,31 +110,31 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                                          ExprnBldrDataType DataType, 
                                          int Indices)
         {
-            string Pattern = string.Empty;
+            string SymDescr = string.Empty;
             ExprnBldrSymbolType SymType = ExprnBldrSymbolType.Undefined;
             ExprnBldrSymbol TmpSym = null;
 
-            // An Indices value outside 0–2 leaves SymType Undefined and Pattern empty, and the
+            // An Indices value outside 0–2 leaves SymType Undefined and SymDescr empty, and the
             // symbol is still added.
             switch (Indices)
             {
                 case (0):
                     SymType = ExprnBldrSymbolType.UserVariable;
-                    Pattern = "Variable";
+                    SymDescr = "Variable";
                     break;
 
                 case (1):
                     SymType = ExprnBldrSymbolType.UserArray;
-                    Pattern = "Array";
+                    SymDescr = "Array";
                     break;
 
                 case (2):
                     SymType = ExprnBldrSymbolType.UserArray;
-                    Pattern = "Array";
+                    SymDescr = "Array";
                     break;
             }
 
-			TmpSym = m_ExprnSymbols.AddSymbol(ModuleName, Pattern, SymType, 
+			TmpSym = m_ExprnSymbols.AddSymbol(ModuleName, SymDescr, SymType, 
                                               DataType, "None", SemanticType.Undefined,null, null);
 			// The symbol is listed under both the module identifier and its element list
 			// identifier, so it appears in both quick lists.
@@ -167,7 +167,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             StringBuilder AttribName = new StringBuilder();
             string DataName = string.Empty;
             string DataVal = string.Empty;
-            int LSBracket;
+            int OpenParenPos;
             int Dot;
 
             ExprnBldrSymbol TmpSym = m_ExprnSymbols.AddSymbol(ModuleName, "Variable", 
@@ -186,11 +186,11 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                 stat = (object[])Repls[i];
 
                 DataVal = (string)stat[2];
-                LSBracket = DataVal.IndexOf('(');
+                OpenParenPos = DataVal.IndexOf('(');
 
                 // A '(' at position 0 gives 0, which is not greater than 0, so such a value is
                 // handled by the else branch as a plain name.
-                if (LSBracket > 0)
+                if (OpenParenPos > 0)
                 {
                     DataName = string.Empty;
                     Dot = DataVal.IndexOf('.');

@@ -887,7 +887,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             ExpressionClass Param = null;
             ExprnBldrFuncParam ModelParam;
             int MaxParamCount = 0;
-            int MaxArgCount = 0;
+            int RequiredArgCount = 0;
             int ActualArgCount = 0;
 
             // The symbol lookup and the function lookup are separate, so a name can exist without
@@ -967,7 +967,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             // Keep track of required arguments count. This lets us
             // stop parsing the function's arguments if there are more
             // arguments than parameters.
-            MaxArgCount = MaxParamCount;
+            RequiredArgCount = MaxParamCount;
 
             // Arguments are checked from last to first. A missing or empty required argument stops
             // the loop, and the count check below reports FewParams.
@@ -987,8 +987,8 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
                 if (ModelParam.Optional)
                 {
                     // Every optional model parameter lowers the required count. With 3 parameters
-                    // of which 1 is optional, MaxArgCount is 2.
-                    --MaxArgCount;
+                    // of which 1 is optional, RequiredArgCount is 2.
+                    --RequiredArgCount;
                 }
 
                 Param = Token.Parameters.GetParameter(Index);
@@ -1036,9 +1036,9 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
             }
 
             // Repeating functions have no upper limit but need at least one argument.
-            if (MaxArgCount != int.MaxValue)
+            if (RequiredArgCount != int.MaxValue)
             {
-                if (ActualArgCount < MaxArgCount)
+                if (ActualArgCount < RequiredArgCount)
                 {
                     m_Error = ExprnError.FewParams;
                     SetErrorPosition(Token);

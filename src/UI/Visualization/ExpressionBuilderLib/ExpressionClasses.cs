@@ -190,8 +190,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// <returns>ExpressionClass instance added.</returns>
         public ExpressionClass AddExpression()
         {
-            TokenClass Token = AddToken();
-            return Token.NewExpression();
+            return AddToken().NewExpression();
         }
 
         /// <summary>
@@ -203,8 +202,7 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         {
             // The parameter list attaches to the most recently added token, which is the function
             // name when called from the parser. Peek throws on an empty stack.
-            TokenClass Token = m_Tokens.Peek();
-            return Token.NewParameter();
+            return m_Tokens.Peek().NewParameter();
         }
         #endregion
 

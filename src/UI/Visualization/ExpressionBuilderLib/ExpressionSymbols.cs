@@ -888,16 +888,16 @@ namespace ELDENIA.Arena.UI.Visualization.ExpressionBuilderLib
         /// </summary>
         public List<string> GetQuickList(SIMANObjectIDs SIMANObjID)
         {
-            List<ExprnBldrSymbol> Expressions = null;
+            List<ExprnBldrSymbol> StoredSymbols = null;
 
             //save expressions as strings
             List<string> SymbolStringList = new List<string>();
 
             if (SIMANObjID != SIMANObjectIDs.Undefined && m_QuickLists.Keys.Contains((int)SIMANObjID) == true)
             {
-                Expressions = m_QuickLists[(int)SIMANObjID];
+                StoredSymbols = m_QuickLists[(int)SIMANObjID];
 
-                foreach (ExprnBldrSymbol Symbol in Expressions)
+                foreach (ExprnBldrSymbol Symbol in StoredSymbols)
                 {
                     SymbolStringList.Add(Symbol.Expression);
                 }
