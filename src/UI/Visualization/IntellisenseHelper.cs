@@ -39,7 +39,7 @@ namespace ELDENIA.Arena.UI.Visualization
             }
             ToolStripItem openItem = new ToolStripMenuItem();
             openItem.Text = "Open Intellisense";
-            openItem.Click += new EventHandler(stripItem_Click);
+            openItem.Click += new EventHandler(OpenItem_Click);
             m_ctrl.ContextMenuStrip.Items.Add(openItem);
 
             m_ctrl.KeyDown += new KeyEventHandler(Ctrl_KeyDown);
@@ -200,7 +200,7 @@ namespace ELDENIA.Arena.UI.Visualization
             }
         }
 
-        private void stripItem_Click(object sender, EventArgs e)
+        private void OpenItem_Click(object sender, EventArgs e)
         {
             OpenIntellisense();
         }
@@ -237,8 +237,8 @@ namespace ELDENIA.Arena.UI.Visualization
                         case 0x100://key down of any type
                             switch ((int)m.WParam)
                             {
-                                case 9: //tab
-                                case 13://enter
+                                case (int)Keys.Tab:
+                                case (int)Keys.Enter:
                                     if (this.m_listpopup.Visible)
                                     {
                                         bool substituted = SubstituteText();
@@ -249,24 +249,24 @@ namespace ELDENIA.Arena.UI.Visualization
                                         return substituted;
                                     }
                                     break;
-                                case 27://esc
+                                case (int)Keys.Escape:
                                     if (this.m_listpopup.Visible || this.m_tooltip.Visible)
                                     {
                                         CloseIntellisense();
                                         return true;
                                     }
                                     break;
-                                case 38: //UP
+                                case (int)Keys.Up:
                                     if (!this.m_listpopup.Visible)
                                         break;
                                     this.m_listpopup.List.MoveUp();
                                     return true;
-                                case 40: //DOWN
+                                case (int)Keys.Down:
                                     if (!this.m_listpopup.Visible)
                                         break;
                                     this.m_listpopup.List.MoveDown();
                                     return true;
-                                case 39://right
+                                case (int)Keys.Right:
                                     break;
                             }
                             break;
@@ -615,21 +615,21 @@ namespace ELDENIA.Arena.UI.Visualization
 
         protected string GetWordStub(SearchDirection dir)
         {
-            StringBuilder w = new StringBuilder();
+            StringBuilder builder = new StringBuilder();
             int caretIndex = GetCaretCharIndex();
 
             if(dir.HasFlag(SearchDirection.Backward))
             {
                 // The backward part is read first so it is prepended, giving the whole word around
                 // the caret.
-                GetWordStubBwd(w, caretIndex - 1);
+                GetWordStubBwd(builder, caretIndex - 1);
             }
             if (dir.HasFlag(SearchDirection.Forward))
             {
-                GetWordStubFwd(w, caretIndex);
+                GetWordStubFwd(builder, caretIndex);
             }
 
-            return w.ToString();
+            return builder.ToString();
         }
 
         protected bool IsSign(char value)
@@ -642,9 +642,9 @@ namespace ELDENIA.Arena.UI.Visualization
             string text = m_ctrl.Text;
             // Reads up to the next separator character; trailing whitespace is trimmed so "abc  ,"
             // yields "abc".
-            for (int s = from; s < m_ctrl.TextLength && !IsSign(text[s]); s++)
+            for (int index = from; index < m_ctrl.TextLength && !IsSign(text[index]); index++)
             {
-                builder.Append(text[s]);
+                builder.Append(text[index]);
             }
 
             for (int i = builder.Length - 1; i >= 0; i--)
@@ -659,9 +659,9 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             string text = m_ctrl.Text;
             // Reads back to the previous separator character, then trims leading whitespace.
-            for (int s = from; s >= 0 && !IsSign(text[s]); s--)
+            for (int index = from; index >= 0 && !IsSign(text[index]); index--)
             {
-                builder.Insert(0, text[s]);
+                builder.Insert(0, text[index]);
             }
 
             while (builder.Length > 0 && char.IsWhiteSpace(builder[0]))

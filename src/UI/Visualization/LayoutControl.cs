@@ -782,10 +782,10 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         public virtual void TransferData(TransferDataDTArgs tda)
         {
-            IDataObject da = tda.Data;
-            if (da.GetDataPresent(DtoHelper.FormatName))
+            IDataObject data = tda.Data;
+            if (data.GetDataPresent(DtoHelper.FormatName))
             {
-                DataItem[] items = DtoHelper.DataItemsFromDataObject(da);
+                DataItem[] items = DtoHelper.DataItemsFromDataObject(data);
                 if ((items != null) && (items.Length > 0))
                 {
                     var target = LayoutPanel;

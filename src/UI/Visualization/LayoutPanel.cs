@@ -1003,8 +1003,7 @@ namespace ELDENIA.Arena.UI.Visualization
 				LayoutControl dropCtrl = GetControl<LayoutControl>();
 				if (dropCtrl != null)
 				{
-					LayoutPanel parentPanel = (LayoutPanel)dropCtrl.Parent;
-					LayoutPanel toPanel = parentPanel.RootPanel;
+					LayoutPanel toPanel = ((LayoutPanel)dropCtrl.Parent).RootPanel;
 					if (drgevent.Data.GetDataPresent(typeof(LayoutControlType)))
 					{
 						dragCtrl = (LayoutControl)((LayoutControlType)drgevent.Data.GetData(typeof(LayoutControlType))).Data;
@@ -1270,17 +1269,17 @@ namespace ELDENIA.Arena.UI.Visualization
 					delegate
 					{
 						LayoutPanel panel = GetPanelByRootPath(panelPath);
-						List<LayoutPanel> lp = panel.Panels;
+						List<LayoutPanel> cells = panel.Panels;
 						TableLayoutPanel tlp = panel.GetControl<TableLayoutPanel>();
 						// Undo clears every cell after the first, then moves the first cell's
 						// content back into this panel and drops the table.
-						for (int i = 1; i < lp.Count; i++)
+						for (int i = 1; i < cells.Count; i++)
 						{
-							lp[i].RemoveControl();
+							cells[i].RemoveControl();
 						}
 						if (tlp != null)
 						{
-							lp[0].MovePanelControls(panel);
+							cells[0].MovePanelControls(panel);
 							tlp.Dispose();
 						}
 						panel.OnLayoutChanged(LayoutChangeType.Remove);
@@ -1517,9 +1516,9 @@ namespace ELDENIA.Arena.UI.Visualization
 						delegate
 						{
 							LayoutPanel panel = GetPanelByRootPath(panelPath);
-							LayoutPanel pp = panel.ParentPanel;
+							LayoutPanel parentPanel = panel.ParentPanel;
 							panel.RemovePanel();
-							pp.Invalidate();
+							parentPanel.Invalidate();
 							return true;
 						},
 						delegate

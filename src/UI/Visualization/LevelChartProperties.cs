@@ -342,10 +342,10 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         protected DrawingStyleEnum GetDrawStyle(LevelChartControl ctrl)
         {
-            string v = ctrl.chart1.Series[0].GetCustomProperty("DrawingStyle");
-            if (!string.IsNullOrEmpty(v))
+            string storedStyle = ctrl.chart1.Series[0].GetCustomProperty("DrawingStyle");
+            if (!string.IsNullOrEmpty(storedStyle))
             {
-                return (DrawingStyleEnum)Enum.Parse(typeof(DrawingStyleEnum), v);
+                return (DrawingStyleEnum)Enum.Parse(typeof(DrawingStyleEnum), storedStyle);
             }
 
             return DrawingStyleEnum.Default;

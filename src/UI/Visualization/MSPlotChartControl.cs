@@ -32,7 +32,7 @@ namespace ELDENIA.Arena.UI.Visualization
 		class SeriesData
 		{
 			public int PointsCount;
-			public DataPoint LastValue;
+			public DataPoint LastPoint;
 			/// <summary>
 			/// -1 marks a series that has not yet received a value, so the first time event draws
 			/// it.
@@ -194,17 +194,17 @@ namespace ELDENIA.Arena.UI.Visualization
 			data.PointsCount++;
 			// Repeats of the same value are held back and only every sixth one is drawn; the held
 			// point is added before a new value so the line steps cleanly.
-			if (data.LastValue == null || data.LastValue.YValues[0] != y || data.PointsCount > 5)
+			if (data.LastPoint == null || data.LastPoint.YValues[0] != y || data.PointsCount > 5)
 			{
-				if (data.LastValue != null)
-					series.Points.Add(data.LastValue);
+				if (data.LastPoint != null)
+					series.Points.Add(data.LastPoint);
 				series.Points.AddXY(x, y);
 				this.chart1.RefreshChart();
 				data.PointsCount = 0;
 			}
 			// The latest value is always held, even when not drawn, so the next change can add it
 			// first.
-			data.LastValue = new DataPoint(x, y);
+			data.LastPoint = new DataPoint(x, y);
 		}
 		#endregion
 	}

@@ -88,7 +88,7 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         public static NumberFormat FromXml(XmlReader r)
         {
-            string _format = null;
+            string excelFormat = null;
             string format = null;
             string culture = null;
             int precision = 0;
@@ -100,7 +100,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
             if (r.HasAttributes)
             {
-                _format = r.GetAttribute("ss:Format");
+                excelFormat = r.GetAttribute("ss:Format");
                 format = r.GetAttribute("vd:Format");
                 // An unparsable or missing precision becomes 0, since TryParse sets the out value
                 // to 0 on failure.
@@ -112,7 +112,7 @@ namespace ELDENIA.Arena.UI.Visualization
             }
 
             return new NumberFormat() { 
-                _Format = _format, 
+                _Format = excelFormat, 
                 Format = format, 
                 Precision = precision, 
                 Culture = culture, 

@@ -747,9 +747,7 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public override void LoadPageData()
         {
-            SeriesChartType[] types = this.GetMainChartTypes();
-
-            foreach( SeriesChartType type in types )
+            foreach( SeriesChartType type in this.GetMainChartTypes() )
             {
                 // The image is added before the item so that Count - 1 is the index of this type's
                 // image.

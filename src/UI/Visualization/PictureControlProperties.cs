@@ -37,8 +37,7 @@ namespace ELDENIA.Arena.UI.Visualization
             ResourceFile resFile = ((PictureControl)Parent).GetResourceFile(name);
             if (resFile != null)
             {
-                Stream stream = resFile.ResourceStream;
-                return ImageHelper.FromStreamSafe(stream);
+                return ImageHelper.FromStreamSafe(resFile.ResourceStream);
             }
             return null;
         }
@@ -136,16 +135,14 @@ namespace ELDENIA.Arena.UI.Visualization
                 History.DoAction(delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = ctrl.pictureBox1;
-                    ctrlToChange.BackColor = value;
+                    ctrl.pictureBox1.BackColor = value;
                     ctrl.Properties.Refresh();
                     return true;
                 }
                        , delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = ctrl.pictureBox1;
-                    ctrlToChange.BackColor = oldVal;
+                    ctrl.pictureBox1.BackColor = oldVal;
                     ctrl.Properties.Refresh();
                     return true;
                 });
@@ -297,16 +294,14 @@ namespace ELDENIA.Arena.UI.Visualization
                 History.DoAction(delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = ctrl.pictureBox1;
-                    ctrlToChange.SizeMode = value;
+                    ctrl.pictureBox1.SizeMode = value;
                     ctrl.Properties.Refresh();
                     return true;
                 }
                        , delegate(ActionState s)
                 {
                     PictureControl ctrl = ((PictureControl)GetContextByRootPath(path));
-                    PictureBox ctrlToChange = ctrl.pictureBox1;
-                    ctrlToChange.SizeMode = oldVal;
+                    ctrl.pictureBox1.SizeMode = oldVal;
                     ctrl.Properties.Refresh();
                     return true;
                 });

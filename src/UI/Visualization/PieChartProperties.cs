@@ -37,17 +37,17 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             base.ConvertFromCore(properties);
 
-            PieChartProperties pcp = properties as PieChartProperties;
-            if (pcp != null)
+            PieChartProperties pieProperties = properties as PieChartProperties;
+            if (pieProperties != null)
             {
                 // The label style is copied with SetStyle directly rather than through the Style
                 // setter, so the conversion itself records no undo step.
-                SetStyle(PieSeries, pcp.Style);
+                SetStyle(PieSeries, pieProperties.Style);
                 for (int i = 0; i < PieSeries.Points.Count; i++)
                 {
                     // Copies the exploded flag per point, indexed by this series' count; the
                     // source series must have at least as many points or the indexer throws.
-                    PieSeries.Points[i].SetCustomProperty("Exploded", pcp.PieSeries.Points[i].GetCustomProperty("Exploded"));
+                    PieSeries.Points[i].SetCustomProperty("Exploded", pieProperties.PieSeries.Points[i].GetCustomProperty("Exploded"));
                 }
             }
         }

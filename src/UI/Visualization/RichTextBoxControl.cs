@@ -40,16 +40,16 @@ namespace ELDENIA.Arena.UI.Visualization
 		{
 			base.ConvertFromCore(properties);
 
-			TextboxControlProperties tbcp = properties as TextboxControlProperties;
-			if (tbcp != null)
+			TextboxControlProperties textBoxProperties = properties as TextboxControlProperties;
+			if (textBoxProperties != null)
 			{
-				((RichTextBoxControl)Parent).RtfBackColor = tbcp.BackColor;
-				((RichTextBoxControl)Parent).RtfForeColor = tbcp.ForeColor;
-				((RichTextBoxControl)Parent).BorderColor = tbcp.BorderColor;
-				((RichTextBoxControl)Parent).BorderLineWidth = tbcp.BorderLineWidth;
-				((RichTextBoxControl)Parent).BorderDashStyle = tbcp.BorderDashStyle;
+				((RichTextBoxControl)Parent).RtfBackColor = textBoxProperties.BackColor;
+				((RichTextBoxControl)Parent).RtfForeColor = textBoxProperties.ForeColor;
+				((RichTextBoxControl)Parent).BorderColor = textBoxProperties.BorderColor;
+				((RichTextBoxControl)Parent).BorderLineWidth = textBoxProperties.BorderLineWidth;
+				((RichTextBoxControl)Parent).BorderDashStyle = textBoxProperties.BorderDashStyle;
 
-				((RichTextBoxControl)Parent).RawText = tbcp.Text;
+				((RichTextBoxControl)Parent).RawText = textBoxProperties.Text;
 			}
 		}
 
