@@ -724,12 +724,12 @@ namespace ELDENIA.Arena.UI.Visualization
 
             if (lines.Count > 1)
             {
-                List<LineStyle> located = lines.Transform<CellBorderLineStyle, LineStyle>(
+                List<LineStyle> lineStyles = lines.Transform<CellBorderLineStyle, LineStyle>(
                     cbls => cbls.Line);
 
-                if (located.AllEqual())
+                if (lineStyles.AllEqual())
                 {
-                    return located.First();
+                    return lineStyles.First();
                 }
                 return (LineStyle)(-1);
             }
@@ -746,12 +746,12 @@ namespace ELDENIA.Arena.UI.Visualization
 
             if (lines.Count > 1)
             {
-                List<Color> located = lines.Transform<CellBorderLineStyle, Color>(
+                List<Color> colors = lines.Transform<CellBorderLineStyle, Color>(
                     cbls => cbls.Color);
 
-                if (located.AllEqual())
+                if (colors.AllEqual())
                 {
-                    return located.First();
+                    return colors.First();
                 }
                 return Color.Empty;
             }

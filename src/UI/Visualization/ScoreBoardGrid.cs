@@ -40,27 +40,27 @@ namespace ELDENIA.Arena.UI.Visualization
         {
             add
             {
-                EventHandler e;
-                EventHandler sum = m_cellBorderLineStyleChanged;
+                EventHandler expected;
+                EventHandler current = m_cellBorderLineStyleChanged;
                 do
                 {
-                    e = sum;
-                    EventHandler comb = (EventHandler)Delegate.Combine(e, value);
-                    sum = System.Threading.Interlocked.CompareExchange(ref m_cellBorderLineStyleChanged, comb, e);
+                    expected = current;
+                    EventHandler combined = (EventHandler)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_cellBorderLineStyleChanged, combined, expected);
                 }
-                while ((object)sum != (object)e);
+                while ((object)current != (object)expected);
             }
             remove
             {
-                EventHandler e;
-                EventHandler sum = m_cellBorderLineStyleChanged;
+                EventHandler expected;
+                EventHandler current = m_cellBorderLineStyleChanged;
                 do
                 {
-                    e = sum;
-                    EventHandler rem = (EventHandler)Delegate.Remove(e, value);
-                    sum = System.Threading.Interlocked.CompareExchange(ref m_cellBorderLineStyleChanged, rem, e);
+                    expected = current;
+                    EventHandler removed = (EventHandler)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_cellBorderLineStyleChanged, removed, expected);
                 }
-                while ((object)sum != (object)e);
+                while ((object)current != (object)expected);
             }
         }
 
@@ -107,25 +107,25 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public void SetRowsCount(int count)
         {
-            // d is the number of rows to add, or to remove when negative. For example, 5 rows and
-            // count 3 gives d = -2, so rows 4 and 3 are removed.
-            int d = count - Rows.Count;
-            if (d > 0)
+            // rowDelta is the number of rows to add, or to remove when negative. For example, 5 rows and
+            // count 3 gives rowDelta = -2, so rows 4 and 3 are removed.
+            int rowDelta = count - Rows.Count;
+            if (rowDelta > 0)
             {
-                for (int i = 0; i < d; i++)
+                for (int i = 0; i < rowDelta; i++)
                 {
                     DataGridViewRow row = new DataGridViewRow();
-                    int ri = Rows.Add(row);
+                    int rowIndex = Rows.Add(row);
                     // The header cell is assigned after Add, because the 1-based label needs the
                     // index Add returns.
                     row.HeaderCell = new ScoreBoardGridRowHeaderCell();
-                    row.HeaderCell.Value = (ri + 1).ToString();
+                    row.HeaderCell.Value = (rowIndex + 1).ToString();
                 }
             }
-            else if (d < 0)
+            else if (rowDelta < 0)
             {
                 // Rows are removed from the end so the indexes still to be removed do not shift.
-                int start = Rows.Count + d - 1;
+                int start = Rows.Count + rowDelta - 1;
                 for (int i = Rows.Count - 1; i > start; i--)
                 {
                     Rows.RemoveAt(i);
@@ -135,23 +135,23 @@ namespace ELDENIA.Arena.UI.Visualization
 
         public void SetColumnsCount(int count, DataGridViewCell cellTemplate)
         {
-            int d = count - Columns.Count;
-            if (d > 0)
+            int columnDelta = count - Columns.Count;
+            if (columnDelta > 0)
             {
-                for (int i = 0; i < d; i++)
+                for (int i = 0; i < columnDelta; i++)
                 {
                     DataGridViewColumn col = new DataGridViewColumn(cellTemplate);
                     col.HeaderCell = new ScoreBoardGridColumnHeaderCell();
-                    int ci = Columns.Add(col);
+                    int columnIndex = Columns.Add(col);
                     // The header text is set after Add because the letter comes from the index Add
                     // assigns.
-                    col.HeaderText = ColumnIndexToExcellColumnIndex(ci);
+                    col.HeaderText = ColumnIndexToExcellColumnIndex(columnIndex);
                     col.SortMode = DataGridViewColumnSortMode.NotSortable;
                 }
             }
-            else if (d < 0)
+            else if (columnDelta < 0)
             {
-                int start = Columns.Count + d - 1;
+                int start = Columns.Count + columnDelta - 1;
                 for (int i = Columns.Count - 1; i > start; i--)
                 {
                     Columns.RemoveAt(i);

@@ -75,11 +75,11 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         public void FromString(string border)
         {
-            string[] s = border.Split(new char[] { ',' });
-            m_TopLine.FromString(s[0]);
-            m_BottomLine.FromString(s[1]);
-            m_LeftLine.FromString(s[2]);
-            m_RightLine.FromString(s[3]);
+            string[] parts = border.Split(new char[] { ',' });
+            m_TopLine.FromString(parts[0]);
+            m_BottomLine.FromString(parts[1]);
+            m_LeftLine.FromString(parts[2]);
+            m_RightLine.FromString(parts[3]);
         }
     }
 }

@@ -38,9 +38,9 @@ namespace ELDENIA.Arena.UI.Visualization
             DataGridViewCell first = EnumerableExtensions.FirstOrDefault<DataGridViewCell>(col);
             if (first != null)
             {
-                var cols = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
-                var rows = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
-                return first.DataGridView.Rows[rows.Min()].Cells[cols.Min()];
+                var columnIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
+                var rowIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
+                return first.DataGridView.Rows[rowIndexes.Min()].Cells[columnIndexes.Min()];
             }
             return null;
         }
@@ -50,10 +50,10 @@ namespace ELDENIA.Arena.UI.Visualization
         /// </summary>
         public static CellPoint GetTopLeftCellPoint(this DataGridViewSelectedCellCollection col)
         {
-            DataGridViewCell first = col.GetTopLeftCell();
-            if (first != null)
+            DataGridViewCell topLeft = col.GetTopLeftCell();
+            if (topLeft != null)
             {
-                return new CellPoint(first.RowIndex, first.ColumnIndex);
+                return new CellPoint(topLeft.RowIndex, topLeft.ColumnIndex);
             }
             return CellPoint.Empty;
         }
@@ -66,9 +66,9 @@ namespace ELDENIA.Arena.UI.Visualization
             DataGridViewCell first = EnumerableExtensions.FirstOrDefault<DataGridViewCell>(col);
             if (first != null)
             {
-                var cols = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
-                var rows = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
-                return first.DataGridView.Rows[rows.Max()].Cells[cols.Max()];
+                var columnIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.ColumnIndex);
+                var rowIndexes = EnumerableExtensions.Transform<DataGridViewCell, int>(col, cell => cell.RowIndex);
+                return first.DataGridView.Rows[rowIndexes.Max()].Cells[columnIndexes.Max()];
             }
             return null;
         }

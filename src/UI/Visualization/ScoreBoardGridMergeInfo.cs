@@ -63,9 +63,9 @@ namespace ELDENIA.Arena.UI.Visualization
             get
             {
                 ScoreBoardGrid grid = TopLeftCell.Grid;
-                Rectangle tlr = grid.GetCellDisplayRectangle(TopLeftCell.ColumnIndex, TopLeftCell.RowIndex, false);
-                Rectangle brr = grid.GetCellDisplayRectangle(BottomRightCell.ColumnIndex, BottomRightCell.RowIndex, false);
-                return Rectangle.Union(tlr, brr);
+                Rectangle topLeftBounds = grid.GetCellDisplayRectangle(TopLeftCell.ColumnIndex, TopLeftCell.RowIndex, false);
+                Rectangle bottomRightBounds = grid.GetCellDisplayRectangle(BottomRightCell.ColumnIndex, BottomRightCell.RowIndex, false);
+                return Rectangle.Union(topLeftBounds, bottomRightBounds);
             }
         }
 

@@ -128,23 +128,23 @@ namespace ELDENIA.Arena.UI.Visualization
 			// Call the base class members.
 			base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
 
-			Rectangle errorBounds = cellBounds;
+			Rectangle contentBounds = cellBounds;
 			Rectangle borderWidths = this.BorderWidths(advancedBorderStyle);
-			errorBounds.Offset(borderWidths.X, borderWidths.Y);
-			errorBounds.Width -= borderWidths.Right;
-			errorBounds.Height -= borderWidths.Bottom;
+			contentBounds.Offset(borderWidths.X, borderWidths.Y);
+			contentBounds.Width -= borderWidths.Right;
+			contentBounds.Height -= borderWidths.Bottom;
 
 			string formattedString = formattedValue as string;
 
 			if (!string.IsNullOrEmpty(formattedString))
 			{
 				// Paint the formatted value of the cell.
-				Rectangle resizedErrorBounds = errorBounds;
+				Rectangle textBounds = contentBounds;
 				// Text inset: 4 pixels left, 1 top, 9 narrower and 2 shorter, e.g. a 60x20 area
 				// leaves 51x18.
-				resizedErrorBounds.Offset(4, 1);
-				resizedErrorBounds.Width -= 9;
-				resizedErrorBounds.Height -= 2;
+				textBounds.Offset(4, 1);
+				textBounds.Width -= 9;
+				textBounds.Height -= 2;
 				TextFormatFlags flags = ComputeTextFormatFlagsForCellStyleAlignment(DataGridView.RightToLeft == RightToLeft.Yes, cellStyle.Alignment, cellStyle.WrapMode);
 
 				if (originalPaintParts.HasFlag(DataGridViewPaintParts.ContentForeground))
@@ -171,7 +171,7 @@ namespace ELDENIA.Arena.UI.Visualization
 						graphics,
 						formattedString,
 						cellStyle.Font,
-						resizedErrorBounds,
+						textBounds,
 						textForeColor,
 						flags);
 				}

@@ -400,11 +400,11 @@ namespace ELDENIA.Arena.UI.Visualization
 
     /// <summary>
     /// The reader must be on the Style element; it reads to the matching end tag. A child element
-    /// found before any Style start would fail because s is still null.
+    /// found before any Style start would fail because style is still null.
     /// </summary>
     public static Style FromXml(XmlReader r, CellStyles styles)
     {
-      Style s = null;
+      Style style = null;
       do
       {
         switch (r.NodeType)
@@ -413,45 +413,45 @@ namespace ELDENIA.Arena.UI.Visualization
             switch (r.Name)
             {
               case "Style":
-                s = new Style();
-                s.Attributes = StyleAttributes.FromXml(r, styles);
+                style = new Style();
+                style.Attributes = StyleAttributes.FromXml(r, styles);
                 break;
 
               case "Alignment":
-                s._Alignment = Alignment.FromXml(r);
+                style._Alignment = Alignment.FromXml(r);
                 break;
 
               case "Borders":
-                s._Borders = StyleBorders.FromXml(r);
+                style._Borders = StyleBorders.FromXml(r);
                 break;
 
               case "Font":
-                s._Font = StyleFont.FromXml(r);
+                style._Font = StyleFont.FromXml(r);
                 break;
 
               case "Interior":
-                s._Interior = Interior.FromXml(r);
+                style._Interior = Interior.FromXml(r);
                 break;
 
               case "NumberFormat":
-                s._NumberFormat = NumberFormat.FromXml(r);
+                style._NumberFormat = NumberFormat.FromXml(r);
                 break;
 
               case "Protection":
-                s._Protection = Protection.FromXml(r);
+                style._Protection = Protection.FromXml(r);
                 break;
             }
             break;
           case XmlNodeType.EndElement:
             if (r.Name == "Style")
             {
-              return s;
+              return style;
             }
             break;
         }
       } while (r.Read());
 
-      return s;
+      return style;
     }
 
     /// <summary>
@@ -629,17 +629,17 @@ namespace ELDENIA.Arena.UI.Visualization
 
     public static Alignment FromXml(XmlReader r)
     {
-      string h = null;
-      string v = null;
+      string horizontal = null;
+      string vertical = null;
       if (r.HasAttributes)
       {
-        h = r.GetAttribute("ss:Horizontal");
-        v = r.GetAttribute("ss:Vertical");
+        horizontal = r.GetAttribute("ss:Horizontal");
+        vertical = r.GetAttribute("ss:Vertical");
       }
       return new Alignment()
       {
-        Horizontal = h,
-        Vertical = v
+        Horizontal = horizontal,
+        Vertical = vertical
       };
     }
 
@@ -800,7 +800,7 @@ namespace ELDENIA.Arena.UI.Visualization
     /// </summary>
     public static StyleBorders FromXml(XmlReader r)
     {
-      StyleBorders s = null;
+      StyleBorders borders = null;
       
       do 
       {
@@ -810,33 +810,33 @@ namespace ELDENIA.Arena.UI.Visualization
             switch (r.Name)
             {
               case "Borders":
-                s = new StyleBorders();
+                borders = new StyleBorders();
                 if (r.IsEmptyElement)
                 {
-                  return s;
+                  return borders;
                 }
                 break;
 
               case "Border":
-                if (s.Borders == null)
+                if (borders.Borders == null)
                 {
-                  s.Borders = new List<StyleBorder>();
+                  borders.Borders = new List<StyleBorder>();
                 }
-                s.Borders.Add(StyleBorder.FromXml(r));
+                borders.Borders.Add(StyleBorder.FromXml(r));
                 break;
             }
             break;
           case XmlNodeType.EndElement:
             if (r.Name == "Borders")
             {
-              return s;
+              return borders;
             }
             break;
         }
 
       } while (r.Read());
 
-      return s;
+      return borders;
     }
 
     public static void ClearDataGridViewCellStyle(DataGridViewCell cell)
@@ -869,41 +869,41 @@ namespace ELDENIA.Arena.UI.Visualization
     /// </summary>
     public static StyleBorders FromDataGridViewCellStyle(DataGridViewCell cell)
     {
-      StyleBorders sb = null;
+      StyleBorders borders = null;
 
       if (cell is ScoreBoardGridCell)
       {
         ScoreBoardGridCell sc = (ScoreBoardGridCell)cell;
 
-        StyleBorder t = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.TopLine);
-        StyleBorder b = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.BottomLine);
-        StyleBorder l = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.LeftLine);
-        StyleBorder r = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.RightLine);
+        StyleBorder top = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.TopLine);
+        StyleBorder bottom = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.BottomLine);
+        StyleBorder left = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.LeftLine);
+        StyleBorder right = StyleBorder.FromDataGridViewCellStyle(sc.BorderStyle.RightLine);
 
-        sb = new StyleBorders();
-        if (t != null || b != null || l != null || r != null)
+        borders = new StyleBorders();
+        if (top != null || bottom != null || left != null || right != null)
         {
-          sb.Borders = new List<StyleBorder>();
-          if (t != null)
+          borders.Borders = new List<StyleBorder>();
+          if (top != null)
           {
-            sb.Borders.Add(t);
+            borders.Borders.Add(top);
           }
-          if (b != null)
+          if (bottom != null)
           {
-            sb.Borders.Add(b);
+            borders.Borders.Add(bottom);
           }
-          if (l != null)
+          if (left != null)
           {
-            sb.Borders.Add(l);
+            borders.Borders.Add(left);
           }
-          if (r != null)
+          if (right != null)
           {
-            sb.Borders.Add(r);
+            borders.Borders.Add(right);
           }
         }
       }
 
-      return sb;
+      return borders;
     }
 	}
 
@@ -972,37 +972,37 @@ namespace ELDENIA.Arena.UI.Visualization
       {
         ScoreBoardGridCell sc = (ScoreBoardGridCell)cell;
 
-        CellBorderLineStyle s = null;
+        CellBorderLineStyle line = null;
 
         if (!string.IsNullOrEmpty(Position))
         {
           switch (Position)
           {
             case "Top":
-              s = sc.BorderStyle.TopLine;
+              line = sc.BorderStyle.TopLine;
               break;
 
             case "Bottom":
-              s = sc.BorderStyle.BottomLine;
+              line = sc.BorderStyle.BottomLine;
               break;
 
             case "Left":
-              s = sc.BorderStyle.LeftLine;
+              line = sc.BorderStyle.LeftLine;
               break;
 
             case "Right":
-              s = sc.BorderStyle.RightLine;
+              line = sc.BorderStyle.RightLine;
               break;
           }
 
-          if (s != null)
+          if (line != null)
           {
             // The line kind is taken straight from the numeric Weight, so Weight must hold a
             // LineStyle value; LineStyle text is not used here.
-            s.Line = (LineStyle)Weight;
+            line.Line = (LineStyle)Weight;
             if (!string.IsNullOrEmpty(Color))
             {
-              s.Color = ColorTranslator.FromHtml(Color);
+              line.Color = ColorTranslator.FromHtml(Color);
             }
           }
         }
@@ -1161,30 +1161,30 @@ namespace ELDENIA.Arena.UI.Visualization
       // ForeColor.
       if (!string.IsNullOrEmpty(Name) || !float.IsNaN(Size) || Italic || Bold || !string.IsNullOrEmpty(Underline) || Strikeout)
       {
-        FontStyle fs = FontStyle.Regular;
+        FontStyle fontStyle = FontStyle.Regular;
         if (Italic)
         {
-          fs = fs | FontStyle.Italic;
+          fontStyle = fontStyle | FontStyle.Italic;
         }
         if (Bold)
         {
-          fs = fs | FontStyle.Bold;
+          fontStyle = fontStyle | FontStyle.Bold;
         }
         if (!string.IsNullOrEmpty(Underline))
         {
           // Any Underline text except "None", in any letter case, underlines the font.
           if (string.Compare(Underline, "None", true) != 0)
           {
-            fs = fs | FontStyle.Underline;
+            fontStyle = fontStyle | FontStyle.Underline;
           }
         }
         if (Strikeout)
         {
-          fs = fs | FontStyle.Strikeout;
+          fontStyle = fontStyle | FontStyle.Strikeout;
         }
 
         // A missing size uses the system default font size.
-        style.Font = new Font(Name, float.IsNaN(Size) ? SystemFonts.DefaultFont.Size : Size, fs, GraphicsUnit.Point, CharSet);
+        style.Font = new Font(Name, float.IsNaN(Size) ? SystemFonts.DefaultFont.Size : Size, fontStyle, GraphicsUnit.Point, CharSet);
       }
       if (!string.IsNullOrEmpty(Color))
       {
@@ -1250,14 +1250,14 @@ namespace ELDENIA.Arena.UI.Visualization
 
     public static Interior FromXml(XmlReader r)
     {
-      string c = null;
+      string color = null;
       if (r.HasAttributes)
       {
-        c = r.GetAttribute("ss:Color");
+        color = r.GetAttribute("ss:Color");
       }
       return new Interior()
       {
-        Color = c
+        Color = color
       };
     }
 
@@ -1279,17 +1279,17 @@ namespace ELDENIA.Arena.UI.Visualization
 
     public static Interior FromDataGridViewCellStyle(DataGridViewCellStyle style)
     {
-      Interior i = null;
+      Interior interior = null;
       if (!style.BackColor.IsEmpty)
       {
-        i = new Interior()
+        interior = new Interior()
         {
           Color = ColorTranslator.ToHtml(style.BackColor),
           Pattern = "Solid" // do not map other patterns
         };
       }
 
-      return i;
+      return interior;
     }
 	}
   #endregion

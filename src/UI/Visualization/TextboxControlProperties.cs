@@ -43,10 +43,10 @@ namespace ELDENIA.Arena.UI.Visualization
 			if (props != null)
 			{
 				Parent.BackColor = props.BackColor;
-				TextboxControl container = Parent as TextboxControl;
-				container.BorderColor = props.BorderColor;
-				container.BorderLineWidth = props.BorderLineWidth;
-				container.Format = props.RawText;
+				TextboxControl textbox = Parent as TextboxControl;
+				textbox.BorderColor = props.BorderColor;
+				textbox.BorderLineWidth = props.BorderLineWidth;
+				textbox.Format = props.RawText;
 			}
 		}
 
@@ -75,12 +75,12 @@ namespace ELDENIA.Arena.UI.Visualization
 						float.Parse(xmlReader.ReadElementString("fontSize"), CultureInfo.InvariantCulture),
 						(FontStyle)System.Enum.Parse(typeof(FontStyle),
 							xmlReader.ReadElementString("fontStyle")));
-					TextboxControl container = Parent as TextboxControl;
-					container.Format = xmlReader.ReadElementString("format");
-					container.BorderColor = ColorTranslator.FromHtml(xmlReader.ReadElementString("borderColor"));
-					container.BorderLineWidth = int.Parse(xmlReader.ReadElementString("borderLineWidth"));
-					container.BorderDashStyle = (DashStyle)Enum.Parse(typeof(DashStyle), xmlReader.ReadElementString("borderDashStyle"));
-					container.TextAlignment = (ContentAlignment)Enum.Parse(typeof(ContentAlignment), xmlReader.ReadElementString("alignment"));
+					TextboxControl textbox = Parent as TextboxControl;
+					textbox.Format = xmlReader.ReadElementString("format");
+					textbox.BorderColor = ColorTranslator.FromHtml(xmlReader.ReadElementString("borderColor"));
+					textbox.BorderLineWidth = int.Parse(xmlReader.ReadElementString("borderLineWidth"));
+					textbox.BorderDashStyle = (DashStyle)Enum.Parse(typeof(DashStyle), xmlReader.ReadElementString("borderDashStyle"));
+					textbox.TextAlignment = (ContentAlignment)Enum.Parse(typeof(ContentAlignment), xmlReader.ReadElementString("alignment"));
 					xmlReader.ReadEndElement();
 					xmlReader.Close();
 				}
@@ -106,12 +106,12 @@ namespace ELDENIA.Arena.UI.Visualization
 				writer.WriteElementString("fontName", Parent.Font.Name);
 				writer.WriteElementString("fontSize", Parent.Font.Size.ToString(CultureInfo.InvariantCulture));
 				writer.WriteElementString("fontStyle", (Parent.Font.Style).ToString());
-				TextboxControl container = Parent as TextboxControl;
-				writer.WriteElementString("format", container.Format);
-				writer.WriteElementString("borderColor", ColorTranslator.ToHtml(container.BorderColor));
-				writer.WriteElementString("borderLineWidth", container.BorderLineWidth.ToString());
-				writer.WriteElementString("borderDashStyle", container.BorderDashStyle.ToString());
-				writer.WriteElementString("alignment", container.TextAlignment.ToString());
+				TextboxControl textbox = Parent as TextboxControl;
+				writer.WriteElementString("format", textbox.Format);
+				writer.WriteElementString("borderColor", ColorTranslator.ToHtml(textbox.BorderColor));
+				writer.WriteElementString("borderLineWidth", textbox.BorderLineWidth.ToString());
+				writer.WriteElementString("borderDashStyle", textbox.BorderDashStyle.ToString());
+				writer.WriteElementString("alignment", textbox.TextAlignment.ToString());
 				writer.WriteEndElement();
 				writer.Close();
 				return sb.ToString();

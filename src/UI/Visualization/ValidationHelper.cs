@@ -100,9 +100,8 @@ namespace ELDENIA.Arena.UI.Visualization
 		public static ValidationErrorItem CreateError(NavigationInfo navigationInfo, string strDescription)
 		{
 			// The description is used verbatim, with no resource lookup.
-			string errorDescription = strDescription;
 			CounterOfErrors++;
-			return new ValidationErrorItem(errorDescription, navigationInfo);
+			return new ValidationErrorItem(strDescription, navigationInfo);
 		}
 		/// <summary>
 		/// Creates an error based on a key and parameters.

@@ -187,8 +187,7 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 return null;
             }
-            DocumentExtensionCategory cate = info.DocumentCategory;           
-            switch (cate)   
+            switch (info.DocumentCategory)   
             {
                 case DocumentExtensionCategory.FileDocumentCategory:
                     try
@@ -251,11 +250,11 @@ namespace ELDENIA.Arena.UI.Visualization
             {
                 Container con = new Container();
                 (con as IContainer).LoadFile(documentPath, false);
-                string intFormat = (con as IContainer).GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.VersionFormat.ToString().ToLower());
+                string versionFormat = (con as IContainer).GetCommonHeaderPropertyValue(CommonHeaderPropertiesEnum.VersionFormat.ToString().ToLower());
                 (con as IContainer).Dispose();
                 // When the version cannot be read or parsed, format 0 is returned instead of
                 // throwing.
-                return new DocumentFormat(Int32.Parse(intFormat), "15.1");
+                return new DocumentFormat(Int32.Parse(versionFormat), "15.1");
             }
             catch
             {

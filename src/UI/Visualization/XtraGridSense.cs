@@ -80,12 +80,12 @@ namespace ELDENIA.Arena.UI.Visualization
         public override bool GetPropertiesSupported(ITypeDescriptorContext context) {
 
             if (context != null) {
-                object obj = context.PropertyDescriptor.GetValue(context.Instance);
-                if (obj is PGWStruct) {
-                    return ((DashboardFont)(((PGWStruct)obj).Instance)).Font != null;
+                object value = context.PropertyDescriptor.GetValue(context.Instance);
+                if (value is PGWStruct) {
+                    return ((DashboardFont)(((PGWStruct)value).Instance)).Font != null;
                 }
-                else if (obj is DashboardFont) {
-                    return ((DashboardFont)obj).Font != null;
+                else if (value is DashboardFont) {
+                    return ((DashboardFont)value).Font != null;
                 }
             }
             return base.GetPropertiesSupported(context);
@@ -166,21 +166,21 @@ namespace ELDENIA.Arena.UI.Visualization
                     }
                     paramName = "Param" + (k + 1).ToString();
                     string dataType = String.Format(": {0}", GetString(funcParam.Type));
-                    string funcDescription = funcParam.Name;
-                    string moreText = funcParam.Description;
-                    if (!string.IsNullOrEmpty(moreText)) {
-                        funcDescription += ", " + moreText;
+                    string paramDescription = funcParam.Name;
+                    string description = funcParam.Description;
+                    if (!string.IsNullOrEmpty(description)) {
+                        paramDescription += ", " + description;
                     }
                     if (isOptional) {
                         // With no name and no description this produces "optional" with no leading
                         // comma.
-                        funcDescription += string.IsNullOrEmpty(funcDescription) ? "optional" : ", optional";
+                        paramDescription += string.IsNullOrEmpty(paramDescription) ? "optional" : ", optional";
                     }
 
                     // Parameters with an empty name, no description and that are not optional get
                     // no line in the tooltip body.
-                    if (!string.IsNullOrEmpty(funcDescription)) {
-                        brief += string.Format(@"\b\i {0}:\i0\b0  {1}\par ", paramName, funcDescription);
+                    if (!string.IsNullOrEmpty(paramDescription)) {
+                        brief += string.Format(@"\b\i {0}:\i0\b0  {1}\par ", paramName, paramDescription);
                     }
                     tooltip += string.Format("{0}{1}", paramName, dataType);
                     if (isOptional) {
@@ -211,8 +211,8 @@ namespace ELDENIA.Arena.UI.Visualization
                 string text = symb.Expression;
                 // Names that are also functions are skipped here because the function list already
                 // produces an entry for them.
-                bool function = symbols.Functions.Any(item => item.Expression == text);
-                if (function) {
+                bool isFunction = symbols.Functions.Any(item => item.Expression == text);
+                if (isFunction) {
                     // skip it for sure
                     continue;
                 }
